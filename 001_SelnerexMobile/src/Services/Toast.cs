@@ -1,0 +1,48 @@
+using System;
+using System.Threading.Tasks;
+
+using Acr.UserDialogs;
+
+using Selnerex.Mobile.Core.Services;
+using Selnerex.Mobile.Resources;
+
+
+namespace Selnerex.Mobile.Services
+{
+	public class Toast : IToast
+	{
+		public void ShowDialog(string title, string description)
+		{
+			// The alert is not awaited, so callers continue while it is still visible.
+			UserDialogs.Instance.AlertAsync(description, title, "Ok");
+		}
+
+		public void Loading(bool show)
+		{
+			// Show and hide each fetch the loading indicator again with the same text.
+			if (show)
+				UserDialogs.Instance.Loading(AppResources.Loading_).Show();
+			else
+				UserDialogs.Instance.Loading(AppResources.Loading_).Hide();
+		}
+
+		public async Task<bool> ShowConfirmDialog(string title, string message)
+		{
+			return await UserDialogs.Instance.ConfirmAsync(
+				new ConfirmConfig() { Message = message, Title = title, CancelText = AppResources.Cancel, OkText = "Ok" });
+		}
+
+		public void ShowToast(string description)
+		{
+			UserDialogs.Instance.Toast(
+				  description,
+				  TimeSpan.FromMilliseconds(2000));
+		}
+
+		public async Task<string> ShowPrompt(string title, string message, string placeholder)
+		{
+			// Returns the entered text; null-conditional access guards a null prompt result.
+			return (await UserDialogs.Instance.PromptAsync(message, title, "OK", AppResources.Cancel, placeholder))?.Value;
+		}
+	}
+}
