@@ -1,0 +1,10 @@
+using Xunit;
+
+namespace Selnerex.Mobile.Tests
+{
+    public class BuildTests
+    {
+        [Fact]
+        public void Builds() { }
+    }
+}
