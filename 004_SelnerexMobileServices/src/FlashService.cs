@@ -91,7 +91,7 @@ namespace Selnerex.Mobile.Services
         /// Shares its URL with GetFlashTypesPaginated; only the element type read from the page
         /// differs, FlashItem here and Flash there.
         /// </summary>
-        public async Task<DtoPaginated<FlashItem>> GetByFlashTypesEquipmentIdProjectId(Guid projectId, Guid equipmentId, string flashTypeIds, int page, int pageSize, string searchText)
+        public async Task<DtoPaginated<FlashItem>> GetByFlashTypesEquipmentIdProjectId(Guid projectId, Guid equipmentId, string flashTypeIds, int page, int pageSize, string searchText = "")
         {
             var request = new ServiceBase<DtoPaginated<FlashItem>>(new ServiceResultDeserializer<DtoPaginated<FlashItem>>());            
             // flashTypeIds is one string, so several type ids must already be joined by the caller

@@ -1,7 +1,6 @@
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.Services;
-using Selnerex.Mobile.Services.Exceptions;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

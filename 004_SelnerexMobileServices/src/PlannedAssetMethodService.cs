@@ -1,9 +1,8 @@
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.Services;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Services;
-using Selnerex.Mobile.Services.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -40,8 +39,8 @@ namespace Selnerex.Mobile.Services
         {
             // All seven queries start before any is awaited, so they run concurrently. Assigned
             // and previous cells come from the same query, filtered by the enum name as a string.
-            var cellsTask = CellSqlService.SelectCellsByTypeFromDb(plannedAssetMethodId, CellTypeEnum.Assigned.ToString());
-            var previousMeasurementsTask = CellSqlService.SelectCellsByTypeFromDb(plannedAssetMethodId, CellTypeEnum.Previous.ToString());
+            var cellsTask = CellSqlService.SelectCellsByTypeFromDb(plannedAssetMethodId, CellTypeEnum.Cell.ToString());
+            var previousMeasurementsTask = CellSqlService.SelectCellsByTypeFromDb(plannedAssetMethodId, CellTypeEnum.PreviousMeasurement.ToString());
             var rowHeadersTask = RowHeaderSqlService.SelectRowHeadersFromDb(plannedAssetMethodId);
             var colHeadersTask = ColHeaderSqlService.SelectColHeadersFromDb(plannedAssetMethodId);
             var sketchesTask = SketchSqlService.SelectSketchesFromDb(plannedAssetMethodId);

@@ -36,7 +36,7 @@ namespace Selnerex.Mobile.Services
         /// </summary>
         /// <param name="projectId"></param>
         /// <returns></returns>
-        public async Task<DtoPaginated<PlannedAsset>> GetPlannedAssetByProjectId(Guid projectId, int page, int size, string searchText, bool onlyFavorites)
+        public async Task<DtoPaginated<PlannedAsset>> GetPlannedAssetByProjectId(Guid projectId, int page, int size, string searchText = "", bool onlyFavorites = false)
         {
             var request = new ServiceBase<DtoPaginated<PlannedAsset>>(new ServiceResultDeserializer<DtoPaginated<PlannedAsset>>());
 

@@ -2,11 +2,22 @@ using System;
 namespace Selnerex.Mobile.Services
 {
     /// <summary>
-    /// Builds every backend address used by the services layer; the four roots below are the only
-    /// hosts, so pointing the app at another environment means changing just those methods.
+    /// Builds every backend address used by the services layer; the five roots below are the only
+    /// hosts. Setting the SELNEREX_SERVER environment variable points all five at that server
+    /// (see Root); otherwise they stay as written.
     /// </summary>
     public static class ServiceUrls
     {
+        /// <summary>
+        /// With SELNEREX_SERVER set (e.g. "http://127.0.0.1:5080"), read on every call, the root's
+        /// scheme and host are replaced by it and the root's path (and trailing slash) is kept.
+        /// </summary>
+        private static string Root(string root)
+        {
+            var server = Environment.GetEnvironmentVariable("SELNEREX_SERVER");
+            return string.IsNullOrWhiteSpace(server) ? root : server.TrimEnd('/') + new Uri(root).AbsolutePath;
+        }
+
         #region Files Api
         /// <summary>
         /// Root for file storage; no trailing slash, so every path appended to it must start with
@@ -14,7 +25,7 @@ namespace Selnerex.Mobile.Services
         /// </summary>
         internal static string FileApi()
         {
-            return "https://storage.example/api";
+            return Root("https://storage.example/api");
         }
         #endregion
 
@@ -24,14 +35,14 @@ namespace Selnerex.Mobile.Services
         /// </summary>
         internal static string SelnerexApi()
         {
-            return "https://platform.example/api";
+            return Root("https://platform.example/api");
         }
         #endregion
 
         #region Company API
         internal static string CompanyApi()
         {
-            return "https://directory.example/api";
+            return Root("https://directory.example/api");
         }
         #endregion
         #region Login Api
@@ -41,7 +52,7 @@ namespace Selnerex.Mobile.Services
         /// </summary>
         internal static string IdentityApi()
         {
-            return "https://auth.example/";
+            return Root("https://auth.example/");
         }
         #endregion
 
@@ -51,7 +62,7 @@ namespace Selnerex.Mobile.Services
         /// </summary>
         internal static string NotificationApi()
         {
-            return "https://push.example/";
+            return Root("https://push.example/");
         }
         #endregion
 

@@ -1,6 +1,5 @@
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.Services;
-using Selnerex.Mobile.Core.Services.Client;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

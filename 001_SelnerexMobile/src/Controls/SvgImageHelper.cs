@@ -7,7 +7,7 @@ using Xamarin.Forms.Internals;
 namespace Selnerex.Mobile.Controls
 {
     [Preserve(AllMembers = true)]
-    [TypeConverter(typeof(ImageSourceConverter))]
+    [Xamarin.Forms.TypeConverter(typeof(ImageSourceConverter))]
     public class SvgImageHelper : View, IImageSourceHandler
     {
         #region Fields
@@ -53,6 +53,18 @@ namespace Selnerex.Mobile.Controls
             defaultValue: null, defaultBindingMode: BindingMode.OneWay,
             propertyChanging: (BindableObject bindable, object oldValue, object newValue) =>
                 ((SvgImageHelper)bindable).Source = (ImageSource)newValue);
+
+        /// <summary>
+        /// Marks the icon of the selected tab of a tab bar, so it is drawn in the selected colour.
+        /// </summary>
+        public bool IsSelected
+        {
+            get { return (bool)GetValue(IsSelectedProperty); }
+            set { SetValue(IsSelectedProperty, value); }
+        }
+
+        public static readonly BindableProperty IsSelectedProperty = BindableProperty.Create(
+            nameof(IsSelected), typeof(bool), typeof(SvgImageHelper), false);
 
         #endregion
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Linq;
 using Selnerex.Mobile.Core.Enums;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Xamarin.Essentials;
 
 namespace Selnerex.Mobile.Core.Data

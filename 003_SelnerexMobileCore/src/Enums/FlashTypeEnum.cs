@@ -13,6 +13,8 @@ namespace Selnerex.Mobile.Core.Enums
         Fc,
         Cl,
         RerA,
-        Gi
+        Gi,
+        Planning,
+        Shutdown
     }
 }

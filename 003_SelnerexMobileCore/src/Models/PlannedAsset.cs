@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Selnerex.Mobile.Core.HttpServices;
 using Newtonsoft.Json;
 using SQLite;
 

@@ -1,4 +1,4 @@
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,7 @@ namespace Selnerex.Mobile.Core.Services
     /// </summary>
     public interface ICrossMediaService
     {
-		Task<byte[]> TakePhotoAsync(string directory, int customPhotoSize, int compressionQuality, string name);
+		Task<byte[]> TakePhotoAsync(string directory, int customPhotoSize, int compressionQuality, string name = "name.png");
 
 		Task<byte[]> PickPhotoAsync(int customPhotoSize, int compressionQuality);
     }

@@ -33,7 +33,7 @@ namespace Selnerex.Mobile.Core.Services
             string flashTypeIds,
             int page,
             int pageSize,
-            string searchText
+            string searchText = ""
             );
         /// <summary>
         /// This takes the same filters as the item search but returns whole Flash records instead

@@ -15,7 +15,7 @@ namespace Selnerex.Mobile.Core.Services
         /// <summary>
         /// When onlyFavorites is true, only favorite planned assets are returned.
         /// </summary>
-        Task<DtoPaginated<PlannedAsset>> GetPlannedAssetByProjectId(Guid projectId, int page, int size, string searchText, bool onlyFavorites);
+        Task<DtoPaginated<PlannedAsset>> GetPlannedAssetByProjectId(Guid projectId, int page, int size, string searchText = "", bool onlyFavorites = false);
         Task<DtoPaginated<Equipment>> GetByProjectId(Guid projectId, int page, int size, string searchText);
         Task<DtoPaginated<PlannedAsset>> GetPlannedAssetsWithFavorites(FavoriteAsset favoriteAsset);
         /// <summary>

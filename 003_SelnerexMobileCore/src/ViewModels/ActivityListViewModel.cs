@@ -9,7 +9,8 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Xamarin.Forms.Internals;
 

@@ -6,7 +6,8 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using Selnerex.Mobile.Core.ViewModels.Base;
 
 namespace Selnerex.Mobile.Core.ViewModels
@@ -59,7 +60,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                 foreach (var cApplicationModel in list)
                 {
                     // Applications with any other status are dropped and never shown.
-                    if (cApplicationModel.Status == (int)CompanyApplicationModel.StatusValues.Enabled)
+                    if (cApplicationModel.Status == (int)ApplicationCompanyStatusEnum.Active)
                     {
                         // Ids without a case fall back to the default icon. Ids 1, 2, 3 and 7 all
                         // share one icon.

@@ -133,7 +133,12 @@ namespace Selnerex.Mobile.Core.ViewModels
             return Task.FromResult(false);
         }
 
-        protected bool Set<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "", Action onChanged = null)
+        protected bool Set<T>(ref T backingStore, T value, Action changed, [CallerMemberName] string propertyName = "")
+        {
+            return Set(ref backingStore, value, propertyName, changed);
+        }
+
+        protected bool Set<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = "", Action OnValueChange = null)
         {
             // Equal values change nothing and raise no event; onChanged runs before
             // PropertyChanged.
@@ -141,7 +146,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                 return false;
 
             backingStore = value;
-            onChanged?.Invoke();
+            OnValueChange?.Invoke();
             OnPropertyChanged(propertyName);
             return true;
         }

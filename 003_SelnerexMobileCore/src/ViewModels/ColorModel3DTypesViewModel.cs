@@ -7,7 +7,8 @@ using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using System.Collections.ObjectModel;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 
 namespace Selnerex.Mobile.Core.ViewModels
 {

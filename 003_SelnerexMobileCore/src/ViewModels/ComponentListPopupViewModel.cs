@@ -5,7 +5,7 @@ using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using System.Collections.ObjectModel;
 using Selnerex.Mobile.Core.Extensions;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 
 namespace Selnerex.Mobile.Core.ViewModels
 {

@@ -1,7 +1,7 @@
 using System.Windows.Input;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Xamarin.Essentials;
 
 namespace Selnerex.Mobile.Core.ViewModels

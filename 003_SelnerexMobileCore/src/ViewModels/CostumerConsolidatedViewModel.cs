@@ -1,7 +1,8 @@
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
-using Selnerex.Mobile.Core.Services.EditProject;
+using Selnerex.Mobile.Core.Services;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

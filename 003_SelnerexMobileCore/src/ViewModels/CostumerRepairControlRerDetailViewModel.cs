@@ -6,7 +6,7 @@ using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.Services;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 
 namespace Selnerex.Mobile.Core.ViewModels
 {

@@ -6,7 +6,8 @@ using System.Windows.Input;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using MvvmHelpers.Commands;
 using System.Collections.ObjectModel;
 

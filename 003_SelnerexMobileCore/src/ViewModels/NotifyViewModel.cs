@@ -6,9 +6,9 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
-using Selnerex.Mobile.Core.Helpers.MvvmHelpers.Commands;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
 using Exception = System.Exception;
@@ -596,12 +596,12 @@ namespace Selnerex.Mobile.Core.ViewModels
         {
             try
             {
-                var bytesImage = await CrossMediaService.TakePhotoAsync("images", 80, deviceQuality: Settings.CompressionQuality);
+                var bytesImage = await CrossMediaService.TakePhotoAsync("images", 80, compressionQuality: Settings.CompressionQuality);
                 if (bytesImage == null) return;
                 BytesImage = bytesImage;
                 // The photo is first tagged as a notification file. PostFile retags it as a flash
                 // file if an alert is sent.
-                File = ProcessFile(BytesImage, fileType: nameof(NotificationFile), entity: EntityEnum.Notify.ToString());
+                File = ProcessFile(BytesImage, detail: "NotificationFile", entity: EntityEnum.Notify.ToString());
                 HasImage = File.IsImage;
             }
             catch (Exception e)
@@ -618,10 +618,10 @@ namespace Selnerex.Mobile.Core.ViewModels
         {
             try
             {
-                var bytesImage = await CrossMediaService.PickPhotoAsync(80, deviceQuality: Settings.CompressionQuality);
+                var bytesImage = await CrossMediaService.PickPhotoAsync(80, compressionQuality: Settings.CompressionQuality);
                 if (bytesImage == null) return;
                 BytesImage = bytesImage;
-                File = ProcessFile(BytesImage, fileType: nameof(NotificationFile), entity: EntityEnum.Notify.ToString());
+                File = ProcessFile(BytesImage, detail: "NotificationFile", entity: EntityEnum.Notify.ToString());
                 HasImage = File.IsImage;
             }
             catch (Exception e)

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Selnerex.Mobile.Core.Helpers;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using System;
 using System.Linq;
 using System.Windows.Input;

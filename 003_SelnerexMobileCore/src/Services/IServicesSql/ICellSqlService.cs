@@ -2,6 +2,7 @@ using Selnerex.Mobile.Core.Models;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Cell = Selnerex.Mobile.Core.Models.Cell;
 
 namespace Selnerex.Mobile.Core.Services.IServicesSql
 {

@@ -9,7 +9,8 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using Xamarin.Forms;
 
 namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
@@ -518,7 +519,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                 return;
             }
 
-            NavigationService.NavigateTo(AppPages.SendFcClFlashPage, withHistory: false, modal: true);
+            NavigationService.NavigateTo(AppPages.SendFcClFlashPage, false, true);
 
             // A selected part takes precedence over the selected asset for both ids. Without a
             // part, the part id is sent as Guid.Empty.

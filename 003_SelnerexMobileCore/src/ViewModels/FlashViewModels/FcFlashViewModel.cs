@@ -2,7 +2,8 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -240,7 +241,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             AllFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             // FlashTypeIds is a comma-separated list of the enum's integer values. It starts with
             // all three types, matching the "All" tab that is shown as selected.
-            FlashTypeIds = $"{(int)(FlashTypeEnum.RERA)},{(int)(FlashTypeEnum.TR)},{(int)(FlashTypeEnum.SLA)}";
+            FlashTypeIds = $"{(int)(FlashTypeEnum.RerA)},{(int)(FlashTypeEnum.Tr)},{(int)(FlashTypeEnum.Sla)}";
             AllIsVisible = true;
             Page = 1;
         }
@@ -298,7 +299,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             AllFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             AllIsVisible = true;
 
-            FlashTypeIds = $"{(int)(FlashTypeEnum.RERA)},{(int)(FlashTypeEnum.TR)},{(int)(FlashTypeEnum.SLA)}";
+            FlashTypeIds = $"{(int)(FlashTypeEnum.RerA)},{(int)(FlashTypeEnum.Tr)},{(int)(FlashTypeEnum.Sla)}";
             Page = 1;
             Flashes.Clear();
             LoadData();
@@ -314,7 +315,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             RerFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             RerIsVisible = true;
 
-            FlashTypeIds = $"{(int)(FlashTypeEnum.RERA)}";
+            FlashTypeIds = $"{(int)(FlashTypeEnum.RerA)}";
             Page = 1;
             Flashes.Clear();
             LoadData();
@@ -330,7 +331,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             TrFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             TrIsVisible = true;
 
-            FlashTypeIds = $"{(int)(FlashTypeEnum.TR)}";
+            FlashTypeIds = $"{(int)(FlashTypeEnum.Tr)}";
             Page = 1;
             Flashes.Clear();
             LoadData();
@@ -346,7 +347,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             SlaFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             SlaIsVisible = true;
 
-            FlashTypeIds = $"{(int)(FlashTypeEnum.SLA)}";
+            FlashTypeIds = $"{(int)(FlashTypeEnum.Sla)}";
             Page = 1;
             Flashes.Clear();
             LoadData();

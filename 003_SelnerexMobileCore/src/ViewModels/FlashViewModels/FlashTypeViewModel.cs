@@ -4,7 +4,8 @@ using System.Windows.Input;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 
 namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
 {

@@ -9,6 +9,7 @@ using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 
 namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
 {

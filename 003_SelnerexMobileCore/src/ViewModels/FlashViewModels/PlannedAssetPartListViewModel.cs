@@ -6,7 +6,7 @@ using System.Windows.Input;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Xamarin.Forms;
 using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 
@@ -48,11 +48,11 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             // The asset arrives by message, so nothing shows until the tab view model sends
             // "OpenPlannedEquipmentFromTab".
             MessengerService.Subscribe<PlannedAssetFlashTabViewModel, (FlashTypeEnum, PlannedAsset)>(this, "OpenPlannedEquipmentFromTab", OpenPlannedEquipmentFromTab);
-            MessengerService.Subscribe<string>(this, nameof(PartListGoBack), (sender) =>
+            MessengerService.Subscribe<string>(this, "PartListGoBack", (sender) =>
             {
                 // The payload must equal the message name itself, so other strings sent on this
                 // channel are ignored.
-                if (!sender.Equals(nameof(PartListGoBack))) return;
+                if (!sender.Equals("PartListGoBack")) return;
                 GoBack();
             });
         }
@@ -69,7 +69,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             {
                 // Unsubscribe before popping so a back request arriving after this page is gone
                 // doesn't try to navigate again.
-                MessengerService.Unsubscribe<string>(this, nameof(PartListGoBack));
+                MessengerService.Unsubscribe<string>(this, "PartListGoBack");
                 await NavigationService.PopAsync();
                 return;
             }
@@ -79,7 +79,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             var lastPart = PartsToNavigation?.LastOrDefault();
             if (lastPart == null)
             {
-                MessengerService.Unsubscribe<string>(this, nameof(PartListGoBack));
+                MessengerService.Unsubscribe<string>(this, "PartListGoBack");
                 await NavigationService.PopAsync();
                 return;
             }

@@ -12,7 +12,8 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 
 
 namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
@@ -1057,7 +1058,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             EvaluationColor = _selectedColorTabBar;
             // The selected tab gets a column width of 3 against 1 for the others, converted by
             // ConvertIntToGridLength.
-            EvaluationColumn = _selectedColumnTabBar.ConvertIntToGridLength();
+            EvaluationColumn = FormsHelper.ConvertIntToGridLength(_selectedColumnTabBar);
 
             // Editor visible
             DescriptionEvaluationIsVisible = true;
@@ -1076,7 +1077,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             ObservationText = ResourceContainerService.GetString("Observations");
             ObservationTextColor = _selectedTextColotTabBar;
             ObservationColor = _selectedColorTabBar;
-            ObservationColumn = _selectedColumnTabBar.ConvertIntToGridLength();
+            ObservationColumn = FormsHelper.ConvertIntToGridLength(_selectedColumnTabBar);
 
             // Editor visible
             DescriptionObservationIsVisible = true;
@@ -1095,7 +1096,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             CommentText = ResourceContainerService.GetString("Commentary");
             CommentTextColor = _selectedTextColotTabBar;
             CommentColor = _selectedColorTabBar;
-            CommentColumn = _selectedColumnTabBar.ConvertIntToGridLength();
+            CommentColumn = FormsHelper.ConvertIntToGridLength(_selectedColumnTabBar);
 
             // Editor visible
             DescriptionCommentIsVisible = true;
@@ -1114,7 +1115,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             ConclusionText = ResourceContainerService.GetString("Conclusion");
             ConclusionTextColor = _selectedTextColotTabBar;
             ConclusionColor = _selectedColorTabBar;
-            ConclusionColumn = _selectedColumnTabBar.ConvertIntToGridLength();
+            ConclusionColumn = FormsHelper.ConvertIntToGridLength(_selectedColumnTabBar);
 
             // Editor visible
             DescriptionConclusionIsVisible = true;
@@ -1133,7 +1134,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             RecommendationText = ResourceContainerService.GetString("Recommendation");
             RecommendationTextColor = _selectedTextColotTabBar;
             RecommendationColor = _selectedColorTabBar;
-            RecommendationColumn = _selectedColumnTabBar.ConvertIntToGridLength();
+            RecommendationColumn = FormsHelper.ConvertIntToGridLength(_selectedColumnTabBar);
 
             // Editor visible
             DescriptionRecommendationIsVisible = true;
@@ -1171,11 +1172,11 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
 
         private void SetColumnTabBar()
         {
-            EvaluationColumn = _unselectedColumnTabBar.ConvertIntToGridLength();
-            ObservationColumn = _unselectedColumnTabBar.ConvertIntToGridLength();
-            CommentColumn = _unselectedColumnTabBar.ConvertIntToGridLength();
-            ConclusionColumn = _unselectedColumnTabBar.ConvertIntToGridLength();
-            RecommendationColumn = _unselectedColumnTabBar.ConvertIntToGridLength();
+            EvaluationColumn = FormsHelper.ConvertIntToGridLength(_unselectedColumnTabBar);
+            ObservationColumn = FormsHelper.ConvertIntToGridLength(_unselectedColumnTabBar);
+            CommentColumn = FormsHelper.ConvertIntToGridLength(_unselectedColumnTabBar);
+            ConclusionColumn = FormsHelper.ConvertIntToGridLength(_unselectedColumnTabBar);
+            RecommendationColumn = FormsHelper.ConvertIntToGridLength(_unselectedColumnTabBar);
         }
 
         /// <summary>

@@ -1,6 +1,6 @@
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

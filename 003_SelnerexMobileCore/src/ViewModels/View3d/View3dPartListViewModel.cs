@@ -5,7 +5,7 @@ using System.Linq;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using System.Collections.Generic;
 
 namespace Selnerex.Mobile.Core.ViewModels.View3d

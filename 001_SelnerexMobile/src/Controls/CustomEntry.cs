@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Selnerex.Mobile.Controls
+{
+    /// <summary>
+    /// Entry drawn without the platform underline.
+    /// </summary>
+    public class CustomEntry : Entry
+    {
+    }
+}

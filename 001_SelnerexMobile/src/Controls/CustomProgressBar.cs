@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Selnerex.Mobile.Controls
+{
+    /// <summary>
+    /// Progress bar whose height and colours the platform renderer sets.
+    /// </summary>
+    public class CustomProgressBar : ProgressBar
+    {
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Selnerex.Mobile.Core.Enums;
+using Selnerex.Mobile.Core.Models;
+using static Selnerex.Mobile.Core.Services.Context;
+
+namespace Selnerex.Mobile.Core.ViewModels
+{
+    /// <summary>
+    /// The notifications sent for an activity of a planned asset. Choosing one hands it to the
+    /// detail page through the "OpenNotificationDetail" message.
+    /// </summary>
+    public class PlannedAssetViewModel : BaseViewModel
+    {
+        private PlannedAsset _plannedAsset;
+
+        public PlannedAssetViewModel()
+        {
+            Notifications = new ObservableCollection<Notification>();
+            OpenNotificationDetailCommand = new RelayCommand<Notification>(async n => await OpenNotificationDetail(n));
+        }
+
+        public ObservableCollection<Notification> Notifications { get; }
+
+        public ICommand OpenNotificationDetailCommand { get; set; }
+
+        public PlannedAsset PlannedAsset
+        {
+            get => _plannedAsset;
+            set => Set(ref _plannedAsset, value);
+        }
+
+        /// <summary>
+        /// Loads the notifications of the planned asset's activity; errors leave the list empty.
+        /// </summary>
+        public async Task LoadNotifications()
+        {
+            Notifications.Clear();
+            if (PlannedAsset?.Activity == null)
+                return;
+
+            try
+            {
+                var result = await NotificationService.GetNotifications(PlannedAsset.Activity.ActivityId);
+                result?.Dtos?.ForEach(Notifications.Add);
+            }
+            catch (UnauthorizedAccessException)
+            {
+                NavigationService.GoToLoginPage();
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e);
+            }
+        }
+
+        private async Task OpenNotificationDetail(Notification notification)
+        {
+            if (notification == null)
+                return;
+
+            await NavigationService.NavigateTo(AppPages.NotificationDetailPage);
+            MessengerService.Send(this, "OpenNotificationDetail", notification);
+        }
+    }
+}

@@ -1,0 +1,96 @@
+// Stands in for: 002_Selnerex's MainActivity (the Android head), which can't be built here: what its OnCreate,
+// OnBackPressed and OnPushNotificationOpened do, on the host's platform.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Selnerex.Mobile.Core.Enums;
+using Selnerex.Mobile.Core.Helpers;
+using Selnerex.Mobile.Core.Services;
+using Selnerex.Mobile.Helpers;
+using Rg.Plugins.Popup;
+using Xamarin.Forms;
+
+namespace Selnerex.Mobile.Host
+{
+    /// <summary>
+    /// MainActivity's part of the host.
+    /// </summary>
+    public static partial class HostPlatform
+    {
+        /// <summary>
+        /// The keys `open` accepts: the destinations of the tiles a licence check gates (CostumerMainViewModel).
+        /// </summary>
+        public static readonly string[] LicensedPages =
+        {
+            "View3dListPage", "PredictiveControlPlanPage", "PredictiveControlPlanTabletPage", "CostumerGanttControlPage",
+            "CostumerGanttControlTabletPage", "CostumerConsolidatedPage", "CostumerConsolidatedTabletPage",
+            "CostumerTrackingPage", "CostumerTrackingTabletPage", "CostumerWhatsHappeningTabPage",
+        };
+
+        static readonly object Activity = new object();
+
+        /// <summary>
+        /// OnCreate after Forms.Init: the registrations (the rest of the platform classes register through
+        /// [assembly: Dependency] as on Android), LoadApplication(new App()), and the orientation requests.
+        /// The packages' own Init calls have nothing to set up on their stand-ins.
+        /// </summary>
+        static partial void OnCreate()
+        {
+            DependencyService.Register<OpenAppService>();
+            DependencyService.Register<PushNotificationCancel>();
+            DependencyService.Register<PushNotificationPermission>();
+            new App();
+            Context.MessengerService.Subscribe<string>(Activity, "requestLandScape", sender => SetOrientation(true));
+            Context.MessengerService.Subscribe<string>(Activity, "requestQuitLandScape", sender => SetOrientation(false));
+        }
+
+        static partial void BackPressed(ref bool done)
+        {
+            done = true;
+            if (!Popup.SendBackPressed())
+            {
+                if (Context.NavigationService.HandleOnBackPressed())
+                {
+                    BaseOnBackPressed();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The notification's extras (all strings here, as MainActivity reads them) go to PushNotificationHelper
+        /// once per NotificationId, after the tray entry "id" is cancelled.
+        /// </summary>
+        static partial void PushNotificationOpened(IDictionary<string, string> extras, ref string result)
+        {
+            result = null;
+            if (!extras.TryGetValue("NotificationTypeEnum", out var notificationOpened))
+            {
+                result = "no NotificationTypeEnum: the tap only opens the app";
+                return;
+            }
+            var data = extras.ToDictionary(p => p.Key, p => p.Value);
+            int.Parse(notificationOpened);
+            var notificationid = data.ContainsKey("id") ? int.Parse(data["id"]) : 0;
+            new PushNotificationCancel().CancelNotification(notificationid);
+            var messageId = data.ContainsKey("NotificationId") ? data["NotificationId"] : "";
+            if (Settings.LastNotificationIdOpened.Equals(messageId))
+            {
+                result = "notification " + messageId + " was opened already";
+                return;
+            }
+            Settings.LastNotificationIdOpened = messageId;
+            PushNotificationHelper.OnPushNotificationOpened(data);
+        }
+
+        static partial void OpenGated(string key, ref string result)
+        {
+            if (!LicensedPages.Contains(key) || !Enum.TryParse<AppPages>(key, out var page))
+            {
+                result = "open takes only what a licence check gates: " + string.Join(", ", LicensedPages);
+                return;
+            }
+            result = null;
+            Context.NavigationService.NavigateTo(page);
+        }
+    }
+}

@@ -1,0 +1,124 @@
+// Stands in for: the platform side of the package stand-ins in stubs/ (what each package's Android part gives:
+// the popup layer, the dialogs and toasts of Acr.UserDialogs, touch effects, the device's network and idiom,
+// the file picker, the settings file in the app's storage).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Acr.UserDialogs;
+using Plugin.FilePicker;
+using Plugin.Settings;
+using Rg.Plugins.Popup.Services;
+using TouchEffect;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+namespace Selnerex.Mobile.Host
+{
+    /// <summary>
+    /// The host's side of the package stand-ins.
+    /// </summary>
+    public static partial class HostPlatform
+    {
+        static string _toast;
+        static Uri _opened;
+
+        /// <summary>
+        /// The device as the stand-ins describe it: an Android phone or tablet on the network, its settings file in
+        /// the data folder.
+        /// </summary>
+        static partial void InitStubs()
+        {
+            CrossSettings.FilePath = Path.Combine(DataDir, "settings.json");
+            Xamarin.Essentials.DeviceInfo.Idiom = Tablet ? DeviceIdiom.Tablet : DeviceIdiom.Phone;
+            Xamarin.Essentials.DeviceInfo.Platform = DevicePlatform.Android;
+            Connectivity.NetworkAccess = NetworkAccess.Internet;
+        }
+
+        /// <summary>
+        /// `camera FILE` is also the file the user picks next in the file picker.
+        /// </summary>
+        static partial void OnNextPhoto(string file)
+        {
+            CrossFilePicker.NextFilePath = file;
+        }
+
+        static partial void OnNetwork(bool online, ref string result)
+        {
+            Connectivity.NetworkAccess = online ? NetworkAccess.Internet : NetworkAccess.None;
+            result = null;
+        }
+
+        static partial void AddPopups(List<Page> popups)
+        {
+            popups.AddRange(PopupNavigation.Instance.PopupStack);
+        }
+
+        static partial void AddTouch(View view, ref Action tap)
+        {
+            var touches = view.Effects.OfType<TouchEff>().ToList();
+            if (touches.Count > 0)
+            {
+                tap = () => touches.ForEach(t => t.RaiseCompleted(view));
+            }
+        }
+
+        /// <summary>
+        /// What shows over the page besides its own elements: the loading indicator, and once each, a new toast or
+        /// a link opened in another app.
+        /// </summary>
+        static partial void AddOverlays(List<string> lines)
+        {
+            if (UserDialogs.IsLoading)
+            {
+                lines.Add("(loading" + (string.IsNullOrEmpty(UserDialogs.LoadingTitle) ? "" : ": " + UserDialogs.LoadingTitle) + ")");
+            }
+            var toast = UserDialogs.LastToast;
+            if (toast != null && toast != _toast)
+            {
+                Report("toast: " + toast);
+            }
+            _toast = toast;
+            var opened = Launcher.LastOpened;
+            if (opened != null && opened != _opened)
+            {
+                Report("opened: " + opened);
+            }
+            _opened = opened;
+        }
+    }
+
+    /// <summary>
+    /// Acr.UserDialogs' dialog on screen, next to the platform's.
+    /// </summary>
+    public static partial class Dialogs
+    {
+        static partial void AddOtherTexts(List<string> texts)
+        {
+            var dialog = UserDialogs.Pending;
+            if (dialog != null)
+            {
+                texts.Add(dialog.Kind + (string.IsNullOrEmpty(dialog.Title) ? "" : " \"" + dialog.Title + "\"") + (string.IsNullOrEmpty(dialog.Message) ? "" : ": " + dialog.Message)
+                    + " " + string.Join(" ", dialog.Buttons.Select(b => "[" + b + "]")) + (dialog.Kind == "prompt" ? " (or answer with text)" : ""));
+            }
+        }
+
+        /// <summary>
+        /// Answers it with a button, or for a prompt types the text and presses OK.
+        /// </summary>
+        static partial void AnswerOther(string text, ref string result)
+        {
+            var dialog = UserDialogs.Pending;
+            if (dialog == null)
+            {
+                return;
+            }
+            if (dialog.Answer(text) || (dialog.Kind == "prompt" && dialog.Answer(dialog.Buttons[0], text)))
+            {
+                result = null;
+                return;
+            }
+            result = "the dialog has no button '" + text + "'";
+        }
+    }
+}
