@@ -89,8 +89,8 @@ namespace Selnerex.Mobile.Host
                 result = "open takes only what a licence check gates: " + string.Join(", ", LicensedPages);
                 return;
             }
-            result = null;
-            Context.NavigationService.NavigateTo(page);
+            var navigation = Context.NavigationService.NavigateTo(page);
+            result = navigation.IsFaulted ? "failed: " + navigation.Exception.InnerException : null;
         }
     }
 }
