@@ -46,7 +46,7 @@ namespace Selnerex.Mobile.Server
 
             r.Get("/api/Contracts/Project/{projectId:guid}/Assigned", Wrap.Plain, c => Json.Arr(c.Db.Where("Contracts", "ProjectId", c.R("projectId"))
                 .Where(ct => ct.Ids("EmployeeIds").Contains(c.UserId))));
-            r.Get("/api/EquipmentTypes", Wrap.Plain, c => Json.Page(c.Db["EquipmentTypes"].Where(t => t.Matches(c.Q("searchText"), "Name")), c.QInt("pageNumber", 1), c.QInt("pageSize", 0)));
+            r.Get("/api/EquipmentTypes", Wrap.Plain, c => Json.Page(c.Db["EquipmentTypes"].Where(t => t.Matches(c.Q("searchText"), "EquipmentTypeName")), c.QInt("pageNumber", 1), c.QInt("pageSize", 0)));
             r.Get("/api/PartTypes", Wrap.Plain, c => Json.Page(c.Db["PartTypes"].Where(t => t.Matches(c.Q("searchText"), "PartTypeName")), c.QInt("pageNumber", 1), c.QInt("pageSize", 0)));
             r.Get("/api/Areas/ByCompanyId/{id:guid}", Wrap.Plain, c => Areas(c, "CompanyId"));
             r.Get("/api/Areas/ByBranchId/{id:guid}", Wrap.Plain, c => Areas(c, "BranchId"));

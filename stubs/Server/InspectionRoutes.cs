@@ -88,9 +88,19 @@ namespace Selnerex.Mobile.Server
             r.Get(Plan + "/ForApp", Wrap.Result, c =>
             {
                 var pa = PlannedAsset(c);
+                if (pa == null)
+                {
+                    return c.Refuse(404, "No such planned asset.");
+                }
+                var methods = MethodsOf(c, pa).ToList();
                 var o = Views.Obj(pa);
-                o["Methods"] = Json.Arr(MethodsOf(c, pa).Select(m => Method(c, m)));
-                return pa == null ? c.Refuse(404, "No such planned asset.") : o;
+                o["Programmed"] = methods.Count;
+                o["Accomplished"] = methods.Count(m => Accomplished(c, m));
+                o["Pending"] = methods.Count - o.Int("Accomplished");
+                o["RerNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 1).Count();
+                o["SlaNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 2).Count();
+                o["Methods"] = Json.Arr(methods.Select(m => Method(c, m)));
+                return o;
             });
             r.Get(Plan + "/DetailForApp", Wrap.Result, c => Json.Arr(MethodsOf(c, PlannedAsset(c)).Select(m => ShiftDetail(c, m))));
             r.Get(Plan + "/DetailTreeForApp", Wrap.Result, c =>

@@ -356,6 +356,11 @@ namespace Selnerex.Mobile.Server
                 ["FlashId"] = f.Str("FlashId"), ["Number"] = f.Str("Number"), ["Title"] = f.Str("Title"), ["EquipmentTag"] = f.Str("Tag"),
                 ["EquipmentName"] = f.Str("Name"), ["PartName"] = f.Str("PartName"), ["Date"] = f.Str("Date"), ["Observation"] = f.Str("Observations"),
                 ["PlannedAssetId"] = f.Str("PlannedAssetId"), ["PartId"] = f.Str("PartId"), ["IsSLA"] = true,
+                ["FollowingAndControls"] = new JsonArray(c.Db["Flashes"].Where(fc => fc.Int("FlashTypeId") == 6 && fc.Id("FollowedFlashId") == flash.Id("FlashId")).Select(fc => (JsonNode)new JsonObject
+                {
+                    ["FlashId"] = fc.Str("FlashId"), ["FollowedFlashId"] = fc.Str("FollowedFlashId"), ["Number"] = fc.Str("Number"), ["Title"] = fc.Str("Title"),
+                    ["Observations"] = fc.Str("Observations"), ["CreatedAt"] = fc.Str("Date")
+                }).ToArray()),
                 ["Attachments"] = Json.Arr(Views.FilesOf(c, flash.Id("FlashId")).Select(file => Views.File(c, file, false)))
             };
         }
@@ -366,6 +371,7 @@ namespace Selnerex.Mobile.Server
             if (pa != null)
             {
                 pa["Stopped"] = stopped;
+                pa["CloseShiftObservation"] = c.Body.Str("CloseShiftObservation");
             }
             return pa != null;
         }
@@ -374,14 +380,14 @@ namespace Selnerex.Mobile.Server
         {
             var o = Views.Obj(commitment);
             var meeting = c.Db.Find("Meetings", "MeetingId", commitment.Id("MeetingId"));
-            o["MeetingItem"] = Json.Copy(meeting?.List("Items").FirstOrDefault(i => i.Id("MeetingItemId") == commitment.Id("MeetingItemId")));
+            o["MeetingItem"] = Json.Copy(meeting?.List("MeetingItems").FirstOrDefault(i => i.Id("MeetingItemId") == commitment.Id("MeetingItemId")));
             o["ServiceProvider"] = Json.Copy(c.Db.Find("Companies", "CompanyId", commitment.Id("ServiceProviderId")));
             return o;
         }
 
         /// <summary>
         /// The signed-in employee's shift equipment for a project and contract: each with its
-        /// planned asset, work shift, start today and favourite mark.
+        /// planned asset, work shift (today, from its start to its end time) and favourite mark.
         /// </summary>
         private static JsonNode MyShift(Call c)
         {
@@ -390,7 +396,9 @@ namespace Selnerex.Mobile.Server
             foreach (var shift in c.Db["Shifts"].Where(s => s.Ids("EmployeeIds").Contains(c.UserId) && projectId.Is(s.Id("ProjectId")) && c.QId("contractId").Is(s.Id("ContractId"))))
             {
                 TimeSpan.TryParse(shift.Str("StartTime"), CultureInfo.InvariantCulture, out var start);
+                TimeSpan.TryParse(shift.Str("EndTime"), CultureInfo.InvariantCulture, out var end);
                 var startsAt = DateTime.Today.Add(start).ToString("yyyy-MM-ddTHH:mm:ss");
+                var endsAt = DateTime.Today.Add(end < start ? end.Add(TimeSpan.FromDays(1)) : end).ToString("yyyy-MM-ddTHH:mm:ss");
                 foreach (var assetId in shift.Ids("AssetIds"))
                 {
                     var pa = PlannedAssetsOf(c, shift.Id("ProjectId")).FirstOrDefault(p => p.Id("AssetId") == assetId);
@@ -398,7 +406,7 @@ namespace Selnerex.Mobile.Server
                     var favourite = c.Db["FavoriteActivities"].FirstOrDefault(f => f.Id("AssetId") == assetId && f.Id("UserId") == c.UserId && f.Id("ProjectId") == shift.Id("ProjectId"));
                     equipment["PlannedAssetId"] = pa?.Str("PlannedAssetId") ?? Guid.Empty.ToString();
                     equipment["InitDate"] = startsAt;
-                    equipment["WorkShift"] = new JsonObject { ["WorkShiftName"] = shift.Str("WorkShiftName"), ["StartTime"] = startsAt };
+                    equipment["WorkShift"] = new JsonObject { ["WorkShiftId"] = shift.Str("ShiftId"), ["WorkShiftName"] = shift.Str("WorkShiftName"), ["StartTime"] = startsAt, ["EndTime"] = endsAt };
                     equipment["FavoriteAssetId"] = favourite?.Str("FavoriteActivityId");
                     equipment["FavoritesAsset"] = favourite != null;
                     result.Add(equipment);

@@ -174,7 +174,8 @@ namespace Selnerex.Mobile.Server
         }
 
         /// <summary>
-        /// A flash with the FlashItem fields the lists read (type, short name, colour, equipment).
+        /// A flash with the FlashItem fields the lists read (type, short name, colour, equipment,
+        /// state, sender).
         /// </summary>
         public static JsonObject Flash(Call c, JsonNode flash)
         {
@@ -187,7 +188,12 @@ namespace Selnerex.Mobile.Server
             o["Name"] = equipment?.Str("Name");
             o["Tag"] = equipment?.Str("Tag");
             o["PartName"] = Part(c, flash.Id("PartId"))?.Str("Name");
+            o["Color"] = type?.Str("Color");
+            o["CreatedAt"] = flash.Str("Date");
             o["IsOpen"] = IsOpen(c, flash);
+            o["FlashState"] = IsOpen(c, flash) ? "Open" : "Closed";
+            var sender = c.Db.Employee(flash.Id("EmployeeId"));
+            o["SentBy"] = new JsonObject { ["Name"] = $"{sender.Str("EmployeeName")} {sender.Str("EmployeeSurname")}".Trim() };
             return o;
         }
     }
