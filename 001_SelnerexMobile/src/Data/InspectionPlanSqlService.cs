@@ -53,12 +53,11 @@ namespace Selnerex.Mobile.Data
             try
             {
                 var _database = await DependencyService.Get<ISQLite>().GetConnectionAsync<SetTMLPointModel>();
-                // TmlId is set on the caller's object before the update, so it stays changed even
-                // if the update then throws.
+                // TmlId is set on the caller's object before the insert, so it stays changed even
+                // if the insert then throws.
                 model.TmlId = tmlId;
-                // UpdateAsync only changes an existing row matched by primary key; it inserts
-                // nothing.
-                await _database.UpdateAsync(model).ConfigureAwait(false);
+                // Each point set waits in its own row until ResendHelper sends and deletes it.
+                await _database.InsertAsync(model).ConfigureAwait(false);
                 return model;
             }
             catch (Exception e)

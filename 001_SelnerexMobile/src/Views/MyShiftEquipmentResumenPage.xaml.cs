@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Core.ViewModels.Base;
-using Selnerex.Mobile.Core.Utils;
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Resources;
 

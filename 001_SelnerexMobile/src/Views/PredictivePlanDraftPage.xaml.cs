@@ -30,7 +30,7 @@ namespace Selnerex.Mobile.Views
             var sec = (Button)sender;
             var att = sec.CommandParameter as File;
 
-            var vm = this.BindingContext as DraftViewModel;
+            var vm = this.BindingContext as PredictivePlanDraftViewModel;
             vm?.DeleteAttachmentCommand.Execute(att);
         }
 

@@ -39,7 +39,7 @@ namespace Selnerex.Mobile.Core.Helpers
                 {
                     // WhenAny goes on as soon as the first sender ends; the others keep running in
                     // the background.
-                    await Task.WhenAny(RunTaskCheckTmlPointToSend(), RunTaskCheckTmlUpdatedToSend(),
+                    await Task.WhenAny(RunTaskCheckTmlPointToSend(), RunTaskCheckTmlUpdatedToSend(), RunTaskObservationsToSend(),
                         RunTaskPlannedTmlToSend(),RunTaskSingularitiesToSend(), RunTaskSingularitiesStatusToSend(),
                         RunTaskSingularitiesPhotoToSend(),RunTaskSingularitiesImageMarksToSend());
                 }
@@ -55,13 +55,15 @@ namespace Selnerex.Mobile.Core.Helpers
             var tml = await InspectionPlanSqlService.SelectAllTmlPointsFromDb();
             var updates = await InspectionPlanSqlService.SelectAllTmlUpdatesFromDb();
             var plannedTml = await InspectionPlanSqlService.SelectPlannedTMLFromDb();
+            var observations = await InspectionPlanSqlService.GetObservationsFromDb();
             var singularity = await SingularitySqlService.HasInQueue();
             var singularityStatus = await SingularityStatusSqlService.HasInQueue();
             var singularityPhoto = await SingularityPhotoSqlService.HasInQueue();
             var singularityImageMarks = await SingularityImageMarksService.HasInQueue();
-            // The queue counts as not empty when any of the seven local stores still holds an
+            // The queue counts as not empty when any of the eight local stores still holds an
             // item.
             var result = tml.Any() || updates.Any() || plannedTml.Any() || singularity || singularityStatus || singularityPhoto || singularityImageMarks;
+            result = result || (observations?.Any() ?? false);
             if (result)
             {
                 Settings.HasElementInQueue = true;
@@ -155,6 +157,31 @@ namespace Selnerex.Mobile.Core.Helpers
 
                 }
 
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
+            finally
+            {
+                IsRunning = false;
+            }
+        }
+        private async Task RunTaskObservationsToSend()
+        {
+            try
+            {
+                IsRunning = true;
+                var observations = await InspectionPlanSqlService.GetObservationsFromDb();
+                foreach (var observation in observations)
+                {
+                    // A null result keeps the observation for a later round.
+                    var result = await InspectionPlanService.AddObservation(observation, observation.PlannedAssetMethodId);
+                    if (result == null)
+                        continue;
+
+                    await InspectionPlanSqlService.DeleteObservationFromDb(observation.Id);
+                }
             }
             catch (Exception e)
             {

@@ -21,5 +21,11 @@ namespace Selnerex.Mobile.Core.Models
 
         [Ignore]
         public List<File> Files { get; set; }
+
+        [Ignore]
+        public int FilesCount => Files?.Count ?? 0;
+
+        [Ignore]
+        public bool HasFiles => FilesCount > 0;
     }
 }

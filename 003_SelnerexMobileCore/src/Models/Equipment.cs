@@ -37,6 +37,19 @@ namespace Selnerex.Mobile.Core.Models
         [Ignore]
         public string ArrowIcon => HasPart ? "arrow2.svg" : "";
 
+        [Ignore]
+        public double Progress { get; set; }
+        [Ignore]
+        public bool IsFavorite => FavoritesAsset;
+        [Ignore]
+        public bool IsNotFavorite => !FavoritesAsset;
+        [Ignore]
+        public string FavoriteIcon => FavoritesAsset ? "fav_on.svg" : "fav_off.svg";
+        [Ignore]
+        public string InitDateStringParsed => InitDate?.ToString("dd/MM/yyyy HH:mm") ?? "-";
+        [Ignore]
+        public string EndDateStringParsed => WorkShift?.EndTime?.ToString("dd/MM/yyyy HH:mm") ?? "-";
+
         /// <summary>
         /// The equipments as planned assets, for the pickers that list planned assets.
         /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Selnerex.Mobile.Core.Models
 {
@@ -13,6 +14,16 @@ namespace Selnerex.Mobile.Core.Models
         public int Accomplished { get; set; }
         public int RerNumber { get; set; }
         public int SlaNumber { get; set; }
-        public string CloseShiftObservation { get; set; }
+        public bool Stopped { get; set; }
+        public List<ShiftObservation> CloseShiftObservation { get; set; }
+    }
+
+    /// <summary>
+    /// A coordination note left when a shift closed.
+    /// </summary>
+    public class ShiftObservation
+    {
+        public DateTime Date { get; set; }
+        public string Observation { get; set; }
     }
 }

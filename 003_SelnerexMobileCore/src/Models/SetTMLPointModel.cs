@@ -10,10 +10,7 @@ namespace Selnerex.Mobile.Core.Models
     /// </summary>
     public class SetTMLPointModel
     {
-        /// <summary>
-        /// Marked Ignore as well as PrimaryKey, so SQLite-net does not map this column.
-        /// </summary>
-        [PrimaryKey, AutoIncrement,Ignore]
+        [PrimaryKey, AutoIncrement]
         public int Id { get; set; }
         public bool IsNoAcces { get; set; }
         public double Value { get; set; }

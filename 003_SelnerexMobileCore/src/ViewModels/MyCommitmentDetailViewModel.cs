@@ -206,8 +206,10 @@ namespace Selnerex.Mobile.Core.ViewModels
         public bool SendingCommitment
         {
             get => _sendingCommitment;
-            set => Set(ref _sendingCommitment, value);
+            set => Set(ref _sendingCommitment, value, () => OnPropertyChanged(nameof(ButtonIsEnabled)));
         }
+
+        public bool ButtonIsEnabled => !SendingCommitment;
 
         public string Notes
         {

@@ -312,8 +312,8 @@ namespace Selnerex.Mobile.Core.ViewModels
                     return;
                 }
 
-                // The direction is decided from FavoritesAsset, not from FavoriteAssetId, which is
-                // the value these handlers update.
+                // The direction is decided from FavoritesAsset, which these handlers update along
+                // with FavoriteAssetId.
                 bool addingAFavorite = !equipment.FavoritesAsset;
                 FavoriteActivity favoriteActivity = new FavoriteActivity
                 {
@@ -328,6 +328,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                     var resultSaveFavorite = await PlannedAssetService.MarkFavoritePlannedAssets(favoriteActivity);
                     if (resultSaveFavorite != null)
                     {
+                        equipment.FavoritesAsset = true;
                         // The local lists change only after the server returns a result; a null
                         // result leaves the UI untouched.
                         FavEquipmentList.Add(equipment);
@@ -364,6 +365,7 @@ namespace Selnerex.Mobile.Core.ViewModels
             var activityFav = FavEquipmentList.FirstOrDefault(pa => pa.AssetId == equipment.AssetId);
             FavEquipmentList.Remove(activityFav);
             equipment.FavoriteAssetId = null;
+            equipment.FavoritesAsset = false;
             EmptyMessageIsVisible = !FavEquipmentList.Any();
         }
         private void UpdateEquipmentList(Equipment equipment, Guid? favoriteActivityId)
