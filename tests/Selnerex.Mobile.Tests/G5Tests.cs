@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Plugin.Settings;
+using Selnerex.Mobile.Core.Enums;
+using Selnerex.Mobile.Core.Helpers;
+using Selnerex.Mobile.Core.Models;
+using Selnerex.Mobile.Core.Services;
+using Selnerex.Mobile.Core.ViewModels;
+using Xamarin.Essentials;
+using Xunit;
+using File = Selnerex.Mobile.Core.Models.File;
+
+namespace Selnerex.Mobile.Tests
+{
+    /// <summary>
+    /// Rules of the my shift, predictive plan, TML draft, tracking and commitment view models.
+    /// The services they reach through Context are recording doubles here; Context is
+    /// process-wide, so these run in the server stand-in's collection and put back what they
+    /// change.
+    /// </summary>
+    [Collection("Server stand-in")]
+    public class G5Tests : IDisposable
+    {
+        private static readonly Guid ProjectId = new Guid("30000000-0000-0000-0000-000000000002");
+        private readonly Dictionary<PropertyInfo, object> _saved = new Dictionary<PropertyInfo, object>();
+
+        public G5Tests()
+        {
+            foreach (var service in typeof(Context).GetProperties().Where(p => p.CanWrite && p.PropertyType.IsInterface))
+            {
+                _saved[service] = service.GetValue(null);
+                service.SetValue(null, DispatchProxy.Create(service.PropertyType, typeof(Recorder)));
+            }
+            Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-g5-tests-{Guid.NewGuid():N}.json"));
+            Settings.ProjectSelected = ProjectId;
+            Of(Context.ResourceContainerService).Answers["GetString"] = a => a[0];
+        }
+
+        public void Dispose()
+        {
+            Connectivity.NetworkAccess = NetworkAccess.Internet;
+            foreach (var saved in _saved)
+            {
+                saved.Key.SetValue(null, saved.Value);
+            }
+        }
+
+        private static Recorder Of(object service) => (Recorder)service;
+
+        [Theory]
+        [InlineData(1, 3)]
+        [InlineData(2, 2)]
+        [InlineData(3, 1)]
+        public async Task Plan_filter_keeps_all_pending_or_done_methods(int statusId, int expected)
+        {
+            Of(Context.InspectionPlanService).Answers["GetInspectionPlanDetail"] = _ => new List<MyShiftInspectionMethodDetail>
+            {
+                new MyShiftInspectionMethodDetail { PartName = "Placa 1", IsAccomplished = true },
+                new MyShiftInspectionMethodDetail { PartName = "Placa 2" },
+                new MyShiftInspectionMethodDetail { PartName = "Manto" }
+            };
+            var vm = new PredictivePlanViewModel { SelectedAsset = new Equipment { AssetId = Guid.NewGuid() } };
+            await vm.LoadData();
+
+            vm.SelectedFilter = vm.Filters.Single(f => f.StatusId == statusId);
+            vm.SelectedFilterChanged();
+
+            Assert.Equal(expected, vm.DataList.Count);
+            Assert.All(vm.DataList, d => Assert.True(statusId == 1 || d.IsAccomplished == (statusId == 3)));
+        }
+
+        [Theory]
+        [InlineData(null, false, false)]
+        [InlineData("Plan enviado", false, true)]
+        [InlineData(null, true, true)]
+        public void Commitment_note_with_neither_text_nor_file_is_refused(string notes, bool withFile, bool stored)
+        {
+            var commitment = new CommitmentModel { CommitmentId = Guid.NewGuid(), Description = "Enviar plan de izaje" };
+            Of(Context.Toast).Answers["ShowConfirmDialog"] = _ => true;
+            Of(Context.MeetingsService).Answers["AddCommitmentNote"] = a => a[2];
+            Of(Context.FileService).Answers["PostCollection"] = a => a[0];
+            var vm = new MyCommitmentDetailViewModel { Commitment = commitment, Attaches = new ObservableRangeCollection<File>(), Notes = notes };
+            if (withFile)
+            {
+                vm.Attaches.Add(new File { Name = "foto.jpg", MimeType = "image/jpeg", Data = "AAAA" });
+            }
+
+            vm.SendCommand.Execute(null);
+
+            var sent = Of(Context.MeetingsService).Calls.Where(c => c.Name == "AddCommitmentNote").ToList();
+            Assert.Equal(stored, sent.Count == 1);
+            Assert.Equal(!stored, Of(Context.Toast).Calls.Any(c => c.Args.Contains("NoWriteNotesOrFiles")));
+            Assert.Equal(withFile, Of(Context.FileService).Calls.Any(c => ((List<File>)c.Args[0]).All(f => f.EntityId == commitment.CommitmentId)));
+        }
+
+        [Fact]
+        public async Task Tml_draft_offline_keeps_points_and_observations_for_ResendHelper()
+        {
+            Connectivity.NetworkAccess = NetworkAccess.None;
+            ResendHelper.Current.IsRunning = true;
+            var sql = Of(Context.InspectionPlanSqlService);
+            sql.Answers["SetTmlPointByIdLocally"] = a => a[0];
+            sql.Answers["SavePatchUpdate"] = _ => true;
+            sql.Answers["AddObservationLocally"] = _ => true;
+            var methodId = Guid.NewGuid();
+            var first = new Cell { TmlPointId = Guid.NewGuid(), PointStatus = TmlPointStatus.Planned, Value = "12,5" };
+            var again = new Cell { TmlPointId = Guid.NewGuid(), PointStatus = TmlPointStatus.Measured, Value = "9" };
+            var vm = new DraftTMLViewModel { PlannedAssetMethod = new PlannedAssetMethod { PlannedAssetMethodId = methodId } };
+
+            await vm.SavePoint(new Cell { TmlPointId = Guid.NewGuid(), Value = "doce" });
+            await vm.SavePoint(first);
+            await vm.SavePoint(again);
+            vm.SelectedObservation = DraftTMLViewModel.OtherObservation;
+            vm.EditorObservations = "Golpe en soporte";
+            await vm.SaveObservation();
+            ResendHelper.Current.IsRunning = false;
+
+            Assert.Empty(Of(Context.InspectionPlanService).Calls);
+            var point = (SetTMLPointModel)Assert.Single(sql.Calls, c => c.Name == "SetTmlPointByIdLocally").Args[0];
+            Assert.Equal((12.5, first.TmlPointId), (point.Value, point.TmlId));
+            var update = (TmlUpdate)Assert.Single(sql.Calls, c => c.Name == "SavePatchUpdate").Args[0];
+            Assert.Equal(again.TmlPointId.ToString(), update.TmlPointId);
+            Assert.Contains("\"/Value\"", update.Data);
+            var observation = Assert.Single(sql.Calls, c => c.Name == "AddObservationLocally");
+            Assert.Equal(("Golpe en soporte", methodId), (((ObservationModel)observation.Args[0]).Observation, (Guid)observation.Args[1]));
+            Assert.True(Settings.HasElementInQueue);
+            Assert.Equal(TmlPointStatus.Measured, first.PointStatus);
+        }
+
+        [Theory]
+        [InlineData("sag", 1)]
+        [InlineData("MOLINO", 2)]
+        [InlineData("", 3)]
+        public void Shift_search_filters_the_equipment_by_name(string text, int expected)
+        {
+            var vm = new MyShiftViewModel
+            {
+                EquipmentList = new ObservableCollection<Equipment>
+                {
+                    new Equipment { Name = "Molino SAG 1" }, new Equipment { Name = "Molino de bolas" }, new Equipment { Name = "Chancador" }
+                },
+                SearchText = text
+            };
+
+            vm.SearchEquipmentCommand.Execute(null);
+
+            Assert.Equal(expected, vm.EquipmentListFiltered.Count);
+        }
+
+        [Fact]
+        public async Task Tracking_search_starts_over_from_the_first_page_of_every_type()
+        {
+            Of(Context.FlashService).Answers["GetFlashTypes"] = _ => new List<FlashType> { new FlashType { FlashTypeId = 1 }, new FlashType { FlashTypeId = 2 } };
+            Of(Context.FlashService).Answers["GetByFlashTypesEquipmentIdProjectId"] = a => new DtoPaginated<FlashItem>
+            {
+                Dtos = Enumerable.Range(0, (string)a[5] == "fisura" ? 1 : (int)a[3] == 1 ? 20 : 10).Select(i => new FlashItem()).ToList(),
+                QuantityItem = (string)a[5] == "fisura" ? 1 : 30
+            };
+            var equipment = new Equipment { AssetId = Guid.NewGuid() };
+            var vm = new TrackingPlanViewModel { Equipment = equipment };
+            await vm.LoadData();
+            vm.RemainingItemsThresholdCommand.Execute(null);
+            Assert.Equal((30, -1), (vm.Flashes.Count, vm.RemainingItemsThreshold));
+
+            vm.SearchText = "fisura";
+            vm.SearchTextCommand.Execute(null);
+
+            var last = Of(Context.FlashService).Calls.Last().Args;
+            Assert.Equal(new object[] { ProjectId, equipment.AssetId, "1,2", 1, 20, "fisura" }, last);
+            Assert.Single(vm.Flashes);
+        }
+
+        /// <summary>
+        /// Stands in for a Context service in G5Tests: records each call and answers from Answers
+        /// (by method name), else with the return type's default (a completed task for async ones).
+        /// </summary>
+        public class Recorder : DispatchProxy
+        {
+            public readonly List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
+            public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                lock (Calls)
+                {
+                    Calls.Add((method.Name, args));
+                }
+                var answer = Answers.TryGetValue(method.Name, out var answerFor) ? answerFor(args) : null;
+                var type = method.ReturnType;
+                if (type == typeof(Task))
+                {
+                    return Task.CompletedTask;
+                }
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+                {
+                    var result = type.GetGenericArguments()[0];
+                    return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(result).Invoke(null, new[] { answer ?? Default(result) });
+                }
+                return answer ?? Default(type);
+            }
+
+            private static object Default(Type type) => type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+        }
+    }
+}
