@@ -8,12 +8,12 @@ namespace Selnerex.Mobile.Views
 {
     public partial class NotifyPage : ContentPage
     {
-        public NotifyPage()
-        {
-            InitializeComponent();
-            // Set after the view tree so the page background overrides any default.
-            BackgroundColor = (Color)Application.Current.Resources["BackgroundColorLightGray"];
-        }
+        // The views the code-behind moves or focuses; built below in place of XAML fields.
+        private CustomPicker SlaPicker;
+        private Slider ProgressSlider;
+        private StackLayout CameraStackLayout;
+        private StackLayout GalleryStackLayout;
+        private Frame AttachmentFrame;
 
         /// <summary>
         /// Builds the whole page in code; resources must be registered before bindings that look

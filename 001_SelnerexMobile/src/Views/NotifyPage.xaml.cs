@@ -17,6 +17,8 @@ namespace Selnerex.Mobile.Views
         {
             InitializeComponent();
             On<iOS>().SetUseSafeArea(true);
+            // Set after the view tree so the page background overrides any default.
+            BackgroundColor = (Color)Xamarin.Forms.Application.Current.Resources["BackgroundColorLightGray"];
         }
         
         protected override void OnDisappearing()

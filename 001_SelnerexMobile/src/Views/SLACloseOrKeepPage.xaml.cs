@@ -5,7 +5,6 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using Selnerex.Mobile.Core.ViewModels;
 using Microsoft.AppCenter.Crashes;
-using Selnerex.Mobile.Core.Models.Base;
 
 namespace Selnerex.Mobile.Views
 {

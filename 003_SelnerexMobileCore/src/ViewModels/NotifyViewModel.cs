@@ -225,9 +225,10 @@ namespace Selnerex.Mobile.Core.ViewModels
                     notification.Longitude = location.Longitude;
                 }
 
-                // A null result means the server did not accept the report. The notification is
-                // then kept on the device below and queued for resending.
-                var notificationResult = await NotificationService.Notify(notification);
+                // A null result means the server did not accept the report or the device is
+                // offline. The notification is then kept on the device below and queued for
+                // resending.
+                var notificationResult = InternetConnection.CheckForInternetConnection() ? await NotificationService.Notify(notification) : null;
 
                 // The local id is assigned after the send attempt, so it exists before either the
                 // stored notification or its file is written and can be used to link them.
@@ -317,7 +318,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                 // exists even if the post fails or throws.
                 SaveFlashLocally(flash, true);
 
-                var sla = await FlashService.PostSla(flash);
+                var sla = InternetConnection.CheckForInternetConnection() ? await FlashService.PostSla(flash) : null;
 
                 if (sla != null)
                     await PostFile(sla.FlashId);
@@ -339,7 +340,7 @@ namespace Selnerex.Mobile.Core.ViewModels
 
                 // Here the post happens before the local save, the reverse of the SLA order. An
                 // exception from PostGi therefore skips the local copy.
-                var gi = await FlashService.PostGi(flash);
+                var gi = InternetConnection.CheckForInternetConnection() ? await FlashService.PostGi(flash) : null;
 
                 SaveFlashLocally(flash, true);
 
@@ -512,8 +513,13 @@ namespace Selnerex.Mobile.Core.ViewModels
         public File File
         {
             get => _file;
-            set => Set(ref _file, value);
+            set => Set(ref _file, value, () => OnPropertyChanged(nameof(IsImage)));
         }
+
+        /// <summary>
+        /// Whether the selected file is a photo, so its preview is shown.
+        /// </summary>
+        public bool IsImage => File?.IsImage == true;
 
         public Activity Activity
         {

@@ -15,6 +15,7 @@ namespace Selnerex.Mobile.Core.ViewModels
     public class PlannedAssetViewModel : BaseViewModel
     {
         private PlannedAsset _plannedAsset;
+        private bool _emptyMessageIsVisible;
 
         public PlannedAssetViewModel()
         {
@@ -32,17 +33,25 @@ namespace Selnerex.Mobile.Core.ViewModels
             set => Set(ref _plannedAsset, value);
         }
 
+        public bool EmptyMessageIsVisible
+        {
+            get => _emptyMessageIsVisible;
+            set => Set(ref _emptyMessageIsVisible, value);
+        }
+
         /// <summary>
         /// Loads the notifications of the planned asset's activity; errors leave the list empty.
         /// </summary>
         public async Task LoadNotifications()
         {
             Notifications.Clear();
+            EmptyMessageIsVisible = false;
             if (PlannedAsset?.Activity == null)
                 return;
 
             try
             {
+                IsBusy = true;
                 var result = await NotificationService.GetNotifications(PlannedAsset.Activity.ActivityId);
                 result?.Dtos?.ForEach(Notifications.Add);
             }
@@ -53,6 +62,11 @@ namespace Selnerex.Mobile.Core.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e);
+            }
+            finally
+            {
+                IsBusy = false;
+                EmptyMessageIsVisible = Notifications.Count == 0;
             }
         }
 

@@ -1,0 +1,225 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using Selnerex.Mobile.Core.Data;
+using Selnerex.Mobile.Core.Enums;
+using Selnerex.Mobile.Core.Helpers;
+using Selnerex.Mobile.Core.Models;
+using Selnerex.Mobile.Core.Services;
+using Selnerex.Mobile.Core.Services.IServicesSql;
+using Selnerex.Mobile.Core.ViewModels;
+using Selnerex.Mobile.Core.ViewModels.Base;
+using Xamarin.Essentials;
+using Xunit;
+
+namespace Selnerex.Mobile.Tests
+{
+    /// <summary>
+    /// The rules of the activity, progress-report and SLA view models: a report refused without
+    /// the send function or a status, the offline report kept for the resend queue, favourites,
+    /// the SLAs kept on the device, and the decision an SLA action posts. Context's services are
+    /// recording fakes; the network is switched off through Xamarin.Essentials.
+    /// </summary>
+    [Collection("Server stand-in")]
+    public class G2Tests : IDisposable
+    {
+        private readonly List<(string Name, object[] Args)> _calls = new List<(string, object[])>();
+        private readonly Dictionary<PropertyInfo, object> _services = typeof(Context).GetProperties()
+            .Where(p => p.CanWrite).ToDictionary(p => p, p => p.GetValue(null));
+        private readonly (DevicePlatform, NetworkAccess) _device = (DeviceInfo.Platform, Connectivity.NetworkAccess);
+
+        public G2Tests()
+        {
+            Context.Toast = Fake<IToast>();
+            Context.ResourceContainerService = Fake<IResourceContainerService>((m, a) => a[0]);
+            Context.MessengerService = Fake<IMessengerService>();
+            Context.NavigationService = Fake<INavigationService>();
+            Context.LocationService = Fake<ILocationService>();
+            Context.NotificationService = Fake<INotificationService>();
+            Context.SLAService = Fake<ISLAService>();
+            Context.FileService = Fake<IFileService>();
+            Context.FlashService = Fake<IFlashService>((m, a) => a.FirstOrDefault() as Flash);
+            Context.NotificationSqlService = Fake<INotificationSqlService>();
+            Context.FileSqlService = Fake<IFileSqlService>();
+            Context.FlashSqlService = Fake<IFlashSqlService>();
+            Context.DraftSqlService = Fake<IDraftSqlService>();
+            Context.ProductionControlSqlService = Fake<IProductionControlSqlService>();
+            (DeviceInfo.Platform, Connectivity.NetworkAccess, Settings.IsOnline) = (DevicePlatform.Android, NetworkAccess.Internet, true);
+        }
+
+        public void Dispose()
+        {
+            foreach (var service in _services)
+                service.Key.SetValue(null, service.Value);
+            (DeviceInfo.Platform, Connectivity.NetworkAccess) = _device;
+            (Settings.ApplicationFunctionSendNotification, Settings.IsOnline) = (false, false);
+            Resend.ResendIsRunning = false;
+        }
+
+        [Theory]
+        [InlineData(false, 1, "PermissionDenied_", "")]
+        [InlineData(true, 0, "", "MustSelectState")]
+        public void NotifySendIsRefusedWithoutTheSendFunctionOrAStatus(bool canSend, int statusId, string toast, string message)
+        {
+            Settings.ApplicationFunctionSendNotification = canSend;
+            var notify = NewNotify(statusId == 0 ? null : new Status { StatusId = statusId });
+
+            notify.SendCommand.Execute(null);
+
+            Assert.Equal(toast, Called("Toast.ShowToast") ? Args("Toast.ShowToast")[0] : "");
+            Assert.Equal(message, notify.UserMessage ?? "");
+            Assert.False(Called("NotificationService.Notify"));
+        }
+
+        [Theory]
+        [InlineData(false, 47, 45)]
+        [InlineData(true, 47, 100)]
+        public async Task NotifyOfflineKeepsTheReportForTheResendQueueInsteadOfSending(bool doneOrNot, int progress, int stored)
+        {
+            Settings.ApplicationFunctionSendNotification = true;
+            Resend.ResendIsRunning = false;
+            Connectivity.NetworkAccess = NetworkAccess.None;
+            var notify = NewNotify(new Status { StatusId = 2 });
+            notify.Progress = progress;
+            notify.CheckProgressIsVisible = doneOrNot;
+            notify.CheckProgress = true;
+
+            notify.SendCommand.Execute(null);
+            await Until("NavigationService.PopAsync");
+
+            var report = (Notification)Args("NotificationSqlService.SaveNotification")[0];
+            Assert.Equal((stored, 2), (report.Progress, report.StatusId));
+            Assert.False(Called("NotificationService.Notify"));
+            Assert.True(Resend.ResendIsRunning);
+        }
+
+        [Fact]
+        public async Task MarkingAnActivityAddsItToFavouritesAndUnmarkingRemovesIt()
+        {
+            var favoriteId = Guid.NewGuid();
+            Context.PlannedAssetService = Fake<IPlannedAssetService>((m, a) =>
+                m == "MarkFavoritePlannedAssets" ? new FavoriteActivity { FavoriteActivityId = favoriteId } : (object)true);
+            var tabs = new PlannedAssetTabViewModel();
+            var activity = new Activity { ActivityId = Guid.NewGuid() };
+
+            Assert.True(await tabs.MarkUnMarkFavorite(activity));
+            Assert.Same(activity, Assert.Single(tabs.ActivitiesFavoriteToShow));
+            Assert.True(await tabs.MarkUnMarkFavorite(activity));
+
+            Assert.Empty(tabs.ActivitiesFavoriteToShow);
+            Assert.Equal(favoriteId, ((FavoriteActivity)Args("PlannedAssetService.DeleteFavoritePlannedAsset")[0]).FavoriteActivityId);
+        }
+
+        [Fact]
+        public async Task OpenSlasAreKeptOnTheDeviceWithTheirReadStateForOfflineReading()
+        {
+            var (read, unread) = (Guid.NewGuid(), Guid.NewGuid());
+            var stored = new ObservableCollection<SlaNotificationItem> { new SlaNotificationItem { FlashId = read, NotRead = false } };
+            Context.SLAService = Fake<ISLAService>((m, a) => new List<SlaNotificationItem>
+            {
+                new SlaNotificationItem { FlashId = read }, new SlaNotificationItem { FlashId = unread }
+            });
+            // SQLite keeps neither IsSLA nor the follow-ups, so the fake store keeps only the columns.
+            Context.SLANotificationSqlService = Fake<ISLANotificationSqlService>((m, a) =>
+            {
+                if (m == "SaveAllNotification")
+                    stored = new ObservableCollection<SlaNotificationItem>(((List<SlaNotificationItem>)a[0])
+                        .Select(s => new SlaNotificationItem { FlashId = s.FlashId, NotRead = s.NotRead }));
+                return m == "GetAllNotificationQueue" ? stored : null;
+            });
+            var mine = new MyNotificationsViewModel();
+
+            await mine.LoadData();
+            Connectivity.NetworkAccess = NetworkAccess.None;
+            await mine.LoadData();
+
+            Assert.Single(_calls, c => c.Name == "SLAService.GetOpenSLAsCurrentUser");
+            Assert.Equal(new[] { (read, false, true), (unread, true, true) },
+                mine.Notifications.Select(n => (n.FlashId, n.NotRead, n.IsSLA)).OrderBy(n => n.NotRead));
+        }
+
+        [Theory]
+        [InlineData(FlashTypeEnum.Fc)]
+        [InlineData(FlashTypeEnum.Cl)]
+        public async Task AnSlaActionOpensTheFormThatPostsTheFlashItImplies(FlashTypeEnum type)
+        {
+            var sla = new SlaNotificationItem { FlashId = Guid.NewGuid(), Number = "SLA-7", IsSLA = true };
+            var detail = new SlaNotificationDetailViewModel();
+            await detail.SetSla(sla);
+
+            (type == FlashTypeEnum.Fc ? detail.OnFCPressedCommand : detail.OnCLPressedCommand).Execute(null);
+            var form = ViewModelLocator.Resolve<SLACloseOrKeepViewModel>();
+            form.Observations = "Se revisó el sello";
+            form.SendFlashCommand.Execute(null);
+            await Until("NavigationService.PopAsync");
+
+            Assert.Equal(AppPages.SLACloseOrKeepPage, Args("NavigationService.NavigateTo")[0]);
+            var flash = (Flash)Args("FlashService.Post" + type)[0];
+            Assert.Equal((int)type, flash.FlashTypeId);
+            Assert.Equal(sla.FlashId, type == FlashTypeEnum.Cl ? flash.ClosedFlashId : flash.FollowedFlashId);
+        }
+
+        private NotifyViewModel NewNotify(Status status) => new NotifyViewModel
+        {
+            Activity = new Activity { ActivityId = Guid.NewGuid(), ProjectId = Guid.NewGuid() },
+            SelectedStatus = status
+        };
+
+        private bool Called(string name)
+        {
+            lock (_calls)
+                return _calls.Any(c => c.Name == name);
+        }
+
+        private object[] Args(string name)
+        {
+            lock (_calls)
+                return _calls.Last(c => c.Name == name).Args;
+        }
+
+        private async Task Until(string name)
+        {
+            for (var i = 0; i < 200 && !Called(name); i++)
+                await Task.Delay(25);
+            Assert.True(Called(name), name);
+        }
+
+        /// <summary>
+        /// A T that records each call under "Service.Method" and answers with answer's value, or
+        /// with an empty one of the method's return type.
+        /// </summary>
+        private T Fake<T>(Func<string, object[], object> answer = null)
+        {
+            var fake = DispatchProxy.Create<T, Recorder>();
+            var recorder = (Recorder)(object)fake;
+            recorder.Record = (method, args) =>
+            {
+                lock (_calls)
+                    _calls.Add((typeof(T).Name.Substring(1) + "." + method, args));
+                return answer?.Invoke(method, args);
+            };
+            return fake;
+        }
+
+        public class Recorder : DispatchProxy
+        {
+            public Func<string, object[], object> Record;
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                var value = Record(method.Name, args);
+                var type = method.ReturnType;
+                if (type == typeof(Task))
+                    return Task.CompletedTask;
+                if (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(Task<>))
+                    return value ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
+                var result = type.GetGenericArguments()[0];
+                value = value ?? (result.IsValueType ? Activator.CreateInstance(result) : null);
+                return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(result).Invoke(null, new[] { value });
+            }
+        }
+    }
+}
