@@ -1,4 +1,4 @@
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels.FlashViewModels;
 using System;
 using System.Threading.Tasks;

@@ -1,8 +1,9 @@
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Selnerex.Mobile.Core.Enums;
+using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Selnerex.Mobile.Core.ViewModels.FlashViewModels;
 using Xamarin.Forms;
@@ -35,8 +36,8 @@ namespace Selnerex.Mobile.Views.FlashPages
         {
             base.OnDisappearing();
 
-            MessengerService.Unsubscribe<PlannedAssetFlashTabViewModel, (FlashTypeEnum, PlannedAsset)>(this, nameof(PlannedAssetFlashTabViewModel.SelectPlannedEquipment));
-            MessengerService.Unsubscribe<PlannedAssetPartListViewModel, (FlashTypeEnum, Part)>(this, nameof(PlannedAssetPartListViewModel.SelectPlannedPart));
+            MessengerService.Unsubscribe<PlannedAssetFlashTabViewModel, (FlashTypeEnum, PlannedAsset)>(this, AppMessengers.SelectPlannedEquipment);
+            MessengerService.Unsubscribe<PlannedAssetPartListViewModel, (FlashTypeEnum, Part)>(this, AppMessengers.SelectPlannedPart);
         }
 
         private void FlashListView_OnSelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -14,7 +14,7 @@ namespace Selnerex.Mobile.Views.FlashPages
         {
             InitializeComponent();
             // Only iOS applies this.
-            Page.SetUseSafeArea(On<iOS>(), true);
+            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
             BindingContext = _viewModel = ViewModelLocator.Resolve<FlashTypeViewModel>();
             _viewModel.LoadFlashes();
         }

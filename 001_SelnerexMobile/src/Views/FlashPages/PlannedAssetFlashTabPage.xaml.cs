@@ -8,7 +8,7 @@ using Xamarin.Forms.Xaml;
 
 using Selnerex.Mobile.Core.ViewModels.FlashViewModels;
 
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 
 namespace Selnerex.Mobile.Views.FlashPages
 {
@@ -20,6 +20,10 @@ namespace Selnerex.Mobile.Views.FlashPages
         public PlannedAssetFlashTabPage()
         {
             InitializeComponent();
+
+            // Both lists show the card built in code (.3): the XAML's own item template binds no
+            // member of PlannedAsset and has none of the taps.
+            PlannedAssetsListView.ItemTemplate = PlannedAssetsFavoriteListView.ItemTemplate = LoadDataTemplate();
 
             On<iOS>().SetUseSafeArea(true);
 
@@ -35,6 +39,10 @@ namespace Selnerex.Mobile.Views.FlashPages
         public PlannedAssetFlashTabPage(Core.Enums.FlashTypeEnum flashType)
         {
             InitializeComponent();
+
+            // Both lists show the card built in code (.3): the XAML's own item template binds no
+            // member of PlannedAsset and has none of the taps.
+            PlannedAssetsListView.ItemTemplate = PlannedAssetsFavoriteListView.ItemTemplate = LoadDataTemplate();
 
             On<iOS>().SetUseSafeArea(true);
 

@@ -9,9 +9,8 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using GalaSoft.MvvmLight.Messaging;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Xamarin.Essentials;
-using Selnerex.Mobile.Services.User;
 using Plugin.Settings;
 
 namespace Selnerex.Mobile.Views.FlashPages

@@ -1,5 +1,5 @@
 using Selnerex.Mobile.Controls;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels.FlashViewModels;
 using Selnerex.Mobile.Helpers;
 using Selnerex.Mobile.Resources;

@@ -1,12 +1,8 @@
 using Syncfusion.XForms.DataGrid;
 using Xamarin.Forms;
 using System;
-using Selnerex.Mobile.Models.Catalogs;
-using Selnerex.Mobile.ViewModels.Catalogs;
-using Selnerex.Mobile.Models.Reference;
-using Selnerex.Mobile.Models;
-using Selnerex.Mobile.ViewModels.Rers;
 using Selnerex.Mobile.Controls;
+using Selnerex.Mobile.Core.ViewModels.FlashViewModels;
 using Selnerex.Mobile.Helpers;
 using Selnerex.Mobile.Resources;
 using Syncfusion.XForms.RichTextEditor;
@@ -15,6 +11,95 @@ namespace Selnerex.Mobile.Views.FlashPages
 {
     public partial class SendRerFlashPage : ContentPage
     {
+        private SendRerFlashViewModel _viewModel;
+
+        private Frame AttachmentFrame;
+        private Slider ProgressSlider;
+        private StackLayout FileList;
+        private StackLayout CameraStackLayout;
+        private StackLayout GalleryStackLayout;
+        private SfRichTextEditor EditorEvaluation;
+        private SfRichTextEditor EditorObservation;
+        private SfRichTextEditor EditorComment;
+        private SfRichTextEditor EditorConclusion;
+        private SfRichTextEditor EditorRecommendation;
+        private Grid TabBar;
+
+        public SendRerFlashPage()
+        {
+            InitializeComponent();
+            Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
+            BindingContext = _viewModel = new SendRerFlashViewModel();
+        }
+
+        private async void HidenFrame_OnTapped(object sender, EventArgs e)
+        {
+            // As on the other send pages: the icons slide back under the attach icon, then the
+            // frame hides.
+            await GalleryStackLayout.TranslateTo(61, 0, 500, Easing.CubicInOut);
+            await CameraStackLayout.TranslateTo(121, 0, 500, Easing.CubicInOut);
+            AttachmentFrame.IsVisible = false;
+        }
+
+        private async void ShowFrame_OnTapped(object sender, EventArgs e)
+        {
+            GalleryStackLayout.TranslationX = 61;
+            CameraStackLayout.TranslationX = 121;
+            AttachmentFrame.IsVisible = true;
+            await GalleryStackLayout.TranslateTo(0, 0, 500, Easing.CubicInOut);
+            await CameraStackLayout.TranslateTo(0, 0, 500, Easing.CubicInOut);
+        }
+
+        /// <summary>
+        /// One attached photo in FileList, as the other send pages show it: a round thumbnail and a
+        /// delete mark, both tapping RemovePhotoAttachmentCommand with the file.
+        /// </summary>
+        private object LoadDataTemplate()
+        {
+            var cell = new Grid
+            {
+                WidthRequest = 55,
+                HeightRequest = 55,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                ColumnSpacing = 0,
+                RowSpacing = 0,
+                Margin = new Thickness(10, 4, 0, 0)
+            };
+
+            TapGestureRecognizer RemoveTap()
+            {
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(BindableObject.BindingContextProperty, new Binding("BindingContext", source: FileList));
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, "RemovePhotoAttachmentCommand");
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("BindingContext", source: cell));
+                return tap;
+            }
+
+            var image = new Image { Aspect = Aspect.AspectFill };
+            image.SetBinding(Image.SourceProperty, new Binding("BytesImage", converter: (IValueConverter)Resources["BytesToImageSourceConverter"]));
+            var photo = new Frame { Padding = 0, CornerRadius = 28, HasShadow = false, IsClippedToBounds = true, Content = image };
+            photo.GestureRecognizers.Add(RemoveTap());
+            cell.Children.Add(photo);
+
+            var delete = new Frame
+            {
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Start,
+                HasShadow = false,
+                IsClippedToBounds = true,
+                BackgroundColor = Color.Transparent,
+                WidthRequest = 16,
+                HeightRequest = 16,
+                TranslationX = -10,
+                Padding = 0,
+                Content = CreateSvg("deleteRed.svg", 16)
+            };
+            delete.GestureRecognizers.Add(RemoveTap());
+            cell.Children.Add(delete);
+            return cell;
+        }
+
         /// <summary>
         /// Builds the whole page in code instead of XAML. Every binding path here is resolved
         /// against the page's BindingContext, so a renamed view-model property fails silently, not
@@ -205,7 +290,7 @@ namespace Selnerex.Mobile.Views.FlashPages
             body.Children.Add(progressFrame);
 
             // Pickers
-            body.Children.Add(CreatePickerFrame(AppResources.InspectionMethods, "SelectedInspectionMethod", "InspectionMethods", "MethodName"));
+            body.Children.Add(CreatePickerFrame(AppResources.InspectionMethods, "SelectedInspectionMethod", "InspectionMethods", "FullName"));
             body.Children.Add(CreatePickerFrame(AppResources.Activities, "SelectedActivity", "Activities", "PriorityName"));
 
             // Attachments

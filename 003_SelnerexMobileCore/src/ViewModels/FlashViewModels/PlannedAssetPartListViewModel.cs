@@ -298,6 +298,11 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             set => Set(ref _isRefreshing, value);
         }
 
+        /// <summary>
+        /// The list's selection; the page clears it at once, the taps act on the part.
+        /// </summary>
+        public Part SelectedPart { get; set; }
+
         public Part Part
         {
             get => _part;

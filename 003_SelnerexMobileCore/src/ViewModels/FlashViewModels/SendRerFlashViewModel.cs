@@ -819,6 +819,9 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             // FlashTypeEnum is taken from the message, while the Flash built in SendRer always
             // uses FlashTypeId 1 and logs FlashTypeEnum.Rer.
             FlashTypeEnum = arg2.Item1;
+
+            // The part's last RER gives the progress the new one starts from.
+            GetRerByPartId(SelectedPlannedPart.AssetId);
         }
 
         private async void GetRerByPartId(Guid assetId)
