@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Stormlion.PhotoBrowser;

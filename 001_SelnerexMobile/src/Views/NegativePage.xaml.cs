@@ -1,6 +1,7 @@
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Selnerex.Mobile.Core.ViewModels.Negative;
 using Selnerex.Mobile.Helpers;

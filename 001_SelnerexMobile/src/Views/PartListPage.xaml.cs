@@ -1,4 +1,4 @@
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

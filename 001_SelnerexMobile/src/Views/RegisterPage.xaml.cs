@@ -1,6 +1,4 @@
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Models.Request;
-using Selnerex.Mobile.Core.Services.Models.Response;
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Selnerex.Mobile.Helpers;

@@ -1,6 +1,6 @@
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.ViewModels;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;

@@ -31,6 +31,7 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
         private int _imageHeightRequest;
         private int _imageWidthRequest;
         private string _title;
+        private string _info;
         private ObservableRangeCollection<File> _realPhotoMarkFiles;
         private byte[] _bytesImage;
 
@@ -502,6 +503,15 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
         {
             get => _title;
             set => Set(ref _title, value);
+        }
+
+        /// <summary>
+        /// The notice line over the sketch (NegativePage shows it in red); empty unless set.
+        /// </summary>
+        public string Info
+        {
+            get => _info;
+            set => Set(ref _info, value);
         }
 
         public ObservableRangeCollection<File> RealPhotoMarkFiles
