@@ -23,5 +23,21 @@ namespace Selnerex.Mobile.Controls
             get { return (Func<string, Task<string>>)GetValue(EvaluateJavascriptProperty); }
             set { SetValue(EvaluateJavascriptProperty, value); }
         }
+
+        private Action<string> _action;
+
+        /// <summary>
+        /// The handler of the messages the page posts (JSON strings); the platform's web view
+        /// hands each one to InvokeAction.
+        /// </summary>
+        public void RegisterAction(Action<string> callback)
+        {
+            _action = callback;
+        }
+
+        public void InvokeAction(string data)
+        {
+            _action?.Invoke(data);
+        }
     }
 }

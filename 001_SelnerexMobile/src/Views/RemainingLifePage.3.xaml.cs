@@ -3,9 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace Selnerex.Mobile.Views {
 
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class RemainingLifePage : ContentPage {
-        private DataTemplate LoadDataTemplate()
+        private DataTemplate LoadFsDataTemplate()
         {
             // The factory runs once per item, so each period column gets its own labels and
             // frames; sharing one element between items would move it instead of repeating it.

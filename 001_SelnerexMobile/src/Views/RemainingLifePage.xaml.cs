@@ -1,8 +1,5 @@
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Resources;
-using Selnerex.Mobile.Services.Application;
-using Selnerex.Mobile.Services.ApplicationStatistics;
-using Selnerex.Mobile.Services.Diagnostic;
 using Microsoft.AppCenter.Analytics;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -22,6 +19,15 @@ namespace Selnerex.Mobile.Views
         private StackLayout PeriodsFsStack;
 
         #endregion Private Members
+
+        /// <summary>
+        /// The remaining-life tab of TrendTabPage; it shows the view model of the trend tab.
+        /// </summary>
+        public RemainingLifePage(TrendViewModel viewModel)
+        {
+            InitializeComponent();
+            BindingContext = viewModel;
+        }
 
         /// <summary>
         /// Builds the page in code: header, corrosion-rate grid, then two remaining-life sections
@@ -460,6 +466,29 @@ namespace Selnerex.Mobile.Views
 
                 return buttons;
             }
+        }
+
+        /// <summary>
+        /// Period columns against the minimum: the template of RemainingLifePage.2.
+        /// </summary>
+        private sealed class PeriodsTemplate
+        {
+            internal object[] parentValues;
+            internal RemainingLifePage root;
+
+            internal object LoadDataTemplate() => root.LoadDataTemplate();
+        }
+
+        /// <summary>
+        /// Period columns against the minimum with safety factor: the template of
+        /// RemainingLifePage.3.
+        /// </summary>
+        private sealed class PeriodsFsTemplate
+        {
+            internal object[] parentValues;
+            internal RemainingLifePage root;
+
+            internal object LoadDataTemplate() => root.LoadFsDataTemplate().CreateContent();
         }
     }
 }

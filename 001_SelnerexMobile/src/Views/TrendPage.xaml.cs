@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Selnerex.Mobile.Converter;
 using Selnerex.Mobile.Core.ViewModels;
 using Syncfusion.SfChart.XForms;
 using Xamarin.Forms;

@@ -8,5 +8,6 @@ namespace Selnerex.Mobile.Core.Helpers
         public const string SelectPlannedEquipment = "SelectPlannedEquipment";
         public const string SelectPlannedPart = "SelectPlannedPart";
         public const string SendSelectFlashItem = "SendSelectFlashItem";
+        public const string SelectedPoint3d = "SelectedPoint3d";
     }
 }

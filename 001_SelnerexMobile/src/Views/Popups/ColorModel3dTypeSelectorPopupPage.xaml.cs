@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;

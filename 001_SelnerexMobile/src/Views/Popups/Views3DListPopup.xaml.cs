@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Animations;

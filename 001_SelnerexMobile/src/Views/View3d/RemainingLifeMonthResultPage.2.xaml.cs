@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Selnerex.Mobile.Views.View3d
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RemainingLifeMonthResultPage : ContentPage
     {
         public RemainingLifeMonthResultPage()

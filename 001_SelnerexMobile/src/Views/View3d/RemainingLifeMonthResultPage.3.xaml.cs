@@ -4,6 +4,14 @@ namespace Selnerex.Mobile.Views.View3d {
     
     public partial class RemainingLifeMonthResultPage : ContentPage {
 
+        private object LoadMinAsmeTccPeriodTemplate() => new TccRowTemplate { root = this }.LoadDataTemplate();
+
+        private object LoadMinAsmeTclPeriodTemplate() => new TclCellTemplate { root = this }.LoadDataTemplate();
+
+        private object LoadMinAsmeFsTccPeriodTemplate() => new TccRowTemplate { root = this, valuePath = "TccValueFs" }.LoadDataTemplate();
+
+        private object LoadMinAsmeFsTclPeriodTemplate() => new TclCellTemplate { root = this, valuePath = "TclValueFs" }.LoadDataTemplate();
+
         /// <summary>
         /// Looks in the page's resources first, then the application's, so a page entry hides an
         /// application entry with the same key. Returns null when the key is absent or the entry is
@@ -25,6 +33,11 @@ namespace Selnerex.Mobile.Views.View3d {
         private sealed class TccRowTemplate {
             
             internal RemainingLifeMonthResultPage root;
+
+            /// <summary>
+            /// The value shown in the cell: TccValue, or TccValueFs for the safety-factor panel.
+            /// </summary>
+            internal string valuePath = "TccValue";
 
             /// <summary>
             /// root must be set before this is called, because the converter lookups dereference
@@ -76,13 +89,13 @@ namespace Selnerex.Mobile.Views.View3d {
                 };
                 // Background and text colour both come from TccValue through the shared converter
                 // keys, so this cell is coloured the same way as the Tcl cell.
-                frame2.SetBinding(VisualElement.BackgroundColorProperty, "TccValue", converter: root.FindConverter("cellStyleConverter"));
+                frame2.SetBinding(VisualElement.BackgroundColorProperty, valuePath, converter: root.FindConverter("cellStyleConverter"));
                 Label label2 = new Label {
                     HorizontalTextAlignment = TextAlignment.Center,
                     VerticalTextAlignment = TextAlignment.Center
                 };
-                label2.SetBinding(Label.TextProperty, "TccValue");
-                label2.SetBinding(Label.TextColorProperty, "TccValue", converter: root.FindConverter("cellTextConverter"));
+                label2.SetBinding(Label.TextProperty, valuePath);
+                label2.SetBinding(Label.TextColorProperty, valuePath, converter: root.FindConverter("cellTextConverter"));
                 frame2.Content = label2;
                 stacklayout.Children.Add(frame2);
                 return stacklayout;
@@ -96,6 +109,11 @@ namespace Selnerex.Mobile.Views.View3d {
         private sealed class TclCellTemplate {
             
             internal RemainingLifeMonthResultPage root;
+
+            /// <summary>
+            /// The value shown in the cell: TclValue, or TclValueFs for the safety-factor panel.
+            /// </summary>
+            internal string valuePath = "TclValue";
 
             /// <summary>
             /// root must be set before this is called, because the converter lookups dereference
@@ -114,13 +132,13 @@ namespace Selnerex.Mobile.Views.View3d {
                     BorderColor = Color.LightGray,
                     CornerRadius = 6
                 };
-                frame.SetBinding(VisualElement.BackgroundColorProperty, "TclValue", converter: root.FindConverter("cellStyleConverter"));
+                frame.SetBinding(VisualElement.BackgroundColorProperty, valuePath, converter: root.FindConverter("cellStyleConverter"));
                 Label label = new Label {
                     HorizontalTextAlignment = TextAlignment.Center,
                     VerticalTextAlignment = TextAlignment.Center
                 };
-                label.SetBinding(Label.TextProperty, "TclValue");
-                label.SetBinding(Label.TextColorProperty, "TclValue", converter: root.FindConverter("cellTextConverter"));
+                label.SetBinding(Label.TextProperty, valuePath);
+                label.SetBinding(Label.TextColorProperty, valuePath, converter: root.FindConverter("cellTextConverter"));
                 frame.Content = label;
                 stacklayout.Children.Add(frame);
                 return stacklayout;

@@ -1,6 +1,4 @@
 using System;
-using Selnerex.Mobile.Models.ViewModels;
-using Selnerex.Synchro.Models.Data;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
@@ -10,12 +8,18 @@ using Xamarin.Forms.Xaml;
 using Selnerex.Mobile.Resources;
 using Selnerex.Mobile.Helpers;
 using Microsoft.AppCenter.Crashes;
+using Sc = Selnerex.Mobile.Core.Models.RemainingPeriodDetailModel;
 
 namespace Selnerex.Mobile.Views.View3d
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class RemainingLifeMonthResultPage : ContentPage
     {
+        /// <summary>
+        /// Grid of the period rows whose first row ercAsse_QueryRowStyle colours (no layout of this
+        /// page holds one yet).
+        /// </summary>
+        private SfDataGrid ercAsse;
+
         private void ercAsse_QueryRowStyle(object sender, QueryRowStyleEventArgs e)
         {
             try

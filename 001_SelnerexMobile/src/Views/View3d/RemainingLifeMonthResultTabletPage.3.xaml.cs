@@ -1,5 +1,4 @@
 using Selnerex.Mobile.Core.Helpers;
-using Selnerex.Mobile.ViewModels.View3d;
 using Xamarin.Forms;
 
 namespace Selnerex.Mobile.Views.View3d
@@ -9,9 +8,10 @@ namespace Selnerex.Mobile.Views.View3d
         public RemainingLifeMonthResultTabletPage()
         {
             InitializeComponent();
+            AddResourceTemplates();
         }
 
-        private DataTemplate CreateTccTemplate()
+        private DataTemplate CreateTccTemplate(string valuePath = "TccValue")
         {
             // The factory runs once per item, so each row gets its own views, bound to that item's
             // BindingContext.
@@ -53,12 +53,12 @@ namespace Selnerex.Mobile.Views.View3d
                     Content = dateLabel
                 });
 
-                layout.Children.Add(CreateValueCell("TccValue"));
+                layout.Children.Add(CreateValueCell(valuePath));
                 return layout;
             });
         }
 
-        private DataTemplate CreateTclTemplate()
+        private DataTemplate CreateTclTemplate(string valuePath = "TclValue")
         {
             return new DataTemplate(() =>
             {
@@ -66,7 +66,7 @@ namespace Selnerex.Mobile.Views.View3d
                 {
                     Spacing = 10
                 };
-                layout.Children.Add(CreateValueCell("TclValue"));
+                layout.Children.Add(CreateValueCell(valuePath));
                 return layout;
             });
         }
@@ -115,6 +115,44 @@ namespace Selnerex.Mobile.Views.View3d
             if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue(key, out value))
                 return value as IValueConverter;
             return null;
+        }
+
+        /// <summary>
+        /// Period columns (period, month, TCC thickness) of the minimum panel.
+        /// </summary>
+        private sealed class TccPeriodsTemplate
+        {
+            internal object[] parentValues;
+            internal RemainingLifeMonthResultTabletPage root;
+
+            internal object LoadDataTemplate() => root.CreateTccTemplate().CreateContent();
+        }
+
+        private sealed class TclPeriodsTemplate
+        {
+            internal object[] parentValues;
+            internal RemainingLifeMonthResultTabletPage root;
+
+            internal object LoadDataTemplate() => root.CreateTclTemplate().CreateContent();
+        }
+
+        /// <summary>
+        /// The same columns against the minimum with safety factor.
+        /// </summary>
+        private sealed class TccPeriodsFsTemplate
+        {
+            internal object[] parentValues;
+            internal RemainingLifeMonthResultTabletPage root;
+
+            internal object LoadDataTemplate() => root.CreateTccTemplate("TccValueFs").CreateContent();
+        }
+
+        private sealed class TclPeriodsFsTemplate
+        {
+            internal object[] parentValues;
+            internal RemainingLifeMonthResultTabletPage root;
+
+            internal object LoadDataTemplate() => root.CreateTclTemplate("TclValueFs").CreateContent();
         }
     }
 }

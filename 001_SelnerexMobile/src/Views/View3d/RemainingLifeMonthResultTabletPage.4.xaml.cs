@@ -4,10 +4,11 @@ namespace Selnerex.Mobile.Views.View3d
 {
     public partial class RemainingLifeMonthResultTabletPage : ContentPage
     {
-        public RemainingLifeMonthResultTabletPage()
+        /// <summary>
+        /// The body of the parameterless constructor in RemainingLifeMonthResultTabletPage.3.
+        /// </summary>
+        private void AddResourceTemplates()
         {
-            InitializeComponent();
-
             // Templates are added after InitializeComponent so that Resources already holds
             // "cellStyleConverter" and "cellTextConverter" from the XAML; the lambdas look them up
             // each time a cell is built, not once here.

@@ -1,9 +1,8 @@
-using Selnerex.Mobile.Core.Models.View3d;
 using Selnerex.Mobile.Core.ViewModels.View3d;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
-using Selnerex.Mobile.Core.Services.Services.HierarchyEquipment;
 using Acr.UserDialogs;
 using Selnerex.Mobile.Resources;
 

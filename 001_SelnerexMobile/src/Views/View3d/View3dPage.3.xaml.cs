@@ -2,10 +2,7 @@ namespace Selnerex.Mobile.Views.View3d
 {
     using Selnerex.Mobile.Controls;
     using Selnerex.Mobile.Converters;
-    using Selnerex.Mobile.Models3D;
     using Selnerex.Mobile.Resources;
-    using Selnerex.Mobile.Services.Interfaces;
-    using Selnerex.Mobile.ViewModels.View3d;
     using Syncfusion.SfChart.XForms;
     using Syncfusion.XForms.Buttons;
     using System;
@@ -14,6 +11,15 @@ namespace Selnerex.Mobile.Views.View3d
 
     public partial class View3dPage : ContentPage
     {
+        private HybridWebView WebViewControl;
+        private Label sliderText;
+        private SfButton planButton;
+        private SfButton tmlButton;
+        private SfButton changesButton;
+        private SfButton rerButton;
+        private StackLayout RangeBar;
+        private global::Xamarin.RangeSlider.Forms.RangeSlider RangeSlider;
+
         /// <summary>
         /// Builds the whole page in code and registers named elements so the code-behind and
         /// bindings can find them; layouts appear in child order.

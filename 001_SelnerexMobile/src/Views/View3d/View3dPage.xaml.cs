@@ -8,9 +8,8 @@ using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.ViewModels.View3d;
 using Selnerex.Mobile.Resources;
-using Selnerex.Mobile.Services;
 using Selnerex.Mobile.Core.Services;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Views.Popups;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Pages;
@@ -18,9 +17,13 @@ using Rg.Plugins.Popup.Services;
 using TouchEffect.EventArgs;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using Page = Xamarin.Forms.Page;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
+using Slider = Xamarin.Forms.Slider;
+using VisualElement = Xamarin.Forms.VisualElement;
 using Color = Xamarin.Forms.Color;
 using Math = System.Math;
 
@@ -247,7 +250,8 @@ namespace Selnerex.Mobile.Views.View3d
                             break;
 
                         case "view":
-                            MessengerService.Send("view", "newView", loadingProgress.data);
+                            // Views3DViewModel saves the view it receives as a View3D.
+                            MessengerService.Send("view", "newView", JsonConvert.DeserializeObject<View3D>(loadingProgress.data));
                             break;
                         case "load":
                             break;

@@ -1,6 +1,6 @@
 using Selnerex.Mobile.Controls;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels.View3d;
 using System;
 using Xamarin.Forms;

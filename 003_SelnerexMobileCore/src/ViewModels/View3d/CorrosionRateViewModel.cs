@@ -140,6 +140,11 @@ namespace Selnerex.Mobile.Core.ViewModels.View3d
                 {
                     Toast.ShowDialog(ResourceContainerService.GetString("Required"), ResourceContainerService.GetString("MustSelectToTCL")); return;
                 }
+                // A rate needs two different events.
+                if (SelectedTCCInitProject.ProjectId == SelectedTCCEndProject.ProjectId || SelectedTCLInitProject.ProjectId == SelectedTCLEndProject.ProjectId)
+                {
+                    Toast.ShowDialog(ResourceContainerService.GetString("Required"), ResourceContainerService.GetString("EventsMushBeDifferents")); return;
+                }
 
                 Toast.Loading(true);
                 // The TCL request starts only after the TCC request finishes.

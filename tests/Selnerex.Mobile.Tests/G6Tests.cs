@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Selnerex.Mobile.Core.Models;
+using Selnerex.Mobile.Core.Services;
+using Selnerex.Mobile.Core.ViewModels;
+using Selnerex.Mobile.Core.ViewModels.View3d;
+using Xunit;
+
+namespace Selnerex.Mobile.Tests
+{
+    /// <summary>
+    /// Rules of the 3D and analysis view models: the corrosion-rate events refused, the trend
+    /// projected to the minimum, the point search. Context is process-wide, so these run in the
+    /// server stand-in's collection and put back what they change.
+    /// </summary>
+    [Collection("Server stand-in")]
+    public class G6Tests : IDisposable
+    {
+        private readonly IToast _previousToast = Context.Toast;
+        private readonly IResourceContainerService _previousResources = Context.ResourceContainerService;
+        private readonly DialogsSeen _dialogs = new DialogsSeen();
+
+        public G6Tests()
+        {
+            Context.Toast = _dialogs;
+            Context.ResourceContainerService = _dialogs;
+        }
+
+        public void Dispose()
+        {
+            Context.Toast = _previousToast;
+            Context.ResourceContainerService = _previousResources;
+        }
+
+        [Theory]
+        [InlineData(0, "MustSelectFromTCC")]
+        [InlineData(1, "EventsMushBeDifferents")]
+        public void CorrosionRateRefusesNoEventsAndTheSameEventTwice(int events, string message)
+        {
+            var projects = Enumerable.Range(0, events).Select(i => new Project { ProjectId = Guid.NewGuid() }).ToList();
+            var viewModel = new CorrosionRateViewModel(new RemainingLifeTmlPointModel { TmlPointId = Guid.NewGuid(), Projects = projects });
+
+            viewModel.GoToNextPageCommand.Execute(null);
+
+            Assert.Equal(message, Assert.Single(_dialogs.Messages));
+        }
+
+        [Fact]
+        public void TrendIsProjectedFromTheLastMeasurementToTheMinimumAtEachRate()
+        {
+            var point = new RemainingLifeTmlPointModel
+            {
+                Min = 5,
+                MinWithFs = 6,
+                TCC = new TCModel { Value = 0.5 },
+                TCL = new TCModel { Value = 0.25 },
+                Real = new List<RemainingLifePointValueModel>
+                {
+                    new RemainingLifePointValueModel { Date = new DateTime(2022, 1, 1), Value = 9 },
+                    new RemainingLifePointValueModel { Date = new DateTime(2021, 1, 1), Value = null },
+                    new RemainingLifePointValueModel { Date = new DateTime(2020, 1, 1), Value = 10 }
+                }
+            };
+
+            var graph = PointAnalysisViewModel.BuildTrendGraph(point);
+
+            Assert.Equal(new double[] { 2020, 2022, 2030, 2038 }, graph.Select(g => g.Year));
+            Assert.Equal(new double?[] { 10, 9, null, null }, graph.Select(g => g.Real));
+            Assert.Equal(new double?[] { null, 9, 5, null }, graph.Select(g => g.Yellow));
+            Assert.Equal(new double?[] { null, 9, 7, 5 }, graph.Select(g => g.Blue));
+            Assert.All(graph, g => Assert.Equal((5d, 6d), (g.MinAsme, g.MinAsmeWithFs)));
+        }
+
+        [Theory]
+        [InlineData("tml", 2)]
+        [InlineData(" TML-2 ", 1)]
+        [InlineData("", 3)]
+        [InlineData("zz", 0)]
+        public void PointListShowsThePointsWhoseNameHoldsTheSearch(string search, int shown)
+        {
+            var points = new[] { "TML-1", "TML-2", "Codo 3" }.Select(n => new TmlPointVisor3dValue { Name = n }).ToList();
+            var viewModel = new Point3dListPopupViewModel(points) { SearchText = search };
+
+            viewModel.SearchOnTextChanged();
+
+            Assert.Equal(shown, viewModel.Point3DListToShow.Count);
+        }
+
+        /// <summary>
+        /// Keeps the messages of the dialogs shown; resources answer with their key.
+        /// </summary>
+        private class DialogsSeen : IToast, IResourceContainerService
+        {
+            public List<string> Messages { get; } = new List<string>();
+
+            public void ShowDialog(string title, string description) => Messages.Add(description);
+            public void Loading(bool show) { }
+            public Task<bool> ShowConfirmDialog(string title, string message) => Task.FromResult(false);
+            public void ShowToast(string description) => Messages.Add(description);
+            public Task<string> ShowPrompt(string title, string message, string placeholder) => Task.FromResult<string>(null);
+            public string GetString(string key) => key;
+            public string GetString(string key, params object[] args) => key;
+        }
+    }
+}
