@@ -275,99 +275,99 @@ namespace Selnerex.Mobile
         {
             // Each AppPages key that is navigated to needs an entry here to map it to a page type.
             // CostumerMainPage, which the constructor opens for customers, is one of them.
-            Context.NavigationService.Configure(AppPages.PlannedAssetTab, typeof(PlannedAssetTabPage));
+            Context.NavigationService.Configure(AppPages.PlannedAssetTabPage, typeof(PlannedAssetTabPage));
 
-            Context.NavigationService.Configure(AppPages.Activity, typeof(ActivityList));
+            Context.NavigationService.Configure(AppPages.ActivityList, typeof(ActivityList));
 
-            Context.NavigationService.Configure(AppPages.Notify, typeof(NotifyPage));
+            Context.NavigationService.Configure(AppPages.NotifyPage, typeof(NotifyPage));
 
-            Context.NavigationService.Configure(AppPages.PlannedAsset, typeof(PlannedAssetPage));
+            Context.NavigationService.Configure(AppPages.PlannedAssetPage, typeof(PlannedAssetPage));
 
-            Context.NavigationService.Configure(AppPages.NotificationDetail, typeof(NotificationDetailPage));
+            Context.NavigationService.Configure(AppPages.NotificationDetailPage, typeof(NotificationDetailPage));
 
-            Context.NavigationService.Configure(AppPages.FlashType, typeof(Views.FlashPages.FlashTypePage));
+            Context.NavigationService.Configure(AppPages.FlashTypePage, typeof(Views.FlashPages.FlashTypePage));
 
-            Context.NavigationService.Configure(AppPages.PlannedAssetFlashTab, typeof(Views.FlashPages.PlannedAssetFlashTabPage));
+            Context.NavigationService.Configure(AppPages.PlannedAssetFlashTabPage, typeof(Views.FlashPages.PlannedAssetFlashTabPage));
 
-            Context.NavigationService.Configure(AppPages.SendSimpleFlash, typeof(Views.FlashPages.SendSimpleFlashPage));
+            Context.NavigationService.Configure(AppPages.SendSimpleFlashPage, typeof(Views.FlashPages.SendSimpleFlashPage));
 
-            Context.NavigationService.Configure(AppPages.SendRerFlash, typeof(Views.FlashPages.SendRerFlashPage));
+            Context.NavigationService.Configure(AppPages.SendRerFlashPage, typeof(Views.FlashPages.SendRerFlashPage));
 
-            Context.NavigationService.Configure(AppPages.FcFlash, typeof(Views.FlashPages.FcFlashPage));
+            Context.NavigationService.Configure(AppPages.FcFlashPage, typeof(Views.FlashPages.FcFlashPage));
 
-            Context.NavigationService.Configure(AppPages.PartList, typeof(Views.FlashPages.PlannedAssetPartListPage));
+            Context.NavigationService.Configure(AppPages.PlannedAssetPartListPage, typeof(Views.FlashPages.PlannedAssetPartListPage));
 
             Context.NavigationService.Configure(AppPages.Register, typeof(RegisterPage));
 
             Context.NavigationService.Configure(AppPages.Draft, typeof(DraftPage));
 
-            Context.NavigationService.Configure(AppPages.PlannedPartList, typeof(PartListPage));
+            Context.NavigationService.Configure(AppPages.PartListPage, typeof(PartListPage));
 
-            Context.NavigationService.Configure(AppPages.SendFCFlash, typeof(Views.FlashPages.SendFcFlashPage));
+            Context.NavigationService.Configure(AppPages.SendFcClFlashPage, typeof(Views.FlashPages.SendFcFlashPage));
 
-            Context.NavigationService.Configure(AppPages.ClFlash, typeof(Views.FlashPages.ClFlashPage));
+            Context.NavigationService.Configure(AppPages.ClFlashPage, typeof(Views.FlashPages.ClFlashPage));
 
-            Context.NavigationService.Configure(AppPages.RerAFlash, typeof(Views.FlashPages.RerAFlashPage));
+            Context.NavigationService.Configure(AppPages.RerAFlashPage, typeof(Views.FlashPages.RerAFlashPage));
 
-            Context.NavigationService.Configure(AppPages.SendRerAFlash, typeof(Views.FlashPages.SendRerAFlashPage));
+            Context.NavigationService.Configure(AppPages.SendRerAFlashPage, typeof(Views.FlashPages.SendRerAFlashPage));
 
-            Context.NavigationService.Configure(AppPages.SelectPlannedAssetMethod, typeof(SelectPlannedAssetMethodPage));
+            Context.NavigationService.Configure(AppPages.SelectPlannedAssetMethodPage, typeof(SelectPlannedAssetMethodPage));
 
-            Context.NavigationService.Configure(AppPages.View3dList, typeof(View3dListPage));
+            Context.NavigationService.Configure(AppPages.View3dListPage, typeof(View3dListPage));
 
-            Context.NavigationService.Configure(AppPages.View3dPartList, typeof(View3dPartListPage));
+            Context.NavigationService.Configure(AppPages.View3dPartListPage, typeof(View3dPartListPage));
 
-            Context.NavigationService.Configure(AppPages.View3d, typeof(View3dPage));
+            Context.NavigationService.Configure(AppPages.View3dPage, typeof(View3dPage));
 
-            Context.NavigationService.Configure(AppPages.FileCaption, typeof(Views.FlashPages.FileCaptionPage));
+            Context.NavigationService.Configure(AppPages.FileCaptionPage, typeof(Views.FlashPages.FileCaptionPage));
 
-            Context.NavigationService.Configure(AppPages.MyCommitment, typeof(MyCommitmentPage));
+            Context.NavigationService.Configure(AppPages.MyCommitmentPage, typeof(MyCommitmentPage));
 
-            Context.NavigationService.Configure(AppPages.MyShiftFavorites, typeof(MyShiftFavoritesPage));
+            Context.NavigationService.Configure(AppPages.MyShiftFavoritesPage, typeof(MyShiftFavoritesPage));
 
-            Context.NavigationService.Configure(AppPages.MyCommitmentDetail, typeof(MyCommitmentDetailPage));
+            Context.NavigationService.Configure(AppPages.MyCommitmentDetailPage, typeof(MyCommitmentDetailPage));
 
-            Context.NavigationService.Configure(AppPages.MyNotifications, typeof(MyNotificationsPage));
+            Context.NavigationService.Configure(AppPages.MyNotificationsPage, typeof(MyNotificationsPage));
 
-            Context.NavigationService.Configure(AppPages.ComponentList, typeof(Views.Popups.ComponentListPopupPage));
+            Context.NavigationService.Configure(AppPages.ComponentListPopupPage, typeof(Views.Popups.ComponentListPopupPage));
 
-            Context.NavigationService.Configure(AppPages.TrendTab, typeof(TrendTabPage));
+            Context.NavigationService.Configure(AppPages.TrendTabPage, typeof(TrendTabPage));
 
-            Context.NavigationService.Configure(AppPages.ApplicationLicense, typeof(ApplicationLicensePage));
+            Context.NavigationService.Configure(AppPages.ApplicationLicensePage, typeof(ApplicationLicensePage));
             
-            Context.NavigationService.Configure(AppPages.Scope,typeof(ScopePage));
+            Context.NavigationService.Configure(AppPages.ScopePage,typeof(ScopePage));
             
-            Context.NavigationService.Configure(AppPages.SlaClose, typeof(SLACloseOrKeepPage));
+            Context.NavigationService.Configure(AppPages.SLACloseOrKeepPage, typeof(SLACloseOrKeepPage));
 
-            Context.NavigationService.Configure(AppPages.SlaNotificationDetail, typeof(SlaNotificationDetailPage));
+            Context.NavigationService.Configure(AppPages.SlaNotificationDetailPage, typeof(SlaNotificationDetailPage));
             
             Context.NavigationService.Configure(AppPages.MyShift, typeof(MyShiftPage));
             
-            Context.NavigationService.Configure(AppPages.MyShiftEquipmentResumen, typeof(MyShiftEquipmentResumenPage));
+            Context.NavigationService.Configure(AppPages.MyShiftEquipmentResumenPage, typeof(MyShiftEquipmentResumenPage));
 
-            Context.NavigationService.Configure(AppPages.PredictivePlan, typeof(PredictivePlanPage));
+            Context.NavigationService.Configure(AppPages.PredictivePlanPage, typeof(PredictivePlanPage));
 
-            Context.NavigationService.Configure(AppPages.DraftTml,typeof(DraftTMLPage));
+            Context.NavigationService.Configure(AppPages.DraftTMLPage,typeof(DraftTMLPage));
 
-            Context.NavigationService.Configure(AppPages.ImagePopupPage,typeof(ImagePopup));
+            Context.NavigationService.Configure(AppPages.ImagePopup,typeof(ImagePopup));
             
-            Context.NavigationService.Configure(AppPages.ObservationsPopup,typeof(ObservationsPopupPage));
+            Context.NavigationService.Configure(AppPages.ObservationsPopupPage,typeof(ObservationsPopupPage));
 
-            Context.NavigationService.Configure(AppPages.PredictivePlanFiles,typeof(PredictivePlanFilesPage));
+            Context.NavigationService.Configure(AppPages.PredictivePlanFilesPage,typeof(PredictivePlanFilesPage));
 
-            Context.NavigationService.Configure(AppPages.PredictivePlanDraft,typeof(PredictivePlanDraftPage));
+            Context.NavigationService.Configure(AppPages.PredictivePlanDraftPage,typeof(PredictivePlanDraftPage));
 
-            Context.NavigationService.Configure(AppPages.RerConsolidated,typeof(RerConsolidatedPage));
+            Context.NavigationService.Configure(AppPages.RerConsolidatedPage,typeof(RerConsolidatedPage));
 
-            Context.NavigationService.Configure(AppPages.SlaConsolidated,typeof(SlaConsolidatedPage));
+            Context.NavigationService.Configure(AppPages.SlaConsolidatedPage,typeof(SlaConsolidatedPage));
 
-            Context.NavigationService.Configure(AppPages.TrackingPlan,typeof(TrackingPlanPage));
+            Context.NavigationService.Configure(AppPages.TrackingPlanPage,typeof(TrackingPlanPage));
 
-            Context.NavigationService.Configure(AppPages.TrackingPlanDetail,typeof(TrackingPlanDetailPage));
+            Context.NavigationService.Configure(AppPages.TrackingPlanDetailPage,typeof(TrackingPlanDetailPage));
 
             Context.NavigationService.Configure(AppPages.TreePage,typeof(TreePage));
 
-            Context.NavigationService.Configure(AppPages.PredictivePlanDraftList,typeof(PredictivePlanDraftListPage));
+            Context.NavigationService.Configure(AppPages.PredictivePlanDraftListPage,typeof(PredictivePlanDraftListPage));
 
             Context.NavigationService.Configure(AppPages.CostumerMainPage,typeof(CostumerMainPage));
             
@@ -405,9 +405,9 @@ namespace Selnerex.Mobile
 
             Context.NavigationService.Configure(AppPages.CostumerRepairControlRerDetailPage,typeof(CostumerRepairControlRerDetailPage));
 
-            Context.NavigationService.Configure(AppPages.View3dSimulated,typeof(View3dSimulatedPage));
+            Context.NavigationService.Configure(AppPages.View3dSimulatedPage,typeof(View3dSimulatedPage));
 
-            Context.NavigationService.Configure(AppPages.PointAnalysis,typeof(PointAnalysisPage));
+            Context.NavigationService.Configure(AppPages.PointAnalysisPage,typeof(PointAnalysisPage));
 
             Context.NavigationService.Configure(AppPages.CorrosionRatePage,typeof(CorrosionRatePage));
 
@@ -425,7 +425,7 @@ namespace Selnerex.Mobile
             
             Context.NavigationService.Configure(AppPages.ColorPickerPopupPage,typeof(ColorPickerPopupPage));
 
-            Context.NavigationService.Configure(AppPages.Negative, typeof(NegativePage));
+            Context.NavigationService.Configure(AppPages.NegativePage, typeof(NegativePage));
 
             Context.NavigationService.Configure(AppPages.SelectMarkPopupPage, typeof(SelectMarkPopupPage));
 
@@ -435,7 +435,7 @@ namespace Selnerex.Mobile
 
             Context.NavigationService.Configure(AppPages.AreaListPage, typeof(AreaListPage));
 
-            Context.NavigationService.Configure(AppPages.ProductionControlListPage, typeof(ProductionControlListPage));
+            Context.NavigationService.Configure(AppPages.ProductionControlList, typeof(ProductionControlListPage));
 
             Context.NavigationService.Configure(AppPages.QrPage, typeof(QrPage));
 
@@ -501,6 +501,7 @@ namespace Selnerex.Mobile
             Context.ProjectSqlService = new ProjectSqlService();
             Context.ApplicationFunctionSqlService = new ApplicationFunctionSqlService();
             Context.PlannedAssetSqlService = new PlannedAssetSqlService();
+            Context.PartTypeSqlService = new PartTypeSqlService();
             Context.PartSqlService = new PartSqlService();
 	        Context.InspectionMethodSqlService = new InspectionMethodSqlService();
 	        Context.PlannedAssetMethodSqlService = new PlannedAssetMethodSqlService();

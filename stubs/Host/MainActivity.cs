@@ -18,13 +18,15 @@ namespace Selnerex.Mobile.Host
     public static partial class HostPlatform
     {
         /// <summary>
-        /// The keys `open` accepts: the destinations of the tiles a licence check gates (CostumerMainViewModel).
+        /// The keys `open` accepts: the destinations of the tiles a licence check gates (CostumerMainViewModel,
+        /// HomeViewModel).
         /// </summary>
         public static readonly string[] LicensedPages =
         {
             "View3dListPage", "PredictiveControlPlanPage", "PredictiveControlPlanTabletPage", "CostumerGanttControlPage",
             "CostumerGanttControlTabletPage", "CostumerConsolidatedPage", "CostumerConsolidatedTabletPage",
             "CostumerTrackingPage", "CostumerTrackingTabletPage", "CostumerWhatsHappeningTabPage",
+            "PlannedAssetTabPage", "FlashTypePage", "Register",
         };
 
         static readonly object Activity = new object();

@@ -36,10 +36,12 @@ namespace Selnerex.Mobile.Host
         }
 
         /// <summary>
-        /// `camera FILE` is also the file the user picks next in the file picker.
+        /// `camera FILE` is the next photo the camera takes or the gallery gives, and the file the user picks next
+        /// in the file picker.
         /// </summary>
         static partial void OnNextPhoto(string file)
         {
+            MediaPicker.NextPhotoPath = file;
             CrossFilePicker.NextFilePath = file;
         }
 

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Newtonsoft.Json;
 using Selnerex.Mobile.Core.Services.IServicesSql;
 using System.Collections.ObjectModel;

@@ -112,6 +112,7 @@ namespace Selnerex.Mobile.Resources
         public static string Dispatched_ => ResourceManager.GetString("Dispatched_", resourceCulture);
         public static string Download => ResourceManager.GetString("Download", resourceCulture);
         public static string DraftRegister => ResourceManager.GetString("DraftRegister", resourceCulture);
+        public static string Email => ResourceManager.GetString("Email", resourceCulture);
         public static string EmpiricalCorrosionRate_abbreviation => ResourceManager.GetString("EmpiricalCorrosionRate_abbreviation", resourceCulture);
         public static string EmptyList => ResourceManager.GetString("EmptyList", resourceCulture);
         public static string End => ResourceManager.GetString("End", resourceCulture);
@@ -214,6 +215,7 @@ namespace Selnerex.Mobile.Resources
         public static string Parameters => ResourceManager.GetString("Parameters", resourceCulture);
         public static string Parts => ResourceManager.GetString("Parts", resourceCulture);
         public static string PartWithout3D => ResourceManager.GetString("PartWithout3D", resourceCulture);
+        public static string Password => ResourceManager.GetString("Password", resourceCulture);
         public static string Pending => ResourceManager.GetString("Pending", resourceCulture);
         public static string PermissionDenied_ => ResourceManager.GetString("PermissionDenied_", resourceCulture);
         public static string Photos => ResourceManager.GetString("Photos", resourceCulture);
@@ -249,6 +251,7 @@ namespace Selnerex.Mobile.Resources
         public static string ReleasedEND => ResourceManager.GetString("ReleasedEND", resourceCulture);
         public static string RemainingLife => ResourceManager.GetString("RemainingLife", resourceCulture);
         public static string RemainingLife_VR_ => ResourceManager.GetString("RemainingLife_VR_", resourceCulture);
+        public static string RememberMe => ResourceManager.GetString("RememberMe", resourceCulture);
         public static string RemovingFromYourFavorites => ResourceManager.GetString("RemovingFromYourFavorites", resourceCulture);
         public static string RepairControlTitle => ResourceManager.GetString("RepairControlTitle", resourceCulture);
         public static string Repairs => ResourceManager.GetString("Repairs", resourceCulture);
@@ -297,6 +300,7 @@ namespace Selnerex.Mobile.Resources
         public static string Set => ResourceManager.GetString("Set", resourceCulture);
         public static string ShortCorrosionRate_abbreviation => ResourceManager.GetString("ShortCorrosionRate_abbreviation", resourceCulture);
         public static string ShowVR => ResourceManager.GetString("ShowVR", resourceCulture);
+        public static string SignIn => ResourceManager.GetString("SignIn", resourceCulture);
         public static string SignOff => ResourceManager.GetString("SignOff", resourceCulture);
         public static string Simulate => ResourceManager.GetString("Simulate", resourceCulture);
         public static string SimulationPointsIssue => ResourceManager.GetString("SimulationPointsIssue", resourceCulture);

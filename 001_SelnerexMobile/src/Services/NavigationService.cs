@@ -7,7 +7,8 @@ using System.Threading.Tasks;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Services;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using Selnerex.Mobile.Views;
 using Selnerex.Mobile.Views.FlashPages;
 using Selnerex.Mobile.Views.View3d;
@@ -57,10 +58,10 @@ namespace Selnerex.Mobile.Services
 		{
 			MainThread.BeginInvokeOnMainThread(() =>
 		   {
-			   // Customers start on the booking page instead of a fresh MainPage.
+			   // Customers start on their home page (CostumerMainPage) as the detail of a fresh MainPage.
 			   if (Settings.IsCustomer)
 			   {
-				   Selnerex.Mobile.Core.Services.Context.NavigationService.SetDetailPage(AppPages.SendToBookingPage, null);
+				   Selnerex.Mobile.Core.Services.Context.NavigationService.SetDetailPage(AppPages.CostumerMainPage, null);
 			   }
 			   else
 			   {
@@ -91,7 +92,7 @@ namespace Selnerex.Mobile.Services
 				// its own view before the navigation stack is popped.
 				if (master.Detail.Navigation.NavigationStack.Last() is ActivityList)
 				{
-					MessengerService.Send("ActivityListGoBack", "ActivityListGoBack");
+					Context.MessengerService.Send("ActivityListGoBack", "ActivityListGoBack");
 
 
 					return false;
@@ -99,21 +100,21 @@ namespace Selnerex.Mobile.Services
 
 				if (master.Detail.Navigation.NavigationStack.Last() is PlannedAssetPartListPage)
 				{
-					MessengerService.Send("PartListGoBack", "PartListGoBack");
+					Context.MessengerService.Send("PartListGoBack", "PartListGoBack");
 
 					return false;
 				}
 
 				if (master.Detail.Navigation.NavigationStack.Last() is PartListPage)
 				{
-					MessengerService.Send("PartListPageGoBack", "PartListPageGoBack");
+					Context.MessengerService.Send("PartListPageGoBack", "PartListPageGoBack");
 
 					return false;
 				}
 
 				if (master.Detail.Navigation.NavigationStack.Last() is View3dPartListPage)
 				{
-					MessengerService.Send("View3dPartListPageGoBack", "View3dPartListPageGoBack");
+					Context.MessengerService.Send("View3dPartListPageGoBack", "View3dPartListPageGoBack");
 
 					return false;
 				}
@@ -125,7 +126,7 @@ namespace Selnerex.Mobile.Services
 				{
 					var lastPage = master.Detail.Navigation.NavigationStack.Last();
 
-					MessengerService.Send("page", "GoBackInFlash");
+					Context.MessengerService.Send("page", "GoBackInFlash");
 
 					return false;
 				}

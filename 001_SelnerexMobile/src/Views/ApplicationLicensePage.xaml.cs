@@ -23,7 +23,7 @@ namespace Selnerex.Mobile.Views
         /// </summary>
         public void List_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            (FindByName<CollectionView>("ApplicationsListView")).SelectedItem = null;
+            (this.FindByName<CollectionView>("ApplicationsListView")).SelectedItem = null;
         }
 
     }

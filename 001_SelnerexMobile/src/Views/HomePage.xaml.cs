@@ -12,6 +12,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
+using VisualElement = Xamarin.Forms.VisualElement;
 
 namespace Selnerex.Mobile.Views
 {
@@ -31,7 +32,9 @@ namespace Selnerex.Mobile.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            
+            // The branch's projects, and the stored project choice, are read again on every appearance.
+            _ = _viewModel.LoadProjects();
+
             // Only loads the licence when the module list is empty and no load is running, so
             // returning to this page does not reload it or start a second concurrent load.
             if (_viewModel.ApplicationModules.Any() == false && _viewModel.LoadingApplicationLicense == false)

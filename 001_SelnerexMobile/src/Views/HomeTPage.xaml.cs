@@ -4,8 +4,9 @@ using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using System;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.Helpers;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 
 namespace Selnerex.Mobile.Views
 {
@@ -54,7 +55,7 @@ namespace Selnerex.Mobile.Views
         {
             MainThread.BeginInvokeOnMainThread(async () =>
             {
-                await NavigationService.NavigateTo(AppPages.CurrentUpDates, true, true);
+                await NavigationService.NavigateTo(AppPages.MyNotificationsPage, true, true);
             });
         }
     }

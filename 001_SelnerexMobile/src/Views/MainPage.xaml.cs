@@ -4,6 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Selnerex.Mobile.Core.Services;
 using System;
+using MasterDetailPage = Xamarin.Forms.MasterDetailPage;
 
 namespace Selnerex.Mobile.Views
 {

@@ -162,7 +162,8 @@ namespace Selnerex.Mobile.Core.ViewModels
                 Settings.EmployeeSurname = $"{employee.EmployeeSurname}";
                 Settings.AvatarId = employee.EmployeePreferences?.AvatarId ?? Guid.Empty;
                 Settings.Avatar = employee.AvatarUrl;
-                
+                OnPropertyChanged(nameof(UserFullName));
+                OnPropertyChanged(nameof(Avatar));
             }
             catch (Exception ex)
             {

@@ -4,7 +4,7 @@ using Expandable;
 using FFImageLoading.Svg.Forms;
 using Selnerex.Mobile.Controls;
 using Selnerex.Mobile.Core.ViewModels;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.Models;
 using Syncfusion.SfChart.XForms;
 using Selnerex.Mobile.Core;
