@@ -37,10 +37,10 @@ namespace Selnerex.Mobile.Tests
         public G4Tests()
         {
             Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-g4-tests-{Guid.NewGuid():N}.json"));
-            Context.ResourceContainerService = Fake.Of<IResourceContainerService>(_calls, ("GetString", a => a[0]));
-            Context.Toast = Fake.Of<IToast>(_calls);
-            Context.MessengerService = Fake.Of<IMessengerService>(_calls);
-            Context.NavigationService = Fake.Of<INavigationService>(_calls);
+            Context.ResourceContainerService = G4Fake.Of<IResourceContainerService>(_calls, ("GetString", a => a[0]));
+            Context.Toast = G4Fake.Of<IToast>(_calls);
+            Context.MessengerService = G4Fake.Of<IMessengerService>(_calls);
+            Context.NavigationService = G4Fake.Of<INavigationService>(_calls);
         }
 
         public void Dispose()
@@ -65,8 +65,8 @@ namespace Selnerex.Mobile.Tests
         [InlineData("files", "NoAttachments")]
         public async Task A_production_control_with_a_field_empty_is_refused_with_its_message(string empty, string message)
         {
-            Context.ProductionControlService = Fake.Of<IProductionControlService>(_calls);
-            Context.ProductionControlSqlService = Fake.Of<IProductionControlSqlService>(_calls);
+            Context.ProductionControlService = G4Fake.Of<IProductionControlService>(_calls);
+            Context.ProductionControlSqlService = G4Fake.Of<IProductionControlSqlService>(_calls);
             var vm = new ProductionControlViewModel { AreaSelected = new Area(), EditIsVisible = true };
             // Picking the family reloads its equipment in the background and clears the one
             // chosen; while equipment is being saved it stops there and says so.
@@ -100,9 +100,9 @@ namespace Selnerex.Mobile.Tests
             Settings.ApplicationFunctionSendDraft = true;
             Draft draft = null;
             List<File> files = null;
-            Context.DraftService = Fake.Of<IDraftService>(_calls);
-            Context.DraftSqlService = Fake.Of<IDraftSqlService>(_calls, ("SaveDraftLocally", a => draft = (Draft)a[0]));
-            Context.FileSqlService = Fake.Of<IFileSqlService>(_calls, ("SaveCollectionLocally", a => files = (List<File>)a[0]));
+            Context.DraftService = G4Fake.Of<IDraftService>(_calls);
+            Context.DraftSqlService = G4Fake.Of<IDraftSqlService>(_calls, ("SaveDraftLocally", a => draft = (Draft)a[0]));
+            Context.FileSqlService = G4Fake.Of<IFileSqlService>(_calls, ("SaveCollectionLocally", a => files = (List<File>)a[0]));
             var part = new Part { AssetId = Guid.NewGuid(), PlannedAssetId = Guid.NewGuid(), Name = "Shell" };
             var vm = new DraftViewModel { Part = part, SelectedInspectionMethod = new InspectionMethod { InspectionMethodId = 3 }, Evaluation = evaluation };
             vm.Attaches.Add(new File { Name = "weld.jpg" });
@@ -149,7 +149,7 @@ namespace Selnerex.Mobile.Tests
                 new Area { AreaName = "Boilers", Code = "AR-02" },
                 new Area { AreaName = "Docks", Code = "DK-1" }
             };
-            Context.AreaService = Fake.Of<IAreaService>(_calls, ("GetAreasByBranchId", a => new DtoPaginated<Area> { Dtos = areas }));
+            Context.AreaService = G4Fake.Of<IAreaService>(_calls, ("GetAreasByBranchId", a => new DtoPaginated<Area> { Dtos = areas }));
 
             var vm = new AreaListViewModel { SearchText = search };
             vm.SearchCommand.Execute(null);
@@ -163,15 +163,15 @@ namespace Selnerex.Mobile.Tests
     /// answers given by method name (wrapped in a Task when the method returns one), else with an
     /// empty result.
     /// </summary>
-    public class Fake : DispatchProxy
+    public class G4Fake : DispatchProxy
     {
         private List<string> _calls;
         private Dictionary<string, Func<object[], object>> _answers;
 
         public static T Of<T>(List<string> calls, params (string method, Func<object[], object> answer)[] answers)
         {
-            var proxy = Create<T, Fake>();
-            var fake = (Fake)(object)proxy;
+            var proxy = Create<T, G4Fake>();
+            var fake = (G4Fake)(object)proxy;
             fake._calls = calls;
             fake._answers = answers.ToDictionary(a => a.method, a => a.answer);
             return proxy;
