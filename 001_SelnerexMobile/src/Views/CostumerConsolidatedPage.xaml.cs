@@ -1,5 +1,5 @@
 using System;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using System.Threading.Tasks;
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Views.Popups;

@@ -1,5 +1,4 @@
-using Selnerex.Mobile.Core.Models.ServiceReport;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Views.Popups;
 using System;

@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 
-using Selnerex.Mobile.Services.Navigation;
 using Selnerex.Mobile.Services;
 using System.Threading.Tasks;
 using Syncfusion.SfChart.XForms;
@@ -21,6 +20,8 @@ namespace Selnerex.Mobile.Views
         public CostumerGanttControlPage()
 		{
 			InitializeComponent ();
+            // The XAML's row template is empty; the rows are built by LoadDataTemplate (.3).
+            collectionView.ItemTemplate = new DataTemplate(LoadDataTemplate);
 			this.BindingContext = _vm = ViewModelLocator.Resolve<CostumerGanttControlViewModel>();
             // Data loads once, at construction, not on each appearance.
             _vm.LoadDataCommand.Execute(null);

@@ -1,8 +1,6 @@
 using Selnerex.Mobile.Controls;
 using Selnerex.Mobile.Converters;
-using Selnerex.Mobile.Models;
 using Selnerex.Mobile.Resources;
-using Selnerex.Mobile.ViewModels;
 using Syncfusion.SfChart.XForms;
 using System;
 using System.Linq;
@@ -13,28 +11,12 @@ using TextAlignment = Xamarin.Forms.TextAlignment;
 
 namespace Selnerex.Mobile.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CostumerGanttControlTabletPage : ContentPage
     {
-        /// <summary>
-        /// Set after the first OnAppearing to guard the one-time messaging subscription.
-        /// </summary>
-        bool _init;
-
         Frame ChartFrame;
         SfChart Chart;
         PieSeries pieSeries;
         CollectionView collectionView;
-
-        /// <summary>
-        /// Builds the whole layout in code, then binds it to the shared view-model instance
-        /// returned by GetIntance, so every visit shows the same state.
-        /// </summary>
-        public CostumerGanttControlTabletPage()
-        {
-            InitializeComponent();
-            BindingContext = CostumerGanttControlPageViewModel.GetIntance();
-        }
 
         void InitializeComponent()
         {
@@ -466,56 +448,6 @@ namespace Selnerex.Mobile.Views
             pageLayout.Children.Add(filterBar);
 
             Content = pageLayout;
-        }
-
-        protected override void OnAppearing()
-        {
-            // The subscription is made once per page instance; without the flag each return to
-            // this page would add another handler and push the details page several times for one
-            // tap.
-            if (!_init)
-            {
-                MessagingCenter.Subscribe<CostumerGanttControlPageViewModel, Activity>(
-                            this,
-                            "SelectedActivity",
-                            async (obj, activity) =>
-                            {
-                                ((CostumerGanttControlPageViewModel)BindingContext).SelectedActivity = activity;
-                                // The tapped activity is stored on the view-model before
-                                // navigating so the details page can read it there.
-                                await Navigation.PushAsync(new ActivityDetailTabletPage(), true);
-                            });
-
-                _init = true;
-            }
-
-            ((CostumerGanttControlPageViewModel)BindingContext).LoadData();
-            base.OnAppearing();
-        }
-
-        void TapGestureRecognizer_Tapped_1(System.Object sender, System.EventArgs e)
-        {
-            ((CostumerGanttControlPageViewModel)BindingContext).FilterFinishedActivities();
-        }
-
-        void TapGestureRecognizer_Tapped_2(System.Object sender, System.EventArgs e)
-        {
-            ((CostumerGanttControlPageViewModel)BindingContext).ClearFilters();
-        }
-
-        void TapGestureRecognizer_Tapped_3(System.Object sender, System.EventArgs e)
-        {
-            ((CostumerGanttControlPageViewModel)BindingContext).FilterInProgressActivities();
-        }
-
-        void TapGestureRecognizer_Tapped_4(System.Object sender, System.EventArgs e)
-        {
-            ((CostumerGanttControlPageViewModel)BindingContext).FilterNTF();
-        }
-
-        void TapGestureRecognizer_Tapped_5(System.Object sender, System.EventArgs e)
-        {
-            ((CostumerGanttControlPageViewModel)BindingContext).FilterNotStartedActivities();
         }
     }
 }

@@ -72,7 +72,7 @@ namespace Selnerex.Mobile.Views
             _viewModel.GoToWhatsHappeningOnTappedCommand.Execute(null);
         }
 
-        void ControlRepair_OnTapped(VisualElement sender, TouchEffect.EventArgs.TouchCompletedEventArgs args)
+        void ControlRepair_OnTapped(Xamarin.Forms.VisualElement sender, TouchEffect.EventArgs.TouchCompletedEventArgs args)
         {
             var frame = (Frame)(object)sender;
 

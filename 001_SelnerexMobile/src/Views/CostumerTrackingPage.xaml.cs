@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Views.Popups;
 using Rg.Plugins.Popup.Pages;

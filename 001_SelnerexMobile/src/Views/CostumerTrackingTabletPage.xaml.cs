@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Selnerex.Mobile.Core.ViewModels;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

@@ -1,7 +1,6 @@
 using Selnerex.Mobile.Core;
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Core.ViewModels.Base;
-using Selnerex.Mobile.Core.EventArg;
 using Xamarin.Forms;
 using Plugin.DownloadManager;
 using Xamarin.Essentials;

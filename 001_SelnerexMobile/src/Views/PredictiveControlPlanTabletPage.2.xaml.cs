@@ -15,11 +15,6 @@ namespace Selnerex.Mobile.Views
         private PieSeries pieSeries;
         private CollectionView collectionView;
 
-        public PredictiveControlPlanTabletPage ()
-        {
-            InitializeComponent ();
-        }
-
         private void InitializeComponent ()
         {
             double microFontSize = Device.GetNamedSize (NamedSize.Micro, typeof (Label));
@@ -241,7 +236,7 @@ namespace Selnerex.Mobile.Views
 
             mainLayout.Children.Add (headerGrid);
 
-            // The header columns must keep the same widths as the row layout in PlanItemTemplate
+            // The header columns must keep the same widths as the row layout in the row loader cf
             // (40, 2*, 50, 1*, 1*, 1*) or the titles drift away from the row values.
             var columnsGrid = new Grid ();
             columnsGrid.ColumnDefinitions.Add (new ColumnDefinition { Width = new GridLength (40) });
@@ -293,7 +288,7 @@ namespace Selnerex.Mobile.Views
 
             // The template gets a reference to the page so items can reach its resources and
             // binding context.
-            var planItemTemplate = new PlanItemTemplate { root = this };
+            var planItemTemplate = new cf { root = this };
             var itemTemplate = new DataTemplate (planItemTemplate.LoadDataTemplate);
             // parentValues is set after the DataTemplate is created, because the template instance
             // itself is one of the entries. Items are only realized after ItemTemplate is set

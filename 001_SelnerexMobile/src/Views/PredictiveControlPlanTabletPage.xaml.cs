@@ -1,6 +1,6 @@
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Core.ViewModels.Base;
-using Selnerex.Mobile.Core.Services.Context;
+using static Selnerex.Mobile.Core.Services.Context;
 using Xamarin.Forms;
 
 namespace Selnerex.Mobile.Views
