@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Selnerex.Mobile.Core.Helpers;
+using Selnerex.Mobile.Core.Models;
+using Selnerex.Mobile.Core.Services;
+using Selnerex.Mobile.Core.ViewModels;
+using Selnerex.Mobile.Services;
+using Xunit;
+
+namespace Selnerex.Mobile.Tests
+{
+    /// <summary>
+    /// Rules of the customer dashboards' view models: the licence gate on the home tiles (against
+    /// the server stand-in, which refuses every licence), the flash-type filters of the
+    /// consolidated and tracking screens and of the consolidated report, and the Gantt status
+    /// filters. Toasts are recorded with each message's resource key.
+    /// </summary>
+    [Collection("Server stand-in")]
+    public class G7Tests : IDisposable
+    {
+        private readonly IToast _toast = Context.Toast;
+        private readonly IResourceContainerService _resources = Context.ResourceContainerService;
+        private readonly IMessengerService _messenger = Context.MessengerService;
+        private readonly IApplicationFunctionService _licences = Context.ApplicationFunctionService;
+        private readonly (Guid, Guid, Guid) _settings = (Settings.CompanyId, Settings.ProjectSelected, Settings.SelectedBranchId);
+        private readonly Screen _screen = new Screen();
+
+        public G7Tests()
+        {
+            Context.Toast = _screen;
+            Context.ResourceContainerService = _screen;
+            Context.MessengerService = _screen;
+        }
+
+        public void Dispose()
+        {
+            Context.Toast = _toast;
+            Context.ResourceContainerService = _resources;
+            Context.MessengerService = _messenger;
+            Context.ApplicationFunctionService = _licences;
+            (Settings.CompanyId, Settings.ProjectSelected, Settings.SelectedBranchId) = _settings;
+        }
+
+        [Fact]
+        public async Task EveryLicensedHomeTileIsRefusedWhenTheLicenceServerRefuses()
+        {
+            Settings.CompanyId = Guid.NewGuid();
+            Context.ApplicationFunctionService = new ApplicationFunctionService();
+            var home = new CostumerMainViewModel();
+            for (var i = 0; i < 200 && home.LoadingApplicationLicense; i++)
+                await Task.Delay(25);
+            home.SelectedProject = new Project { ProjectId = Guid.NewGuid() };
+
+            Assert.Contains("ItHasNoApplications", _screen.Toasts);
+            foreach (var tile in new[] { home.GoToAnalysis3DOnTappedCommand, home.GoToPredictivePlanControlOnTappedCommand, home.GoToGanttTrackingOnTappedCommand,
+                home.GoToConsolidatedOnTappedCommand, home.GoToTrackingOnTappedCommand, home.GoToWhatsHappeningOnTappedCommand })
+            {
+                _screen.Toasts.Clear();
+                tile.Execute(null);
+                Assert.Equal(new[] { "YouDoNotHaveTheLicenseToAccessThisFunctionality" }, _screen.Toasts);
+            }
+        }
+
+        [Theory]
+        [InlineData("", "1")]
+        [InlineData("Sla", "1,2")]
+        [InlineData("Rer", "")]
+        [InlineData("Sla,Rer,Gi,Rer", "2,9,1")]
+        public void ConsolidatedTypeTogglesKeepTheClickOrder(string taps, string ids)
+        {
+            var consolidated = new CostumerConsolidatedViewModel();
+            foreach (var tap in taps.Split(',', StringSplitOptions.RemoveEmptyEntries))
+                (tap == "Rer" ? consolidated.RerSelectedCommand : tap == "Sla" ? consolidated.SlaSelectedCommand : consolidated.GiSelectedCommand).Execute(null);
+
+            Assert.Equal(ids, consolidated.FlashTypeIds);
+        }
+
+        [Theory]
+        [InlineData(true, "", "SelectAnOption")]
+        [InlineData(false, "Rer", "IssueWithSelectedProjectOrEquipment")]
+        public void ConsolidatedReportIsRefusedWithoutTypeOrProject(bool withProject, string taps, string toast)
+        {
+            var equipment = new PlannedAsset { AssetId = Guid.NewGuid(), ProjectId = withProject ? Guid.NewGuid() : Guid.Empty };
+            var report = new GenerateConsolidatedPopupViewModel(equipment);
+            if (taps == "Rer")
+                report.RerSelectedCommand.Execute(null);
+
+            report.DownloadCommand.Execute(null);
+
+            Assert.Equal(new[] { toast }, _screen.Toasts);
+            Assert.False(report.LoadingDownload);
+        }
+
+        [Theory]
+        [InlineData(0, "1,2,9")]
+        [InlineData(2, "2")]
+        public void TrackingAllTypesStandsForEveryServedType(int chosen, string ids)
+        {
+            Settings.ProjectSelected = Guid.NewGuid();
+            var tracking = new CostumerTrackingViewModel
+            {
+                FlashTypes = new ObservableCollection<FlashType>
+                {
+                    new FlashType { FlashTypeId = 1 }, new FlashType { FlashTypeId = 2 }, new FlashType { FlashTypeId = 9 }, new FlashType { FlashTypeId = 0 }
+                },
+                SelectedEquipment = new PlannedAsset { AssetId = Guid.NewGuid(), Name = "Molino" }
+            };
+
+            tracking.SelectedFlashType = tracking.FlashTypes.Single(t => t.FlashTypeId == chosen);
+
+            Assert.Equal(ids, tracking.FlashTypeIds);
+        }
+
+        [Theory]
+        [InlineData("Home", "A,B,C,D")]
+        [InlineData("Ended", "A")]
+        [InlineData("InProgress", "B")]
+        [InlineData("NotStarted", "C")]
+        public void GanttStatusFiltersClassifyByStatusName(string filter, string names)
+        {
+            var gantt = new CostumerGanttControlViewModel
+            {
+                InmuteActivities = new ObservableCollection<Activity>
+                {
+                    new Activity { Name = "A", Status = new Status { Name = "Finalizado" } },
+                    new Activity { Name = "B", Status = new Status { Name = "En progreso" } },
+                    new Activity { Name = "C", Status = new Status { Name = "No iniciado" } },
+                    new Activity { Name = "D" }
+                }
+            };
+            var commands = new Dictionary<string, ICommand>
+            {
+                ["Home"] = gantt.HomeSelectedCommand, ["Ended"] = gantt.EndedSelectedCommand,
+                ["InProgress"] = gantt.InProgressSelectedCommand, ["NotStarted"] = gantt.NotStartedSelectedCommand
+            };
+
+            commands[filter].Execute(null);
+
+            Assert.Equal(names, string.Join(",", gantt.Activities.Select(a => a.Name)));
+            Assert.Equal(filter == "Ended", gantt.EndedSelected);
+            Assert.Equal(filter == "Home", gantt.HomeSelected);
+        }
+
+        /// <summary>
+        /// Records toasts; resource strings are their keys; messages go nowhere.
+        /// </summary>
+        private sealed class Screen : IToast, IResourceContainerService, IMessengerService
+        {
+            public List<string> Toasts { get; } = new List<string>();
+
+            public void ShowToast(string description) => Toasts.Add(description);
+            public void ShowDialog(string title, string description) => Toasts.Add(description);
+            public void Loading(bool show) { }
+            public Task<bool> ShowConfirmDialog(string title, string message) => Task.FromResult(false);
+            public Task<string> ShowPrompt(string title, string message, string placeholder) => Task.FromResult<string>(null);
+            public string GetString(string key) => key;
+            public string GetString(string key, params object[] args) => key;
+            public void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class { }
+            public void Send<TSender>(TSender sender, string message) where TSender : class { }
+            public void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class { }
+            public void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class { }
+            public void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class { }
+            public void Unsubscribe<TSender>(object subscriber, string message) where TSender : class { }
+        }
+    }
+}
