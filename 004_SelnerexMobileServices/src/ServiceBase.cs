@@ -16,7 +16,8 @@ namespace Selnerex.Mobile.Services
     /// which decides the result (a 401 comes back as UnauthorizedAccessException). Each call
     /// carries the bearer Settings.AccessToken; once Settings.TokenExpiresIn has passed, the token
     /// is first renewed with the refresh token, and a renewal the server refuses raises
-    /// UnauthorizedAccessException (the user must sign in again). Bodies are sent as JSON; a null
+    /// UnauthorizedAccessException (the user must sign in again). A call that can't reach the server
+    /// (no network) gives default, as a failed call does. Bodies are sent as JSON; a null
     /// body sends none. The address is trimmed, as some builders start it with a space.
     /// </summary>
     public class ServiceBase<T>
@@ -55,7 +56,17 @@ namespace Selnerex.Mobile.Services
                 if (body != null)
                     request.Content = new StringContent(JsonConvert.SerializeObject(body), Encoding.UTF8, "application/json");
 
-                using (var response = await Client.SendAsync(request))
+                HttpResponseMessage response;
+                try
+                {
+                    response = await Client.SendAsync(request);
+                }
+                catch (HttpRequestException)
+                {
+                    // No network or no server: default, as for any other failed call.
+                    return default;
+                }
+                using (response)
                 {
                     return await _deserializer.ProcessResponse(response);
                 }
