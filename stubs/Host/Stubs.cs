@@ -5,6 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using Acr.UserDialogs;
 using Plugin.FilePicker;
 using Plugin.Settings;
@@ -33,6 +36,10 @@ namespace Selnerex.Mobile.Host
             Xamarin.Essentials.DeviceInfo.Idiom = Tablet ? DeviceIdiom.Tablet : DeviceIdiom.Phone;
             Xamarin.Essentials.DeviceInfo.Platform = DevicePlatform.Android;
             Connectivity.NetworkAccess = NetworkAccess.Internet;
+            if (!(HttpClient.DefaultProxy is NetworkSwitch))
+            {
+                HttpClient.DefaultProxy = new NetworkSwitch();
+            }
         }
 
         /// <summary>
@@ -88,6 +95,29 @@ namespace Selnerex.Mobile.Host
             }
             _opened = opened;
         }
+    }
+
+    /// <summary>
+    /// The device's network as HTTP meets it: set once as HttpClient.DefaultProxy (before any client sends), it lets
+    /// requests through while Connectivity says Internet, and otherwise sends them to a loopback port that refuses
+    /// every connection, as a phone without network fails them.
+    /// </summary>
+    sealed class NetworkSwitch : IWebProxy
+    {
+        readonly Socket _refusing = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        readonly Uri _dead;
+
+        public NetworkSwitch()
+        {
+            _refusing.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+            _dead = new Uri("http://127.0.0.1:" + ((IPEndPoint)_refusing.LocalEndPoint).Port);
+        }
+
+        public ICredentials Credentials { get; set; }
+
+        public Uri GetProxy(Uri destination) => _dead;
+
+        public bool IsBypassed(Uri host) => Connectivity.NetworkAccess == NetworkAccess.Internet;
     }
 
     /// <summary>

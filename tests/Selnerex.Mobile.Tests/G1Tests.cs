@@ -24,7 +24,8 @@ namespace Selnerex.Mobile.Tests
     /// <summary>
     /// Shell, data and services: the device store the offline work and the resend rest on, the app's messages,
     /// the function flags set at sign-in, and the rules of the sign-in, company choice and home pages. Context is
-    /// process-wide, so these run in the server stand-in's collection and put Settings back.
+    /// process-wide, so these run in the server stand-in's collection (whose fixture starts the host's platform, the
+    /// device's SQLite with it) and put Settings back.
     /// </summary>
     [Collection("Server stand-in")]
     public class G1Tests : IDisposable
@@ -32,16 +33,6 @@ namespace Selnerex.Mobile.Tests
         private readonly ISettings _previousSettings = Context.Settings;
         private readonly Fake _navigation;
         private readonly Fake _toast;
-
-        static G1Tests()
-        {
-            // DependencyService finds platform classes through Device.PlatformServices, which no platform sets in
-            // this test run: it is initialised over the loaded assemblies, as a platform would, and the device's
-            // SQLite is a temporary file.
-            typeof(DependencyService).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(Assembly[]) }, null)
-                .Invoke(null, new object[] { AppDomain.CurrentDomain.GetAssemblies() });
-            DependencyService.RegisterSingleton<ISQLite>(new TempSQLite());
-        }
 
         public G1Tests()
         {
@@ -186,23 +177,6 @@ namespace Selnerex.Mobile.Tests
             finally
             {
                 Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
-            }
-        }
-
-        /// <summary>
-        /// The device's SQLite on a temporary file.
-        /// </summary>
-        private class TempSQLite : ISQLite
-        {
-            private readonly SQLiteAsyncConnection _connection =
-                new SQLiteAsyncConnection(Path.Combine(Path.GetTempPath(), $"selnerex-g1-{Guid.NewGuid():N}.db3"));
-
-            public Task<SQLiteAsyncConnection> GetConnectionAsync() => Task.FromResult(_connection);
-
-            public async Task<SQLiteAsyncConnection> GetConnectionAsync<T>() where T : class, new()
-            {
-                await _connection.CreateTableAsync<T>();
-                return _connection;
             }
         }
     }

@@ -16,9 +16,10 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Starts the server stand-in in-process on a free loopback port with the tests' own seed,
-    /// points ServiceUrls at it (SELNEREX_SERVER) and gives the app a settings file of its own.
-    /// Tests that use it (or ServiceUrls and Settings) join the "Server stand-in" collection.
+    /// Initialises the host's platform (AppHarness) before any request is sent, starts the server stand-in
+    /// in-process on a free loopback port with the tests' own seed, points ServiceUrls at it (SELNEREX_SERVER)
+    /// and gives the app a settings file of its own. Tests that use it (or ServiceUrls, Settings, Context or the
+    /// app) join the "Server stand-in" collection.
     /// </summary>
     public class ServerFixture : IDisposable
     {
@@ -26,6 +27,7 @@ namespace Selnerex.Mobile.Tests
 
         public ServerFixture()
         {
+            AppHarness.InitPlatform();
             Server = ServerApp.Build("http://127.0.0.1:0", Path.Combine(AppContext.BaseDirectory, "server-seed.json"));
             Environment.SetEnvironmentVariable("SELNEREX_SERVER", Server.Urls.First());
             Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-server-tests-{Guid.NewGuid():N}.json"));
