@@ -115,6 +115,17 @@ namespace Selnerex.Mobile.Host
         static partial void OnCreate();
 
         /// <summary>
+        /// The push token Firebase hands to MainActivity (`--push-token TOKEN`): what RegisterForPushNotifications
+        /// does once the token comes.
+        /// </summary>
+        public static void PushToken(string token)
+        {
+            TokenReceived(token);
+        }
+
+        static partial void TokenReceived(string token);
+
+        /// <summary>
         /// The file the next photo taken or picked comes from (`camera FILE`).
         /// </summary>
         public static string NextPhoto
@@ -180,6 +191,13 @@ namespace Selnerex.Mobile.Host
         /// </summary>
         internal static void OnBackPressed(ref bool done)
         {
+            // The photo browser is an activity of its own over MainActivity: back closes it.
+            if (Stormlion.PhotoBrowser.PhotoBrowser.Current != null)
+            {
+                Stormlion.PhotoBrowser.PhotoBrowser.Close();
+                done = true;
+                return;
+            }
             BackPressed(ref done);
         }
 

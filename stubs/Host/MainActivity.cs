@@ -65,9 +65,9 @@ namespace Selnerex.Mobile.Host
         static partial void PushNotificationOpened(IDictionary<string, string> extras, ref string result)
         {
             result = null;
-            if (!extras.TryGetValue("NotificationTypeEnum", out var notificationOpened))
+            if (!extras.TryGetValue(PushNotificationHelper.Type, out var notificationOpened))
             {
-                result = "no NotificationTypeEnum: the tap only opens the app";
+                result = "no " + PushNotificationHelper.Type + ": the tap only opens the app";
                 return;
             }
             var data = extras.ToDictionary(p => p.Key, p => p.Value);
@@ -82,6 +82,19 @@ namespace Selnerex.Mobile.Host
             }
             Settings.LastNotificationIdOpened = messageId;
             PushNotificationHelper.OnPushNotificationOpened(data);
+        }
+
+        /// <summary>
+        /// RegisterForPushNotifications after GetTokenAsync: a token registers the device (nothing is sent without
+        /// an access token) and is then stored as Settings.TokenDevice.
+        /// </summary>
+        static partial void TokenReceived(string token)
+        {
+            if (!String.IsNullOrEmpty(token))
+            {
+                System.Threading.Tasks.Task.Run(async () => await Context.DeviceService.RegisterDevice(Settings.Version, token)).Wait();
+                Settings.TokenDevice = token;
+            }
         }
 
         static partial void OpenGated(string key, ref string result)

@@ -7,7 +7,7 @@ using System.Linq;
 namespace Selnerex.Mobile.Host
 {
     /// <summary>
-    /// dotnet run --project stubs/Host [-- --tablet] [--data DIR]
+    /// dotnet run --project stubs/Host [-- --tablet] [--data DIR] [--push-token TOKEN]
     /// </summary>
     public static class Program
     {
@@ -16,6 +16,11 @@ namespace Selnerex.Mobile.Host
             var tablet = args.Contains("--tablet");
             var data = args.SkipWhile(a => a != "--data").Skip(1).FirstOrDefault() ?? Path.Combine(Path.GetTempPath(), "selnerex-host");
             var screen = HostPlatform.Start(data, tablet);
+            var token = args.SkipWhile(a => a != "--push-token").Skip(1).FirstOrDefault();
+            if (token != null)
+            {
+                HostPlatform.PushToken(token);
+            }
             Console.WriteLine(screen.Execute("show"));
             var piped = Console.IsInputRedirected;
             while (!screen.Closed)

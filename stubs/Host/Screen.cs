@@ -314,6 +314,10 @@ namespace Selnerex.Mobile.Host
                 var controller = (IMenuItemController)item;
                 nodes.Add(new Node { Text = item.Text ?? ImageName(item.IconImageSource), Line = "[" + (item.Text ?? ImageName(item.IconImageSource)) + "] (toolbar)", Element = item, Tap = controller.Activate });
             }
+            if (NavigationPage.GetTitleView(page) is View titleView)
+            {
+                Walk(titleView, nodes, 1);
+            }
             Walk(page, nodes, 1);
             foreach (var overlay in HostPlatform.Overlays())
             {

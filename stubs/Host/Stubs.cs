@@ -87,6 +87,10 @@ namespace Selnerex.Mobile.Host
                 Report("opened: " + opened);
             }
             _opened = opened;
+            if (Stormlion.PhotoBrowser.PhotoBrowser.Current is Stormlion.PhotoBrowser.PhotoBrowser browser)
+            {
+                lines.Add("(photo browser: " + string.Join(", ", browser.Photos?.Select(p => p.URL) ?? Enumerable.Empty<string>()) + "; back closes it)");
+            }
         }
     }
 

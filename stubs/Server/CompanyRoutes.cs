@@ -86,9 +86,15 @@ namespace Selnerex.Mobile.Server
                 c.Db["Devices"].RemoveAll(d => d.Str("Token") == c.Body.Str("Token"));
                 var device = c.Db.Add("Devices", "DeviceId", c.Body);
                 device["CreateAt"] = Json.Now();
+                Console.WriteLine($"device registered: {device.ToJsonString()}");
                 return device;
             });
-            r.Delete("/api/Devices", Wrap.Result, c => c.Db["Devices"].RemoveAll(d => d.Str("Token") == c.Q("token")) > 0);
+            r.Delete("/api/Devices", Wrap.Result, c =>
+            {
+                var removed = c.Db["Devices"].RemoveAll(d => d.Str("Token") == c.Q("token"));
+                Console.WriteLine($"device deleted: token {c.Q("token")} ({removed} removed)");
+                return removed > 0;
+            });
         }
 
         /// <summary>

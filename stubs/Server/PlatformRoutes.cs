@@ -351,11 +351,13 @@ namespace Selnerex.Mobile.Server
         private static JsonNode SlaItem(Call c, JsonObject flash)
         {
             var f = Views.Flash(c, flash);
+            var plannedAsset = c.Db.Find("PlannedAssets", "PlannedAssetId", flash.Id("PlannedAssetId"));
             return new JsonObject
             {
                 ["FlashId"] = f.Str("FlashId"), ["Number"] = f.Str("Number"), ["Title"] = f.Str("Title"), ["EquipmentTag"] = f.Str("Tag"),
                 ["EquipmentName"] = f.Str("Name"), ["PartName"] = f.Str("PartName"), ["Date"] = f.Str("Date"), ["Observation"] = f.Str("Observations"),
                 ["PlannedAssetId"] = f.Str("PlannedAssetId"), ["PartId"] = f.Str("PartId"), ["IsSLA"] = true,
+                ["PlannedStartDateTime"] = plannedAsset?.Str("PlannedStartDateTime"), ["PlannedEndDateTime"] = plannedAsset?.Str("PlannedEndDateTime"),
                 ["FollowingAndControls"] = new JsonArray(c.Db["Flashes"].Where(fc => fc.Int("FlashTypeId") == 6 && fc.Id("FollowedFlashId") == flash.Id("FlashId")).Select(fc => (JsonNode)new JsonObject
                 {
                     ["FlashId"] = fc.Str("FlashId"), ["FollowedFlashId"] = fc.Str("FollowedFlashId"), ["Number"] = fc.Str("Number"), ["Title"] = fc.Str("Title"),

@@ -23,8 +23,16 @@ namespace Xamarin.Essentials
     /// </summary>
     public static class MainThread
     {
+        /// <summary>
+        /// As Xamarin.Essentials does: on the main thread the action runs at once, from another thread it is posted.
+        /// </summary>
         public static void BeginInvokeOnMainThread(Action action)
         {
+            if (!Xamarin.Forms.Device.IsInvokeRequired)
+            {
+                action();
+                return;
+            }
             Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
         }
     }

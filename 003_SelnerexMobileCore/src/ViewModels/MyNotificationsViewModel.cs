@@ -9,6 +9,7 @@ using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.ViewModels.Base;
+using Xamarin.Essentials;
 using static Selnerex.Mobile.Core.Services.Context;
 
 namespace Selnerex.Mobile.Core.ViewModels
@@ -74,7 +75,7 @@ namespace Selnerex.Mobile.Core.ViewModels
             try
             {
                 IsBusy = true;
-                if (InternetConnection.CheckForInternetConnection())
+                if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
                     var slas = await SLAService.GetOpenSLAsCurrentUser();
                     if (slas == null)

@@ -107,7 +107,7 @@ namespace Selnerex.Mobile.Droid
             FirebaseApp.InitializeApp(this);
             // A cold start from a notification carries its extras on the launch intent. Later taps
             // arrive through OnNewIntent.
-            string notificationOpened = Intent.GetStringExtra("NotificationTypeEnum");
+            string notificationOpened = Intent.GetStringExtra(PushNotificationHelper.Type);
 
             if (notificationOpened != null)
                 OnPushNotificationOpened(Intent);
@@ -146,7 +146,7 @@ namespace Selnerex.Mobile.Droid
         private void OnPushNotificationOpened(Intent intent)
         {
             Bundle extras = intent.Extras;
-            string notificationOpened = intent.GetStringExtra("NotificationTypeEnum");
+            string notificationOpened = intent.GetStringExtra(PushNotificationHelper.Type);
             if (notificationOpened != null)
             {
                 // Every extra is read as a string, so an extra holding another type maps to null.
@@ -154,7 +154,7 @@ namespace Selnerex.Mobile.Droid
                     key => key,
                     key => extras.GetString(key));
 
-                // This throws if the NotificationTypeEnum extra is not an integer.
+                // This throws if the notification type extra is not an integer.
                 int notificationOpenedInt = int.Parse(notificationOpened);
 
                 // Without an "id" extra, notification 0 is cancelled.
