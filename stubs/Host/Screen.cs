@@ -314,6 +314,10 @@ namespace Selnerex.Mobile.Host
                 var controller = (IMenuItemController)item;
                 nodes.Add(new Node { Text = item.Text ?? ImageName(item.IconImageSource), Line = "[" + (item.Text ?? ImageName(item.IconImageSource)) + "] (toolbar)", Element = item, Tap = controller.Activate });
             }
+            foreach (var titleView in path.Select(NavigationPage.GetTitleView).OfType<View>())
+            {
+                Walk(titleView, nodes, 1);
+            }
             Walk(page, nodes, 1);
             foreach (var overlay in HostPlatform.Overlays())
             {
@@ -511,7 +515,8 @@ namespace Selnerex.Mobile.Host
             }
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
-                Add("(" + element.GetType().Name + ")");
+                var source = element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
+                Add("(" + element.GetType().Name + (ImageName(source) is string file ? " " + file : "") + ")");
             }
         }
 
@@ -672,7 +677,7 @@ namespace Selnerex.Mobile.Host
 
         /// <summary>
         /// A list: its name line, then each item numbered with what its view shows. The item's own tappable
-        /// elements and fields can be tapped and typed into by their text, as elsewhere.
+        /// elements and fields can be tapped and typed into by their text, as elsewhere, or as "N. TEXT" in item N.
         /// </summary>
         void AddList(Element list, List<(Element Row, Action Tap)> rows, List<Node> nodes, int depth)
         {
@@ -696,6 +701,10 @@ namespace Selnerex.Mobile.Host
                 {
                     node.Line = "";
                     nodes.Add(node);
+                }
+                foreach (var node in inner.Where(n => !n.Plain && !string.IsNullOrEmpty(n.Text)).ToList())
+                {
+                    nodes.Add(new Node { Text = i + ". " + node.Text, Line = "", Element = node.Element, Tap = node.Tap, Type = node.Type, Pick = node.Pick, Count = node.Count });
                 }
             }
         }

@@ -61,7 +61,10 @@ namespace Selnerex.Mobile.Server
 
             r.Post("/api/Files", Wrap.Plain, c => SaveFile(c, c.Body));
             r.Post("/api/Files/SaveCollection", Wrap.Plain, c => new JsonArray((c.Body as JsonArray ?? new JsonArray()).Select(f => (JsonNode)SaveFile(c, f)).ToArray()));
+            // Flash files asked by an asset id are the photos of the flashes on that asset (part or equipment).
             r.Get("/api/Files/GetByEntityEntityId", Wrap.Plain, c => Json.Arr(Views.FilesOf(c, c.QId("entityId"), c.Q("entity"))
+                .Concat(!c.Q("entity").Equals("Flash", StringComparison.OrdinalIgnoreCase) ? Enumerable.Empty<JsonObject>() : c.Db["Flashes"]
+                    .Where(f => f.Id("PartId") == c.QId("entityId") || f.Id("EquipmentId") == c.QId("entityId")).SelectMany(f => Views.FilesOf(c, f.Id("FlashId"), "Flash")))
                 .Where(f => c.QInt("app", 0) == 0 || f.Int("App") == c.QInt("app", 0))
                 .Select(f => Views.File(c, f, c.Q("includeData").Equals("true", StringComparison.OrdinalIgnoreCase)))));
             r.Post("/api/Files/GetByEntityIds", Wrap.Plain, c =>

@@ -92,15 +92,15 @@ namespace Selnerex.Mobile.Server
                 {
                     return c.Refuse(404, "No such planned asset.");
                 }
+                // The plan's figures (InspectionPlanMobile), counted from its methods and flashes.
                 var methods = MethodsOf(c, pa).ToList();
-                var o = Views.Obj(pa);
-                o["Programmed"] = methods.Count;
-                o["Accomplished"] = methods.Count(m => Accomplished(c, m));
-                o["Pending"] = methods.Count - o.Int("Accomplished");
-                o["RerNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 1).Count();
-                o["SlaNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 2).Count();
-                o["Methods"] = Json.Arr(methods.Select(m => Method(c, m)));
-                return o;
+                var accomplished = methods.Count(m => Accomplished(c, m));
+                return new JsonObject
+                {
+                    ["PlannedAssetId"] = pa.Str("PlannedAssetId"), ["Programmed"] = methods.Count, ["Accomplished"] = accomplished, ["Pending"] = methods.Count - accomplished,
+                    ["RerNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 1).Count(), ["SlaNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 2).Count(),
+                    ["Stopped"] = pa.Flag("Stopped"), ["CloseShiftObservation"] = Json.Copy(pa["CloseShiftObservation"] as JsonArray) ?? new JsonArray()
+                };
             });
             r.Get(Plan + "/DetailForApp", Wrap.Result, c => Json.Arr(MethodsOf(c, PlannedAsset(c)).Select(m => ShiftDetail(c, m))));
             r.Get(Plan + "/DetailTreeForApp", Wrap.Result, c =>
@@ -326,8 +326,18 @@ namespace Selnerex.Mobile.Server
                 ["Sketchs"] = new JsonArray(Sketches(c, m.Id("AssetId")).Select(s => Json.Copy(s["File"])).ToArray()),
                 ["Nominals"] = nominals, ["Coverage"] = Json.Copy(m["Coverage"]), ["PlannedTml"] = tml == null ? null : tmlOut,
                 ["Asset"] = new JsonObject { ["AssetId"] = m.Str("AssetId"), ["AssetType"] = Views.Part(c, m.Id("AssetId")) == null ? "Equipment" : "Part" },
-                ["Drafts"] = Json.Arr(Drafts(c, m)), ["InspectionMethod"] = Views.Method(c, m.Int("InspectionMethodId"))
+                ["Drafts"] = Json.Arr(Drafts(c, m).Select(d => DraftOut(c, d))), ["InspectionMethod"] = Views.Method(c, m.Int("InspectionMethodId"))
             };
+        }
+
+        /// <summary>
+        /// A sent draft with the files sent for it.
+        /// </summary>
+        private static JsonObject DraftOut(Call c, JsonObject draft)
+        {
+            var o = Views.Obj(draft);
+            o["Files"] = Json.Arr(Views.FilesOf(c, draft.Id("DraftId")).Select(f => Views.File(c, f)));
+            return o;
         }
 
         private static string Derive(Guid id, int n) => id.ToString().Substring(0, 24) + n.ToString("x12");

@@ -371,7 +371,7 @@ namespace Selnerex.Mobile.Server
             if (pa != null)
             {
                 pa["Stopped"] = stopped;
-                pa["CloseShiftObservation"] = c.Body.Str("CloseShiftObservation");
+                pa["CloseShiftObservation"] = Json.Copy(c.Body?["CloseShiftObservation"]);
             }
             return pa != null;
         }
@@ -405,6 +405,7 @@ namespace Selnerex.Mobile.Server
                     var equipment = Views.Equipment(c, c.Db.Find("Equipments", "AssetId", assetId) ?? Json.Obj(), pa?.Id("PlannedAssetId"));
                     var favourite = c.Db["FavoriteActivities"].FirstOrDefault(f => f.Id("AssetId") == assetId && f.Id("UserId") == c.UserId && f.Id("ProjectId") == shift.Id("ProjectId"));
                     equipment["PlannedAssetId"] = pa?.Str("PlannedAssetId") ?? Guid.Empty.ToString();
+                    equipment["Progress"] = pa?.Num("Progress") ?? 0;
                     equipment["InitDate"] = startsAt;
                     equipment["WorkShift"] = new JsonObject { ["WorkShiftId"] = shift.Str("ShiftId"), ["WorkShiftName"] = shift.Str("WorkShiftName"), ["StartTime"] = startsAt, ["EndTime"] = endsAt };
                     equipment["FavoriteAssetId"] = favourite?.Str("FavoriteActivityId");

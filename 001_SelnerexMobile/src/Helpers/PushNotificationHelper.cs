@@ -136,6 +136,12 @@ namespace Selnerex.Mobile.Helpers
                     Settings.ActivityNotificationOpened = true;
                     break;
 
+                // A commitment push (NotificationTypeEnum.Commitment) opens the user's commitments.
+                case 2:
+                    Settings.ShowiOSAlert = !App.IsInForeground;
+                    _ = Context.NavigationService.NavigateTo(Core.Enums.AppPages.MyCommitmentPage);
+                    break;
+
                 case 5:
                     Settings.ShowiOSAlert = !App.IsInForeground;
                     break;

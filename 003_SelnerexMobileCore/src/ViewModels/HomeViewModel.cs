@@ -7,6 +7,7 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
+using Selnerex.Mobile.Core.ViewModels.Base;
 using static Selnerex.Mobile.Core.Services.Context;
 using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 
@@ -238,6 +239,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                 Settings.ProjectSelected = value.ProjectId;
                 Settings.SelectedBranchId = value.BranchId;
                 OnPropertyChanged();
+                ViewModelLocator.Resolve<MyShiftViewModel>().ProjectChanged();
                 _ = Synchronize(value);
             }
         }

@@ -168,6 +168,8 @@ namespace Selnerex.Mobile.Core.ViewModels
                     // the catch leaves the previous filtered list in place.
                     EquipmentListFiltered = new ObservableRangeCollection<Equipment>(EquipmentList.Where(ea => ea.Name.ToLower().Contains(SearchText.ToLower())));
                 }
+                // The favourites tab searches through the same command: its list follows the search.
+                SetData(EquipmentListFiltered.ToList());
             }
             catch (Exception ex)
             {
