@@ -29,7 +29,7 @@ namespace Selnerex.Mobile.Tests
         private static Screen OpenMyNotifications()
         {
             var screen = AppHarness.SignIn();
-            Assert.Contains("== MyNotificationsPage", screen.Execute("tap (SvgImageHelper)"));
+            Assert.Contains("== MyNotificationsPage", screen.Execute("tap (SvgImageHelper not_navbar.svg)"));
             return screen;
         }
 
@@ -47,7 +47,7 @@ namespace Selnerex.Mobile.Tests
             var screen = OpenMyNotifications();
             Assert.Contains("1 | 12-02-2025 / 15:30 | Filtración en sello | ML-001 | Molino SAG", screen.Execute("show"));
 
-            var offline = AppHarness.Run(screen, "back", "offline", "tap (SvgImageHelper)");
+            var offline = AppHarness.Run(screen, "back", "offline", "tap (SvgImageHelper not_navbar.svg)");
 
             Assert.Contains("Filtración en sello | ML-001", offline);
         }
@@ -82,7 +82,7 @@ namespace Selnerex.Mobile.Tests
 
             var missing = AppHarness.Run(screen, "tap " + sla, "tap " + action, "tap Send");
             Assert.Contains("confirm \"Some fields are missing\"", missing);
-            AppHarness.Run(screen, "answer Ok", "type Observation " + observation, "camera " + photo, "tap (SvgImageHelper)", "tap CameraStackLayout",
+            AppHarness.Run(screen, "answer Ok", "type Observation " + observation, "camera " + photo, "tap (SvgImageHelper not_navbar.svg)", "tap CameraStackLayout",
                 "type Enter a caption Sello", "tap Accept");
             Assert.Contains("! toast: Flash sent.", screen.Execute("tap Send"));
 
@@ -90,7 +90,7 @@ namespace Selnerex.Mobile.Tests
             Assert.Equal(type, flash.Int("FlashTypeId"));
             Assert.Equal(slaId, flash.Str(type == 7 ? "ClosedFlashId" : "FollowedFlashId"));
             Assert.Single(Stored("Files", f => f.Str("EntityId") == flash.Str("FlashId")));
-            var list = AppHarness.Run(screen, "back", "back", "tap (SvgImageHelper)");
+            var list = AppHarness.Run(screen, "back", "back", "tap (SvgImageHelper not_navbar.svg)");
             Assert.Equal(type == 6, list.Contains(sla));
         }
 
