@@ -117,16 +117,31 @@ namespace FFImageLoading.Forms
         public List<ITransformation> Transformations { get; set; } = new List<ITransformation>();
 
         /// <summary>
-        /// Reads the source's size off the main thread and raises Success on it; a source that
-        /// can't be read (none, a URI, an SVG) raises nothing.
+        /// Reads the source's size off the main thread and raises Success on it once the view is laid
+        /// out; a source that can't be read (none, a URI, an SVG) raises nothing.
         /// </summary>
         private async void Load(ImageSource source)
         {
             try
             {
                 var info = await Task.Run(() => ReadInformation(source));
-                if (info != null && source == Source)
-                    Device.BeginInvokeOnMainThread(() => Success?.Invoke(this, new CachedImageEvents.SuccessEventArgs(info)));
+                if (info == null || source != Source)
+                    return;
+                // The platform loads the image of a view on screen: not before the view's first layout.
+                var loaded = new CachedImageEvents.SuccessEventArgs(info);
+                EventHandler laidOut = null;
+                laidOut = (s, e) =>
+                {
+                    SizeChanged -= laidOut;
+                    Device.BeginInvokeOnMainThread(() => Success?.Invoke(this, loaded));
+                };
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    if (Width >= 0)
+                        laidOut(this, EventArgs.Empty);
+                    else
+                        SizeChanged += laidOut;
+                });
             }
             catch (Exception)
             {

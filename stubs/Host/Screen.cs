@@ -108,6 +108,9 @@ namespace Selnerex.Mobile.Host
                     case "open":
                         note = HostPlatform.Run(() => Open(rest));
                         break;
+                    case "touch":
+                        note = HostPlatform.Run(() => HostPlatform.Touch(TopPage(new List<Page>()), rest));
+                        break;
                     case "wait":
                         quiet = TimeSpan.FromMilliseconds(500);
                         timeout = TimeSpan.FromSeconds(60);
@@ -217,12 +220,23 @@ namespace Selnerex.Mobile.Host
                 page.SendAppearing();
             }
             var size = Device.Info.ScaledScreenSize;
+            // A flyout page's renderer gives its detail and its menu their place: the screen.
+            foreach (var flyout in now.OfType<IFlyoutPageController>().Where(f => f.DetailBounds.Size != size))
+            {
+                flyout.DetailBounds = flyout.FlyoutBounds = new Rectangle(Point.Zero, size);
+                ((Page)flyout).ForceLayout();
+            }
             foreach (var page in now.Where(p => p.Parent is Application || p.Parent == null || HostPlatform.Popups().Contains(p)))
             {
                 if (page.Bounds.Size != size)
                 {
                     page.Layout(new Rectangle(Point.Zero, size));
                 }
+            }
+            // A page pushed into a laid-out container (a navigation page) gets its place there, as its renderer's.
+            foreach (var page in come.Where(p => p.Width < 0 && p.Parent is Page parent && parent.Width >= 0))
+            {
+                ((Page)page.Parent).ForceLayout();
             }
         }
 
@@ -511,7 +525,9 @@ namespace Selnerex.Mobile.Host
             }
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
-                Add("(" + element.GetType().Name + ")");
+                // An image view the platform draws (SVG, cached image) shows its source's name, as an Image does.
+                var source = ImageName(element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource);
+                Add("(" + (string.IsNullOrEmpty(source) ? element.GetType().Name : source) + ")");
             }
         }
 

@@ -3,6 +3,7 @@
 // the file picker, the settings file in the app's storage).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Acr.UserDialogs;
@@ -21,6 +22,7 @@ namespace Selnerex.Mobile.Host
     public static partial class HostPlatform
     {
         static string _toast;
+        static long _finger;
         static Uri _opened;
 
         /// <summary>
@@ -63,6 +65,30 @@ namespace Selnerex.Mobile.Host
             {
                 tap = () => touches.ForEach(t => t.RaiseCompleted(view));
             }
+        }
+
+        /// <summary>
+        /// touch NAME X,Y [X,Y ...]: one finger on the view named NAME that reports touches (TouchTracking's
+        /// effect): pressed at the first point, moved through the others, released at the last (the view's units).
+        /// </summary>
+        internal static string Touch(Page page, string rest)
+        {
+            var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var points = words.Skip(1).Select(w => w.Split(',')).Where(p => p.Length == 2)
+                .Select(p => new TouchTracking.TouchTrackingPoint(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture))).ToList();
+            var view = words.Length == 0 ? null : page?.Descendants().OfType<View>().FirstOrDefault(v => v.StyleId == words[0] || v.AutomationId == words[0]);
+            var effect = view?.Effects.OfType<TouchTracking.Forms.TouchEffect>().FirstOrDefault();
+            if (effect == null || points.Count == 0 || points.Count != words.Length - 1)
+            {
+                return "touch NAME X,Y [X,Y ...]: NAME a view on the page that reports touches";
+            }
+            var finger = ++_finger;
+            for (var i = 0; i <= points.Count; i++)
+            {
+                var type = i == 0 ? TouchTracking.TouchActionType.Pressed : i == points.Count ? TouchTracking.TouchActionType.Released : TouchTracking.TouchActionType.Moved;
+                effect.OnTouchAction(view, new TouchTracking.TouchActionEventArgs(finger, type, points[Math.Min(i, points.Count - 1)], i < points.Count));
+            }
+            return null;
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace Selnerex.Mobile.Server
                 var points = m["PlannedTml"] == null ? new List<JsonObject>() : PointsOf(c, m).ToList();
                 return (JsonNode)new JsonObject
                 {
-                    ["PlannedAssetMethodId"] = m.Str("PlannedAssetMethodId"), ["AssetId"] = m.Str("AssetId"), ["ProjectId"] = m.Str("ProjectId"),
+                    ["PlannedAssetMethodId"] = m.Str("PlannedAssetMethodId"), ["AssetId"] = m.Str("AssetId"), ["ProjectId"] = m.Str("ProjectId"), ["IsPlanned"] = m.Flag("IsPlanned"),
                     ["InspectionMethod"] = Views.Method(c, m.Int("InspectionMethodId")),
                     ["Cells"] = new JsonArray(points.Select(p => (JsonNode)TmlPoint(p, EventIn(c, p, m.Id("ProjectId")), m)).ToArray()),
                     ["PreviousMeasurements"] = new JsonArray(points.Select(p => (p, e: Previous(c, p, m))).Where(x => x.e != null).Select(x => (JsonNode)TmlPoint(x.p, x.e, m)).ToArray()),

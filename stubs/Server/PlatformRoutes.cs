@@ -131,6 +131,8 @@ namespace Selnerex.Mobile.Server
                 foreach (var part in parts)
                 {
                     part["ProjectId"] = c.R("projectId").ToString();
+                    // A top-level part's parent is the equipment: the device rebuilds the tree from there.
+                    part["ParentPartId"] ??= c.R("assetId").ToString();
                 }
                 return parts;
             });

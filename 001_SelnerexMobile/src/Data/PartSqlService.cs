@@ -73,6 +73,7 @@ namespace Selnerex.Mobile.Data
                     // Each asset's subtree is loaded in turn, so the cost grows with the number of
                     // assets times the depth of their parts.
                     equip.Parts = await Task.Run(() => GetPartByAssetId(plannedAsset.AssetId));
+                    equip.HasPart = equip.Parts != null && equip.Parts.Any();
                     equipments.Add(equip);
                 }
                 return equipments;

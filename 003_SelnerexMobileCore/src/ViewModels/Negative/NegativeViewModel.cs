@@ -232,6 +232,8 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
                     MimeType = "image/png"
                 };
 
+                // The photos taken of new marks go out with them.
+                discontinuities = SetDiscontinuitiesFiles(discontinuities);
                 var singularity = new SingularityModel
                 {
                     ProjectId = Settings.ProjectSelected,
