@@ -525,9 +525,9 @@ namespace Selnerex.Mobile.Host
             }
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
-                // An image view the platform draws (SVG, cached image) shows its source's name, as an Image does.
-                var source = ImageName(element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource);
-                Add("(" + (string.IsNullOrEmpty(source) ? element.GetType().Name : source) + ")");
+                // An image drawn by a control of the app's own shows its picture's name.
+                var picture = element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
+                Add("(" + (ImageName(picture) ?? element.GetType().Name) + ")");
             }
         }
 

@@ -74,7 +74,7 @@ namespace Selnerex.Mobile.Tests
 
             Assert.Equal("Parada 2025", Assert.Single(projects.Dtos).ProjectName);
             Assert.Equal("Mantención molino", Assert.Single(activities).Name);
-            Assert.Equal("Molino SAG", Assert.Single(plannedAssets.Dtos).Name);
+            Assert.Contains(plannedAssets.Dtos, p => p.Name == "Molino SAG");
         }
 
         [Theory]

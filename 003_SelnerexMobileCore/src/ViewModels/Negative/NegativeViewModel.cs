@@ -440,8 +440,9 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
         }
 
         /// <summary>
-        /// Copies each kept photo onto the discontinuity with the same type id, plus its serialized
-        /// text for local storage; on any error the list is returned as far as it was filled.
+        /// Copies each kept photo (its mark's index held in DiscontinuityTypeId) onto the first
+        /// discontinuity of that mark (its index in Observation), plus its serialized text for local
+        /// storage; on any error the list is returned as far as it was filled.
         /// </summary>
         private List<DiscontinuityTypeModel> SetDiscontinuitiesFiles(List<DiscontinuityTypeModel> discontinuities)
         {
@@ -450,7 +451,7 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
                 foreach (var disFile in DiscontinuitiesFiles)
                 {
                     var discontinuity =
-                        discontinuities.FirstOrDefault(d => d.DiscontinuityTypeId == disFile.DiscontinuityTypeId);
+                        discontinuities.FirstOrDefault(d => d.Observation == disFile.DiscontinuityTypeId.ToString());
                     if (discontinuity != null)
                     {
                         discontinuity.RealImage = disFile.RealImage;
