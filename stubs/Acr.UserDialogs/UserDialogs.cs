@@ -119,6 +119,9 @@ namespace Acr.UserDialogs
         /// <summary>The last toast shown.</summary>
         public static string LastToast { get; private set; }
 
+        /// <summary>How many toasts were shown (a repeat of the same text counts again).</summary>
+        public static int ToastCount { get; private set; }
+
         internal static void Close(PendingDialog dialog)
         {
             lock (Open) Open.Remove(dialog);
@@ -174,6 +177,7 @@ namespace Acr.UserDialogs
         public IDisposable Toast(string title, TimeSpan? dismissTimer = null)
         {
             LastToast = title;
+            ToastCount++;
             return new ToastHandle(title);
         }
 

@@ -314,6 +314,10 @@ namespace Selnerex.Mobile.Host
                 var controller = (IMenuItemController)item;
                 nodes.Add(new Node { Text = item.Text ?? ImageName(item.IconImageSource), Line = "[" + (item.Text ?? ImageName(item.IconImageSource)) + "] (toolbar)", Element = item, Tap = controller.Activate });
             }
+            foreach (var titleView in path.Select(NavigationPage.GetTitleView).OfType<View>())
+            {
+                Walk(titleView, nodes, 1);
+            }
             Walk(page, nodes, 1);
             foreach (var overlay in HostPlatform.Overlays())
             {
@@ -511,7 +515,8 @@ namespace Selnerex.Mobile.Host
             }
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
-                Add("(" + element.GetType().Name + ")");
+                var source = element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
+                Add("(" + element.GetType().Name + (ImageName(source) is string file ? " " + file : "") + ")");
             }
         }
 

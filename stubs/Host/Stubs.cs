@@ -21,6 +21,7 @@ namespace Selnerex.Mobile.Host
     public static partial class HostPlatform
     {
         static string _toast;
+        static int _toastCount;
         static Uri _opened;
 
         /// <summary>
@@ -75,12 +76,17 @@ namespace Selnerex.Mobile.Host
             {
                 lines.Add("(loading" + (string.IsNullOrEmpty(UserDialogs.LoadingTitle) ? "" : ": " + UserDialogs.LoadingTitle) + ")");
             }
+            if (Stormlion.PhotoBrowser.PhotoBrowser.Current is Stormlion.PhotoBrowser.PhotoBrowser browser)
+            {
+                lines.Add("(photos: " + string.Join(", ", browser.Photos?.Select(p => p.URL) ?? Enumerable.Empty<string>()) + ")");
+            }
             var toast = UserDialogs.LastToast;
-            if (toast != null && toast != _toast)
+            if (toast != null && (toast != _toast || UserDialogs.ToastCount != _toastCount))
             {
                 Report("toast: " + toast);
             }
             _toast = toast;
+            _toastCount = UserDialogs.ToastCount;
             var opened = Launcher.LastOpened;
             if (opened != null && opened != _opened)
             {
