@@ -393,7 +393,7 @@ namespace Selnerex.Mobile.Server
                     ["AmountRer"] = Count(1), ["AmountSla"] = Count(2), ["AmountCl"] = Count(7), ["AmountRera"] = Count(8),
                     ["PercentageAdvance"] = own.Count == 0 ? 0 : Math.Round(100.0 * own.Count(x => x.done) / own.Count, 1),
                     ["PreDate"] = c.Db["Flashes"].Where(f => f.Int("FlashTypeId") == 4 && f.Id("PartId") == partId).Select(f => f.Str("Date")).LastOrDefault(),
-                    ["Methods"] = new JsonArray(own.Select(x => Views.Method(c, x.m.Int("InspectionMethodId"))).ToArray())
+                    ["Methods"] = new JsonArray(own.Select(x => Advance(Views.Method(c, x.m.Int("InspectionMethodId")), x.o, x.done)).ToArray())
                 };
             });
             return new JsonObject
@@ -405,6 +405,15 @@ namespace Selnerex.Mobile.Server
                 ["NumberEndPlanned"] = methods.Count, ["NumberEndClose"] = methods.Count(x => x.done),
                 ["Planned"] = new JsonArray(planned.ToArray())
             };
+        }
+
+        /// <summary>
+        /// A method of the plan with its own advance: TML points measured of planned, else done of one.
+        /// </summary>
+        private static JsonNode Advance(JsonNode method, JsonObject planned, bool done)
+        {
+            method["AdvanceString"] = planned["PlannedTml"] != null ? $"{planned.Int("PointMeasured")}/{planned.Int("PointPlanned")}" : done ? "1/1" : "0/1";
+            return method;
         }
 
         /// <summary>

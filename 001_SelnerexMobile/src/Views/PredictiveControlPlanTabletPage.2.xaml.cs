@@ -274,6 +274,11 @@ namespace Selnerex.Mobile.Views
             };
             // Single selection is pushed to SelectedPlannedActivity; with the Selected state
             // above, the selection itself is not shown visually.
+            // The rows' x:Reference to collectionView resolves through the page's name scope.
+            Xamarin.Forms.Internals.INameScope pageScope = new Xamarin.Forms.Internals.NameScope ();
+            Xamarin.Forms.Internals.NameScope.SetNameScope (this, pageScope);
+            pageScope.RegisterName ("collectionView", collectionView);
+            collectionView.StyleId = "collectionView";
             collectionView.SetBinding (SelectableItemsView.SelectedItemProperty, "SelectedPlannedActivity");
             collectionView.SetBinding (ItemsView.ItemsSourceProperty, "PlanList");
 
