@@ -21,6 +21,7 @@ namespace Selnerex.Mobile.Host
     public sealed partial class Screen
     {
         static readonly ConditionalWeakTable<BindableObject, Dictionary<object, View>> Realised = new ConditionalWeakTable<BindableObject, Dictionary<object, View>>();
+        static readonly ConditionalWeakTable<BindableObject, object> RealisedFrom = new ConditionalWeakTable<BindableObject, object>();
         static List<Page> _shown = new List<Page>();
 
         /// <summary>
@@ -576,11 +577,14 @@ namespace Selnerex.Mobile.Host
                 }
             }
             var cache = Realised.GetValue(view, _ => new Dictionary<object, View>());
+            // A new items source gets new rows, as a new adapter binds them afresh.
+            var reuse = !RealisedFrom.TryGetValue(view, out var from) || ReferenceEquals(from, source);
+            RealisedFrom.AddOrUpdate(view, source);
             var fresh = new Dictionary<object, View>();
             var rows = new List<(Element, Action)>();
             foreach (var item in items)
             {
-                if (item == null || !cache.TryGetValue(item, out var row))
+                if (item == null || !reuse || !cache.TryGetValue(item, out var row))
                 {
                     row = Realise(view, template, item);
                 }
