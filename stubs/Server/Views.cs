@@ -193,7 +193,8 @@ namespace Selnerex.Mobile.Server
             o["IsOpen"] = IsOpen(c, flash);
             o["FlashState"] = IsOpen(c, flash) ? "Open" : "Closed";
             var sender = c.Db.Employee(flash.Id("EmployeeId"));
-            o["SentBy"] = new JsonObject { ["Name"] = $"{sender.Str("EmployeeName")} {sender.Str("EmployeeSurname")}".Trim() };
+            var sentBy = $"{sender.Str("EmployeeName")} {sender.Str("EmployeeSurname")}".Trim();
+            o["SentBy"] = new JsonObject { ["Name"] = sentBy, ["FullName"] = sentBy };
             return o;
         }
     }
