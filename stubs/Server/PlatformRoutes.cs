@@ -290,6 +290,10 @@ namespace Selnerex.Mobile.Server
             o["CountRer"] = rer;
             o["CountSla"] = sla;
             o["StatusId"] = pa.Int("StatusId");
+            // How the planned asset's top activity reports progress (1 percentage, 2 milestone, 3 check).
+            var progressType = c.Db.Where("Activities", "PlannedAssetId", pa.Id("PlannedAssetId")).FirstOrDefault(a => a.Id("ParentId") == Guid.Empty)?.Int("ProgressType") ?? 0;
+            o["ProgressType"] = progressType < 1 || progressType > 3 ? null
+                : new JsonObject { ["ProgressTypeId"] = progressType, ["ProgressName"] = new[] { "Porcentaje", "Hito", "Check" }[progressType - 1] };
             foreach (var key in new[] { "PlannedStartDateTime", "PlannedEndDateTime", "RealStartDateTime", "RealEndDateTime" })
             {
                 o[key] = Json.Copy(pa[key]);
