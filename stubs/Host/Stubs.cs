@@ -95,7 +95,7 @@ namespace Selnerex.Mobile.Host
             _toast = toast;
             _toastCount = UserDialogs.ToastCount;
             var opened = Launcher.LastOpened;
-            if (opened != null && opened != _opened)
+            if (opened != null && !ReferenceEquals(opened, _opened))
             {
                 Report("opened: " + opened);
             }

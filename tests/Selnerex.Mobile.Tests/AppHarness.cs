@@ -77,7 +77,8 @@ namespace Selnerex.Mobile.Tests
                 SimpleIoc.Default.Reset();
                 ((IDictionary)typeof(ViewModelLocator).GetField("Instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
                 typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                // Each pop is posted to this (the main) thread, so the stack shrinks only after this returns.
+                for (var open = PopupNavigation.Instance.PopupStack.Count; open > 0; open--)
                 {
                     PopupNavigation.Instance.PopAsync(false);
                 }

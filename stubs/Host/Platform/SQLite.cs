@@ -2,6 +2,7 @@
 // the app's storage.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Selnerex.Mobile.Core.Data;
 using SQLite;
@@ -26,6 +27,16 @@ namespace Selnerex.Mobile.Host
                 if (!Connections.TryGetValue(path, out var connection))
                 {
                     Connections[path] = connection = new SQLiteAsyncConnection(path);
+                    // sqlite-net keeps its table mappings process-wide and BaseDataClass creates a table only for a
+                    // type without one, so a new file in the same process (a fresh install) gets the mapped tables.
+                    var database = connection.GetConnection();
+                    using (database.Lock())
+                    {
+                        foreach (var mapping in database.TableMappings.ToList())
+                        {
+                            database.CreateTable(mapping.MappedType);
+                        }
+                    }
                 }
                 return Task.FromResult(connection);
             }
