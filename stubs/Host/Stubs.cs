@@ -109,6 +109,10 @@ namespace Selnerex.Mobile.Host
             {
                 lines.Add("(loading" + (string.IsNullOrEmpty(UserDialogs.LoadingTitle) ? "" : ": " + UserDialogs.LoadingTitle) + ")");
             }
+            if (Stormlion.PhotoBrowser.PhotoBrowser.Current is Stormlion.PhotoBrowser.PhotoBrowser browser)
+            {
+                lines.Add("(photos: " + string.Join(", ", browser.Photos?.Select(p => p.URL) ?? Enumerable.Empty<string>()) + ")");
+            }
             var toast = UserDialogs.LastToast;
             if (toast != null && (toast != _toast || UserDialogs.ToastCount != _toastCount))
             {
@@ -117,7 +121,7 @@ namespace Selnerex.Mobile.Host
             _toast = toast;
             _toastCount = UserDialogs.ToastCount;
             var opened = Launcher.LastOpened;
-            if (opened != null && opened != _opened)
+            if (opened != null && !ReferenceEquals(opened, _opened))
             {
                 Report("opened: " + opened);
             }

@@ -83,7 +83,8 @@ namespace Selnerex.Mobile.Tests
                 {
                     mappings.Clear();
                 }
-                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                // Each pop is posted to this (the main) thread, so the stack shrinks only after this returns.
+                for (var open = PopupNavigation.Instance.PopupStack.Count; open > 0; open--)
                 {
                     PopupNavigation.Instance.PopAsync(false);
                 }
