@@ -109,10 +109,6 @@ namespace Selnerex.Mobile.Host
             {
                 lines.Add("(loading" + (string.IsNullOrEmpty(UserDialogs.LoadingTitle) ? "" : ": " + UserDialogs.LoadingTitle) + ")");
             }
-            if (Stormlion.PhotoBrowser.PhotoBrowser.Current is Stormlion.PhotoBrowser.PhotoBrowser browser)
-            {
-                lines.Add("(photos: " + string.Join(", ", browser.Photos?.Select(p => p.URL) ?? Enumerable.Empty<string>()) + ")");
-            }
             var toast = UserDialogs.LastToast;
             if (toast != null && (toast != _toast || UserDialogs.ToastCount != _toastCount))
             {
