@@ -472,7 +472,7 @@ namespace Selnerex.Mobile.Host
                     nodes.Add(new Node { Text = radio.Content?.ToString(), Line = "(" + (radio.IsChecked ? "o" : " ") + ") " + radio.Content, Element = element, Tap = () => radio.IsChecked = true });
                     return;
                 case Slider slider:
-                    nodes.Add(new Node { Text = Name(element), Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text => slider.Value = double.Parse(text, CultureInfo.InvariantCulture) });
+                    nodes.Add(new Node { Text = Name(element) ?? "slider", Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text => slider.Value = double.Parse(text, CultureInfo.InvariantCulture) });
                     return;
                 case Stepper stepper:
                     nodes.Add(new Node { Text = Name(element), Line = "<stepper " + Name(element) + ": " + stepper.Value + ">", Element = element, Type = text => stepper.Value = double.Parse(text, CultureInfo.InvariantCulture) });
@@ -511,7 +511,9 @@ namespace Selnerex.Mobile.Host
             }
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
-                Add("(" + element.GetType().Name + ")");
+                // A drawn icon (the app's SvgImageHelper) shows its image's name.
+                var source = element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
+                Add("(" + (ImageName(source) ?? element.GetType().Name) + ")");
             }
         }
 

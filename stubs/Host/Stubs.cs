@@ -33,6 +33,8 @@ namespace Selnerex.Mobile.Host
             Xamarin.Essentials.DeviceInfo.Idiom = Tablet ? DeviceIdiom.Tablet : DeviceIdiom.Phone;
             Xamarin.Essentials.DeviceInfo.Platform = DevicePlatform.Android;
             Connectivity.NetworkAccess = NetworkAccess.Internet;
+            // The phone's GPS has a fix (a fixed position; the app reads it when it sends a progress report).
+            Geolocation.Location = new Location(-22.4567, -68.9290);
         }
 
         /// <summary>

@@ -214,7 +214,11 @@ namespace Selnerex.Mobile.Server
             {
                 body["UserId"] = c.UserId.ToString();
             }
-            body["DateTime"] ??= Json.Now();
+            // The app leaves DateTime at its default (year 1): the server stamps the report.
+            if (!DateTime.TryParse(body.Str("DateTime"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var at) || at.Year < 2)
+            {
+                body["DateTime"] = Json.Now();
+            }
             var notification = c.Db.Add("Notifications", "NotificationId", body);
             var activity = c.Db.Find("Activities", "ActivityId", notification.Id("ActivityId"));
             if (activity != null)
@@ -242,6 +246,7 @@ namespace Selnerex.Mobile.Server
             o["User"] = Json.Copy(user);
             o["UserFullName"] = $"{user?.Str("EmployeeName")} {user?.Str("EmployeeSurname")}".Trim();
             o["Status"] = Views.Status(c, notification.Int("StatusId"));
+            o["Activity"] = Json.Copy(c.Db.Find("Activities", "ActivityId", notification.Id("ActivityId")));
             o["HasFile"] = Views.FilesOf(c, notification.Id("NotificationId")).Any();
             return o;
         }

@@ -165,6 +165,7 @@ namespace Selnerex.Mobile.Server
             o["ActivityTypeString"] = type?.Str("Name");
             o["Area"] = Json.Copy(c.Db.Find("Areas", "AssetId", activity.Id("AreaId")));
             o["Family"] = Json.Copy(c.Db.Find("EquipmentTypes", "EquipmentTypeId", activity.Id("FamilyId")));
+            o["ServiceProvider"] = Json.Copy(c.Db.Find("Companies", "CompanyId", activity.Id("ServiceProviderId")));
             var favourite = c.Db["FavoriteActivities"].FirstOrDefault(f => f.Id("ActivityId") == id && f.Id("UserId") == c.UserId);
             o["FavoriteId"] = favourite?.Str("FavoriteActivityId");
             o["REROpen"] = FlashesOf(c, paId, 1).Count(f => IsOpen(c, f));

@@ -19,12 +19,18 @@ namespace Xamarin.Essentials
     }
 
     /// <summary>
-    /// Runs code on the UI thread, through Xamarin.Forms' platform services.
+    /// Runs code on the UI thread, through Xamarin.Forms' platform services: at once when called on it (as the
+    /// package does), else queued.
     /// </summary>
     public static class MainThread
     {
         public static void BeginInvokeOnMainThread(Action action)
         {
+            if (!Xamarin.Forms.Device.IsInvokeRequired)
+            {
+                action();
+                return;
+            }
             Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
         }
     }

@@ -45,6 +45,9 @@ namespace Selnerex.Mobile.Views
             };
             titleLayout.Children.Add(titleLabel);
             NavigationPage.SetTitleView(this, new ContentView { Content = titleLayout });
+            var reportsItem = new ToolbarItem { Text = AppResources.HistoricalReports };
+            reportsItem.SetBinding(MenuItem.CommandProperty, "OpenReportsCommand");
+            ToolbarItems.Add(reportsItem);
 
             Resources.Add("BytesToImageSourceConverter", new BytesToImageSourceConverter());
 
@@ -186,6 +189,7 @@ namespace Selnerex.Mobile.Views
             slaArrow.SetValue(SvgImageHelper.SourceProperty, "picker_arrow.svg");
             SlaPicker = new CustomPicker
             {
+                StyleId = nameof(SlaPicker),
                 Title = AppResources.SelectStatus,
                 FontSize = 18,
                 ItemDisplayBinding = new Binding("Name")

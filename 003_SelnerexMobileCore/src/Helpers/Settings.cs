@@ -370,7 +370,7 @@ namespace Selnerex.Mobile.Core.Helpers
         public static bool ApplicationFunctionRepairControl { get => AppSettings.GetValueOrDefault(nameof(ApplicationFunctionRepairControl), false); set => AppSettings.AddOrUpdateValue(nameof(ApplicationFunctionRepairControl), value); }
         #endregion
 
-        public static bool IsOnline { get => AppSettings.GetValueOrDefault(nameof(IsOnline), false); set => AppSettings.AddOrUpdateValue(nameof(IsOnline), value); }
+        public static bool IsOnline { get => AppSettings.GetValueOrDefault(nameof(IsOnline), true); set => AppSettings.AddOrUpdateValue(nameof(IsOnline), value); }
 
         public static bool LoadingPlannedAssetsLight { get => AppSettings.GetValueOrDefault(nameof(LoadingPlannedAssetsLight), false); set => AppSettings.AddOrUpdateValue(nameof(LoadingPlannedAssetsLight), value); }
 

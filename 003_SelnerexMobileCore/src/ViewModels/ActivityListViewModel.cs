@@ -47,14 +47,7 @@ namespace Selnerex.Mobile.Core.ViewModels
             // The handler drops this subscription on first use, so a second "SelectActivity"
             // message does not reset the breadcrumb stack.
             MessengerService.Subscribe<string, Activity>(this, "SelectActivity", OpenActivity);
-            MessengerService.Subscribe<string>(this, "ActivityListGoBack", (sender) =>
-            {
-                // The payload must equal the message name. Any other string sent on this channel
-                // is ignored.
-                if (!sender.Equals("ActivityListGoBack"))
-                    return;
-                GoBack();
-            });
+            MessengerService.Subscribe<string>(this, "ActivityListGoBack", OnActivityListGoBack);
             MessengerService.Subscribe<NotifyViewModel, Activity>(this, "ReloadActivitiesInTab", ReloadActivityProgress);
 
         }
@@ -72,6 +65,15 @@ namespace Selnerex.Mobile.Core.ViewModels
             int index = ActivitiesToShow.IndexOf(activity);
             activity.Progress = arg2.Progress;
             ActivitiesToShow[index] = activity;
+        }
+
+        private void OnActivityListGoBack(string sender)
+        {
+            // The payload must equal the message name. Any other string sent on this channel
+            // is ignored.
+            if (!sender.Equals("ActivityListGoBack"))
+                return;
+            GoBack();
         }
 
         private void OpenActivity(string arg1, Activity arg2)
@@ -111,6 +113,10 @@ namespace Selnerex.Mobile.Core.ViewModels
                 Activity = activity;
                 ActivityTitle = Activity.Name;
                 ActivitiesToNavigation = new List<Activity> { Activity };
+                // This view model is shared by every ActivityList page, and GoBack stops listening
+                // to the back button when it pops one: the newly opened page listens again.
+                MessengerService.Unsubscribe<string>(this, "ActivityListGoBack");
+                MessengerService.Subscribe<string>(this, "ActivityListGoBack", OnActivityListGoBack);
                 if (LoadingActivities)
                     return;
                 LoadDataCommand.Execute(null);

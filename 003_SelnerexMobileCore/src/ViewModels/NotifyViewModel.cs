@@ -10,6 +10,7 @@ using Selnerex.Mobile.Core.Models;
 using static Selnerex.Mobile.Core.Services.Context;
 using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 using Newtonsoft.Json;
+using Selnerex.Mobile.Core.ViewModels.Base;
 using Xamarin.Essentials;
 using Exception = System.Exception;
 
@@ -48,6 +49,8 @@ namespace Selnerex.Mobile.Core.ViewModels
 
         public ICommand OpenGICommand { get; set; }
 
+        public ICommand OpenReportsCommand { get; set; }
+
         public NotifyViewModel()
         {
             AttachmentTappedCommand = new RelayCommand(OnAttachmentTapped);
@@ -57,6 +60,8 @@ namespace Selnerex.Mobile.Core.ViewModels
             SendCommand = new RelayCommand(async () => await SendNotification());
             OpenSLAModalCommand = new RelayCommand(OpenSlaModal);
             OpenGICommand = new RelayCommand(OpenGiOptions);
+            // The reports already sent on this activity, on its planned asset's page.
+            OpenReportsCommand = new RelayCommand(async () => await ViewModelLocator.Resolve<PlannedAssetViewModel>().Open(Activity));
             SLATypes = new ObservableCollection<ServiceLevelAgreementType>();
             IsFlashOptionVisible = true;
             // Runs in the background on purpose and is not awaited. SLATypes stays empty until it
@@ -658,7 +663,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                 if (flashId == Guid.Empty || File == null) return true;
                 File.EntityId = flashId;
                 // The same File object may first be tied to a flash here and later to the
-                // notification in SaveNotificationFile, because EntityId is overwritten each time.
+                // notification in SaveNotificationFile, which sets EntityId and Entity back.
                 File.Entity = EntityEnum.Flash.ToString();
                 var response = await FileService.SendFile(File);
                 if (response == null)
@@ -683,10 +688,11 @@ namespace Selnerex.Mobile.Core.ViewModels
         {
             try
             {
-                // Only EntityId is changed here. Entity keeps the value set when the photo was
-                // taken, or the Flash value if PostFile already replaced it.
+                // The photo is the notification's file again, even when PostFile has just sent it
+                // as the flash's.
                 if (File == null) return;
                 File.EntityId = notificationId;
+                File.Entity = EntityEnum.Notify.ToString();
                 var response = await FileService.SendFile(File);
 
                 if (response == null)

@@ -260,6 +260,12 @@ namespace Selnerex.Mobile.Core.ViewModels
                     if (actInActs != null)
                         ActivitiesFavorite.Remove(actInActs);
 
+                    // Unmarked from the favourites tab, the main tab holds another instance of the
+                    // activity: its favourite id is cleared too, as UnMarkFavorite does.
+                    var actInMain = Activities.FirstOrDefault(pa => pa.ActivityId == activity.ActivityId);
+                    if (actInMain != null)
+                        actInMain.FavoriteId = null;
+
 
                     LoadingUnMarkFavorite = false;
                 }
@@ -384,8 +390,10 @@ namespace Selnerex.Mobile.Core.ViewModels
                     return;
 
                 // Favourites always come from the online service, with no offline branch. They are
-                // the activities whose FavoriteId has a value.
-                var result = await ExecuteAsync(this, () => ActivityService.GetActivitiesByProjectId(Settings.ProjectSelected));
+                // the activities whose FavoriteId has a value. The call is made directly: this load
+                // runs beside LoadData, whose ExecuteAsync holds the view model busy and would turn
+                // this one away.
+                var result = await ActivityService.GetActivitiesByProjectId(Settings.ProjectSelected);
 
                 if (result == null)
                     return;

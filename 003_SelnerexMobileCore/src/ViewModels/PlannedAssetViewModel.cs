@@ -40,6 +40,21 @@ namespace Selnerex.Mobile.Core.ViewModels
         }
 
         /// <summary>
+        /// Opens the page of the activity's planned asset (the device's synchronised copy) with the
+        /// reports sent on that activity.
+        /// </summary>
+        public async Task Open(Activity activity)
+        {
+            if (activity == null)
+                return;
+
+            var plannedAsset = activity.PlannedAssetId.HasValue ? await PlannedAssetSqlService.GetById(activity.PlannedAssetId.Value) : null;
+            PlannedAsset = plannedAsset ?? new PlannedAsset { PlannedAssetId = activity.PlannedAssetId ?? Guid.Empty, Name = activity.Name, ProjectId = activity.ProjectId };
+            PlannedAsset.Activity = activity;
+            await NavigationService.NavigateTo(AppPages.PlannedAssetPage);
+        }
+
+        /// <summary>
         /// Loads the notifications of the planned asset's activity; errors leave the list empty.
         /// </summary>
         public async Task LoadNotifications()
