@@ -491,7 +491,7 @@ namespace Selnerex.Mobile.Host
                     nodes.Add(new Node { Text = radio.Content?.ToString(), Line = "(" + (radio.IsChecked ? "o" : " ") + ") " + radio.Content, Element = element, Tap = () => radio.IsChecked = true });
                     return;
                 case Slider slider:
-                    nodes.Add(new Node { Text = Name(element), Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text => slider.Value = double.Parse(text, CultureInfo.InvariantCulture) });
+                    nodes.Add(new Node { Text = Name(element) ?? "slider", Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text => slider.Value = double.Parse(text, CultureInfo.InvariantCulture) });
                     return;
                 case Stepper stepper:
                     nodes.Add(new Node { Text = Name(element), Line = "<stepper " + Name(element) + ": " + stepper.Value + ">", Element = element, Type = text => stepper.Value = double.Parse(text, CultureInfo.InvariantCulture) });

@@ -43,6 +43,8 @@ namespace Selnerex.Mobile.Host
             {
                 HttpClient.DefaultProxy = new NetworkSwitch();
             }
+            // The phone's GPS has a fix (a fixed position; the app reads it when it sends a progress report).
+            Geolocation.Location = new Location(-22.4567, -68.9290);
         }
 
         /// <summary>
