@@ -10,6 +10,7 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Selnerex.Mobile.Host;
+using SQLite;
 using Xamarin.Forms;
 
 namespace Selnerex.Mobile.Tests
@@ -76,6 +77,12 @@ namespace Selnerex.Mobile.Tests
                 Resend.ResendIsRunning = false;
                 SimpleIoc.Default.Reset();
                 ((IDictionary)typeof(ViewModelLocator).GetField("Instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                // sqlite-net keeps its table mappings per process; BaseDataClass creates a table only when unmapped.
+                var mappings = (IDictionary)typeof(SQLiteConnection).GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                lock (mappings)
+                {
+                    mappings.Clear();
+                }
                 typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
                 while (PopupNavigation.Instance.PopupStack.Count > 0)
                 {
