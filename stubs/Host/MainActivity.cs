@@ -19,14 +19,15 @@ namespace Selnerex.Mobile.Host
     {
         /// <summary>
         /// The keys `open` accepts: the destinations of the tiles a licence check gates (CostumerMainViewModel,
-        /// HomeViewModel).
+        /// HomeViewModel), and ApplicationLicensePage, which App configures but nothing navigates to (it makes the
+        /// licence check itself, so opening it passes none).
         /// </summary>
         public static readonly string[] LicensedPages =
         {
             "View3dListPage", "PredictiveControlPlanPage", "PredictiveControlPlanTabletPage", "CostumerGanttControlPage",
             "CostumerGanttControlTabletPage", "CostumerConsolidatedPage", "CostumerConsolidatedTabletPage",
             "CostumerTrackingPage", "CostumerTrackingTabletPage", "CostumerWhatsHappeningTabPage",
-            "PlannedAssetTabPage", "FlashTypePage", "Register",
+            "PlannedAssetTabPage", "FlashTypePage", "Register", "ApplicationLicensePage",
         };
 
         static readonly object Activity = new object();

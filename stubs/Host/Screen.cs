@@ -511,7 +511,8 @@ namespace Selnerex.Mobile.Host
             }
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
-                Add("(" + element.GetType().Name + ")");
+                var remote = element.GetType().GetProperty("Source")?.GetValue(element) as UriImageSource;
+                Add("(" + element.GetType().Name + (remote == null ? "" : " " + remote.Uri) + ")");
             }
         }
 

@@ -20,7 +20,7 @@ namespace Selnerex.Mobile.Server
                 ["sub"] = c.User.Str("Sub"), ["preferred_username"] = c.User.Str("UserName"), ["name"] = c.User.Str("Name")
             });
 
-            r.Get("/api/Employees/ByIdentityId/{sub:guid}", Wrap.Plain, c => c.Db["Employees"].FirstOrDefault(e => e.Id("IdentityId") == c.R("sub")));
+            r.Get("/api/Employees/ByIdentityId/{sub:guid}", Wrap.Plain, c => WithAvatar(c, c.Db["Employees"].FirstOrDefault(e => e.Id("IdentityId") == c.R("sub"))));
             r.Get("/api/Companies/Assigned", Wrap.Plain, c => Json.Page(AssignedBranches(c).Select(b => b.Id("CompanyId")).Distinct()
                 .Select(id => c.Db.Find("Companies", "CompanyId", id)).Where(co => co != null && co.Matches(c.Q("searchText"), "CompanyName")), c.QInt("pageNumber", 1), c.QInt("pageSize", 0)));
             r.Get("/api/Branches/ByCompanyId/{companyId:guid}/Assigned", Wrap.Plain, c => Json.Page(AssignedBranches(c)
@@ -102,6 +102,21 @@ namespace Selnerex.Mobile.Server
             var user = grant == "password" ? c.Db.Login(form["username"], form["password"])
                 : grant == "refresh_token" ? c.Db.Redeem(form["refresh_token"]) : null;
             return user == null ? c.Refuse(400, "invalid_grant") : c.Db.Issue(user);
+        }
+
+        /// <summary>
+        /// The employee with AvatarUrl on the content route of their stored avatar file (EmployeePreferences.AvatarId).
+        /// </summary>
+        private static JsonObject WithAvatar(Call c, JsonObject employee)
+        {
+            var avatar = c.Db.Find("Files", "FileId", (employee?["EmployeePreferences"]).Id("AvatarId"));
+            if (avatar == null)
+            {
+                return employee;
+            }
+            var o = Json.Copy(employee).AsObject();
+            o["AvatarUrl"] = Views.File(c, avatar, false).Str("Url");
+            return o;
         }
 
         private static System.Collections.Generic.IEnumerable<JsonObject> AssignedBranches(Call c) =>

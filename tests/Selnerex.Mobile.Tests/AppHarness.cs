@@ -124,12 +124,19 @@ namespace Selnerex.Mobile.Tests
         /// A fresh app signed in through LoginPage, the seed's only company and branch chosen: the employee (on
         /// MainPage's HomePage) or the customer (on CostumerMainPage).
         /// </summary>
-        public static Screen SignIn(bool customer = false)
+        public static Screen SignIn(bool customer = false) => customer
+            ? SignIn(Start(), Customer, CustomerPassword, "== CostumerMainPage")
+            : SignIn(Start(), Employee, EmployeePassword, "== HomePage");
+
+        /// <summary>
+        /// Signs in on the login page shown and chooses the first company and branch; the screen must then show
+        /// lands (its title line).
+        /// </summary>
+        public static Screen SignIn(Screen screen, string user, string password, string lands)
         {
-            var screen = Start();
-            var shown = Run(screen, "type Email " + (customer ? Customer : Employee), "type Password " + (customer ? CustomerPassword : EmployeePassword), "tap Sign in",
+            var shown = Run(screen, "type Email " + user, "type Password " + password, "tap Sign in",
                 "pick Select a company 0", "pick Select a branch 0", "tap Continue");
-            if (!shown.Contains(customer ? "== CostumerMainPage" : "== HomePage"))
+            if (!shown.Contains(lands))
             {
                 throw new InvalidOperationException("sign-in did not get through:\n" + shown);
             }

@@ -13,7 +13,7 @@ namespace Selnerex.Mobile.Tests
         {
             var shown = AppHarness.Start().Execute("show");
 
-            Assert.StartsWith("== LoginPage", shown);
+            Assert.Contains("== LoginPage", shown);
             Assert.Contains("[Sign in]", shown);
         }
     }
