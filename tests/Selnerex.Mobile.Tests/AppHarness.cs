@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Acr.UserDialogs;
 using GalaSoft.MvvmLight.Ioc;
 using Rg.Plugins.Popup.Services;
@@ -157,5 +159,63 @@ namespace Selnerex.Mobile.Tests
         }
 
         private static string NewDataDir() => Path.Combine(Path.GetTempPath(), $"selnerex-app-tests-{Guid.NewGuid():N}");
+    }
+
+    /// <summary>
+    /// Stands in for a service (any interface Context holds) in the tests of view models: each call is recorded in
+    /// Calls, and answered from Answers by method name, else by the answer given to Of (which sees every such call,
+    /// so it may record it too), else with the return type's default. An answer is the method's result (wrapped in a
+    /// Task when the method returns one), or the Task itself.
+    /// </summary>
+    public class Fake : DispatchProxy
+    {
+        public readonly List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
+        public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
+        private Func<MethodInfo, object[], object> _answer;
+
+        public static T Of<T>(Func<MethodInfo, object[], object> answer = null) where T : class
+        {
+            var service = Create<T, Fake>();
+            Of(service)._answer = answer;
+            return service;
+        }
+
+        /// <summary>
+        /// The fake behind a service it stands in for.
+        /// </summary>
+        public static Fake Of(object service) => (Fake)service;
+
+        /// <summary>
+        /// The arguments of the last call of the method (null if none).
+        /// </summary>
+        public object[] Args(string name)
+        {
+            lock (Calls)
+            {
+                return Calls.LastOrDefault(c => c.Name == name).Args;
+            }
+        }
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            lock (Calls)
+            {
+                Calls.Add((method.Name, args));
+            }
+            var value = Answers.TryGetValue(method.Name, out var answer) ? answer(args) : _answer?.Invoke(method, args);
+            var type = method.ReturnType;
+            if (value is Task || type == typeof(Task))
+            {
+                return value ?? Task.CompletedTask;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+            {
+                var result = type.GetGenericArguments()[0];
+                return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(result).Invoke(null, new[] { value ?? Default(result) });
+            }
+            return value ?? Default(type);
+        }
+
+        private static object Default(Type type) => type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
     }
 }

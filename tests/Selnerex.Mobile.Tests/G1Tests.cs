@@ -41,8 +41,8 @@ namespace Selnerex.Mobile.Tests
             Context.ResourceContainerService = Fake.Of<IResourceContainerService>((m, a) => a[0]);
             Context.NavigationService = Fake.Of<INavigationService>();
             Context.Toast = Fake.Of<IToast>();
-            _navigation = (Fake)(object)Context.NavigationService;
-            _toast = (Fake)(object)Context.Toast;
+            _navigation = Fake.Of(Context.NavigationService);
+            _toast = Fake.Of(Context.Toast);
         }
 
         public void Dispose()
@@ -125,7 +125,7 @@ namespace Selnerex.Mobile.Tests
             login.LoginCommand.Execute(null);
 
             Assert.Equal(message, login.UserMessage);
-            Assert.Empty(((Fake)(object)Context.UserService).Calls);
+            Assert.Empty(Fake.Of(Context.UserService).Calls);
         }
 
         [Fact]
@@ -142,12 +142,12 @@ namespace Selnerex.Mobile.Tests
             choice.SelectedCompany = choice.CompanyList.Single();
             choice.ContinueCommand.Execute(null);
             Assert.Equal("SelectBranch", choice.UserMessage);
-            Assert.DoesNotContain(nameof(INavigationService.GoToMainPage), _navigation.Calls);
+            Assert.DoesNotContain(_navigation.Calls, c => c.Name == nameof(INavigationService.GoToMainPage));
 
             choice.SelectedBranch = choice.BranchList.Single();
             choice.ContinueCommand.Execute(null);
             Assert.Equal((company.CompanyId, branch.BranchId, 2), (Settings.SelectedCompanyId, Settings.SelectedBranchId, Settings.MeasurementUnitId));
-            Assert.Contains(nameof(INavigationService.GoToMainPage), _navigation.Calls);
+            Assert.Contains(_navigation.Calls, c => c.Name == nameof(INavigationService.GoToMainPage));
         }
 
         [Theory]
@@ -172,34 +172,12 @@ namespace Selnerex.Mobile.Tests
 
                 Assert.Equal(licensed ? new[] { 20 } : new int[0], home.ApplicationModules.Select(m => m.ApplicationId));
                 Assert.Equal(licensed ? "" : "ItHasNoApplications", home.UserMessage);
-                Assert.Equal(licensed ? 1 : 0, _navigation.Calls.Count(c => c == nameof(INavigationService.NavigateTo)));
+                Assert.Equal(licensed ? 1 : 0, _navigation.Calls.Count(c => c.Name == nameof(INavigationService.NavigateTo)));
             }
             finally
             {
                 Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
             }
-        }
-    }
-
-    /// <summary>
-    /// A service the test answers: each call is recorded, and answered by Answer (void and Task calls need none).
-    /// </summary>
-    public class Fake : DispatchProxy
-    {
-        public readonly List<string> Calls = new List<string>();
-        private Func<MethodInfo, object[], object> _answer = (m, a) => null;
-
-        public static T Of<T>(Func<MethodInfo, object[], object> answer = null) where T : class
-        {
-            var proxy = Create<T, Fake>();
-            ((Fake)(object)proxy)._answer = answer ?? ((m, a) => null);
-            return proxy;
-        }
-
-        protected override object Invoke(MethodInfo method, object[] args)
-        {
-            Calls.Add(method.Name);
-            return _answer(method, args) ?? (method.ReturnType == typeof(Task) ? Task.CompletedTask : null);
         }
     }
 }

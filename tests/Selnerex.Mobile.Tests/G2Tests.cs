@@ -191,35 +191,14 @@ namespace Selnerex.Mobile.Tests
         /// A T that records each call under "Service.Method" and answers with answer's value, or
         /// with an empty one of the method's return type.
         /// </summary>
-        private T Fake<T>(Func<string, object[], object> answer = null)
+        private T Fake<T>(Func<string, object[], object> answer = null) where T : class
         {
-            var fake = DispatchProxy.Create<T, Recorder>();
-            var recorder = (Recorder)(object)fake;
-            recorder.Record = (method, args) =>
+            return Tests.Fake.Of<T>((method, args) =>
             {
                 lock (_calls)
-                    _calls.Add((typeof(T).Name.Substring(1) + "." + method, args));
-                return answer?.Invoke(method, args);
-            };
-            return fake;
-        }
-
-        public class Recorder : DispatchProxy
-        {
-            public Func<string, object[], object> Record;
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                var value = Record(method.Name, args);
-                var type = method.ReturnType;
-                if (type == typeof(Task))
-                    return Task.CompletedTask;
-                if (!type.IsGenericType || type.GetGenericTypeDefinition() != typeof(Task<>))
-                    return value ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
-                var result = type.GetGenericArguments()[0];
-                value = value ?? (result.IsValueType ? Activator.CreateInstance(result) : null);
-                return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(result).Invoke(null, new[] { value });
-            }
+                    _calls.Add((typeof(T).Name.Substring(1) + "." + method.Name, args));
+                return answer?.Invoke(method.Name, args);
+            });
         }
     }
 }

@@ -19,38 +19,6 @@ using File = Selnerex.Mobile.Core.Models.File;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Records every call made to a Context service and answers with what the test sets per
-    /// method name (by default: nothing, a completed task, or a task of the default value).
-    /// </summary>
-    public class Fake<T> : DispatchProxy where T : class
-    {
-        public readonly List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
-        public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
-
-        public static Fake<T> Make() => (Fake<T>)(object)Create<T, Fake<T>>();
-
-        public T Service => (T)(object)this;
-
-        public object[] Args(string name) => Calls.LastOrDefault(c => c.Name == name).Args;
-
-        protected override object Invoke(MethodInfo method, object[] args)
-        {
-            Calls.Add((method.Name, args));
-            var value = Answers.TryGetValue(method.Name, out var answer) ? answer(args) : null;
-            var type = method.ReturnType;
-            if (type == typeof(Task))
-                return Task.CompletedTask;
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
-            {
-                var inner = type.GetGenericArguments()[0];
-                value = value ?? (inner.IsValueType ? Activator.CreateInstance(inner) : null);
-                return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(inner).Invoke(null, new[] { value });
-            }
-            return value ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
-        }
-    }
-
-    /// <summary>
     /// The rules of the flash view models (group g3): which flash types are offered, when a send is
     /// refused, and that a flash the server did not take is queued on the device.
     /// </summary>
@@ -58,28 +26,27 @@ namespace Selnerex.Mobile.Tests
     public class G3Tests : IDisposable
     {
         private readonly ISettings _previousSettings = Context.Settings;
-        private readonly Fake<IToast> _toast = Fake<IToast>.Make();
-        private readonly Fake<IMessengerService> _messenger = Fake<IMessengerService>.Make();
-        private readonly Fake<IFlashService> _flashes = Fake<IFlashService>.Make();
-        private readonly Fake<IFileService> _files = Fake<IFileService>.Make();
-        private readonly Fake<IFlashSqlService> _flashQueue = Fake<IFlashSqlService>.Make();
-        private readonly Fake<IFileSqlService> _fileQueue = Fake<IFileSqlService>.Make();
+        private readonly IToast _toast = Fake.Of<IToast>();
+        private readonly IMessengerService _messenger = Fake.Of<IMessengerService>();
+        private readonly IFlashService _flashes = Fake.Of<IFlashService>();
+        private readonly IFileService _files = Fake.Of<IFileService>();
+        private readonly IFlashSqlService _flashQueue = Fake.Of<IFlashSqlService>();
+        private readonly IFileSqlService _fileQueue = Fake.Of<IFileSqlService>();
 
         public G3Tests()
         {
             Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-g3-{Guid.NewGuid():N}.json"));
-            Context.Toast = _toast.Service;
-            Context.MessengerService = _messenger.Service;
-            Context.FlashService = _flashes.Service;
-            Context.FileService = _files.Service;
-            Context.FlashSqlService = _flashQueue.Service;
-            Context.FileSqlService = _fileQueue.Service;
-            var texts = Fake<IResourceContainerService>.Make();
-            texts.Answers["GetString"] = a => a[0];
-            Context.ResourceContainerService = texts.Service;
-            Context.NavigationService = Fake<INavigationService>.Make().Service;
-            Context.InspectionMethodService = Fake<IInspectionMethodService>.Make().Service;
-            _toast.Answers["ShowConfirmDialog"] = a => true;
+            Context.Toast = _toast;
+            Context.MessengerService = _messenger;
+            Context.FlashService = _flashes;
+            Context.FileService = _files;
+            Context.FlashSqlService = _flashQueue;
+            Context.FileSqlService = _fileQueue;
+            Context.ResourceContainerService = Fake.Of<IResourceContainerService>();
+            Fake.Of(Context.ResourceContainerService).Answers["GetString"] = a => a[0];
+            Context.NavigationService = Fake.Of<INavigationService>();
+            Context.InspectionMethodService = Fake.Of<IInspectionMethodService>();
+            Fake.Of(_toast).Answers["ShowConfirmDialog"] = a => true;
         }
 
         public void Dispose()
@@ -98,9 +65,8 @@ namespace Selnerex.Mobile.Tests
                 typeof(Settings).GetProperty(flag).SetValue(null, true);
             var stored = Enum.GetValues(typeof(FlashTypeEnum)).Cast<FlashTypeEnum>().Where(t => (int)t <= 9)
                 .Select(t => new FlashType { FlashTypeId = (int)t, Abbreviation = t.ToString().ToUpper() }).Reverse().ToList();
-            var types = Fake<IFlashTypeSqlService>.Make();
-            types.Answers["GetAllFlashType"] = a => stored;
-            Context.FlashTypeSqlService = types.Service;
+            Context.FlashTypeSqlService = Fake.Of<IFlashTypeSqlService>();
+            Fake.Of(Context.FlashTypeSqlService).Answers["GetAllFlashType"] = a => stored;
 
             var viewModel = new FlashTypeViewModel();
             viewModel.LoadFlashes();
@@ -115,7 +81,7 @@ namespace Selnerex.Mobile.Tests
         private SendSimpleFlashViewModel Form(FlashTypeEnum type, string description)
         {
             var viewModel = new SendSimpleFlashViewModel { Description = description };
-            var select = _messenger.Calls.Single(c => c.Name == "Subscribe" && (string)c.Args[1] == AppMessengers.SelectPlannedEquipment);
+            var select = Fake.Of(_messenger).Calls.Single(c => c.Name == "Subscribe" && (string)c.Args[1] == AppMessengers.SelectPlannedEquipment);
             var asset = new PlannedAsset { PlannedAssetId = Guid.NewGuid(), AssetId = Guid.NewGuid(), Name = "Chancador", Parts = new List<Part>() };
             ((Delegate)select.Args[2]).DynamicInvoke(null, (type, asset));
             viewModel.Files.Add(new File { Name = "a.jpg", Data = "AA==" });
@@ -129,9 +95,9 @@ namespace Selnerex.Mobile.Tests
         {
             Form(type, description).SendFlashCommand.Execute(null);
 
-            Assert.Contains(_toast.Calls, c => c.Args.Contains(message));
-            Assert.DoesNotContain(_flashes.Calls, c => c.Name.StartsWith("Post"));
-            Assert.Empty(_files.Calls);
+            Assert.Contains(Fake.Of(_toast).Calls, c => c.Args.Contains(message));
+            Assert.DoesNotContain(Fake.Of(_flashes).Calls, c => c.Name.StartsWith("Post"));
+            Assert.Empty(Fake.Of(_files).Calls);
         }
 
         [Theory]
@@ -143,25 +109,25 @@ namespace Selnerex.Mobile.Tests
             // waiting on its two-minute loop.
             Resend.ResendIsRunning = true;
             // Not taken: the REST service answers null, as it does for a refused call.
-            _flashes.Answers["PostTr"] = a => taken ? a[0] : null;
-            _files.Answers["PostCollection"] = a => taken ? a[0] : null;
+            Fake.Of(_flashes).Answers["PostTr"] = a => taken ? a[0] : null;
+            Fake.Of(_files).Answers["PostCollection"] = a => taken ? a[0] : null;
             var viewModel = Form(FlashTypeEnum.Tr, "<p>Cambio de polines</p>");
             var photo = viewModel.Files[0];
 
             viewModel.SendFlashCommand.Execute(null);
 
-            var flash = (Flash)_flashes.Args("PostTr")[0];
+            var flash = (Flash)Fake.Of(_flashes).Args("PostTr")[0];
             Assert.Equal((int)FlashTypeEnum.Tr, flash.FlashTypeId);
-            Assert.Equal(photo, Assert.Single((List<File>)_files.Args("PostCollection")[0]));
+            Assert.Equal(photo, Assert.Single((List<File>)Fake.Of(_files).Args("PostCollection")[0]));
             Assert.Equal(flash.FlashId, photo.EntityId);
             if (taken)
             {
-                Assert.Empty(_flashQueue.Calls);
+                Assert.Empty(Fake.Of(_flashQueue).Calls);
                 return;
             }
-            Assert.Same(flash, _flashQueue.Args("SaveFlash")[0]);
+            Assert.Same(flash, Fake.Of(_flashQueue).Args("SaveFlash")[0]);
             Assert.True(flash.HasFile);
-            Assert.Equal(flash.FlashSqlId, ((File)_fileQueue.Args("SaveFile")[0]).FlashSqlId);
+            Assert.Equal(flash.FlashSqlId, ((File)Fake.Of(_fileQueue).Args("SaveFile")[0]).FlashSqlId);
         }
     }
 }

@@ -37,10 +37,10 @@ namespace Selnerex.Mobile.Tests
         public G4Tests()
         {
             Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-g4-tests-{Guid.NewGuid():N}.json"));
-            Context.ResourceContainerService = G4Fake.Of<IResourceContainerService>(_calls, ("GetString", a => a[0]));
-            Context.Toast = G4Fake.Of<IToast>(_calls);
-            Context.MessengerService = G4Fake.Of<IMessengerService>(_calls);
-            Context.NavigationService = G4Fake.Of<INavigationService>(_calls);
+            Context.ResourceContainerService = Fake<IResourceContainerService>(("GetString", a => a[0]));
+            Context.Toast = Fake<IToast>();
+            Context.MessengerService = Fake<IMessengerService>();
+            Context.NavigationService = Fake<INavigationService>();
         }
 
         public void Dispose()
@@ -49,6 +49,19 @@ namespace Selnerex.Mobile.Tests
                 Services[i].SetValue(null, _saved[i]);
             Connectivity.NetworkAccess = NetworkAccess.Internet;
             Resend.ResendIsRunning = false;
+        }
+
+        /// <summary>
+        /// A T that records each call in _calls as "Method firstArgument" and answers from answers by method name.
+        /// </summary>
+        private T Fake<T>(params (string Method, Func<object[], object> Answer)[] answers) where T : class
+        {
+            return Tests.Fake.Of<T>((method, args) =>
+            {
+                lock (_calls)
+                    _calls.Add(method.Name + " " + args.FirstOrDefault());
+                return answers.FirstOrDefault(a => a.Method == method.Name).Answer?.Invoke(args);
+            });
         }
 
         private async Task Until(string call)
@@ -65,8 +78,8 @@ namespace Selnerex.Mobile.Tests
         [InlineData("files", "NoAttachments")]
         public async Task A_production_control_with_a_field_empty_is_refused_with_its_message(string empty, string message)
         {
-            Context.ProductionControlService = G4Fake.Of<IProductionControlService>(_calls);
-            Context.ProductionControlSqlService = G4Fake.Of<IProductionControlSqlService>(_calls);
+            Context.ProductionControlService = Fake<IProductionControlService>();
+            Context.ProductionControlSqlService = Fake<IProductionControlSqlService>();
             var vm = new ProductionControlViewModel { AreaSelected = new Area(), EditIsVisible = true };
             // Picking the family reloads its equipment in the background and clears the one
             // chosen; while equipment is being saved it stops there and says so.
@@ -100,9 +113,9 @@ namespace Selnerex.Mobile.Tests
             Settings.ApplicationFunctionSendDraft = true;
             Draft draft = null;
             List<File> files = null;
-            Context.DraftService = G4Fake.Of<IDraftService>(_calls);
-            Context.DraftSqlService = G4Fake.Of<IDraftSqlService>(_calls, ("SaveDraftLocally", a => draft = (Draft)a[0]));
-            Context.FileSqlService = G4Fake.Of<IFileSqlService>(_calls, ("SaveCollectionLocally", a => files = (List<File>)a[0]));
+            Context.DraftService = Fake<IDraftService>();
+            Context.DraftSqlService = Fake<IDraftSqlService>(("SaveDraftLocally", a => draft = (Draft)a[0]));
+            Context.FileSqlService = Fake<IFileSqlService>(("SaveCollectionLocally", a => files = (List<File>)a[0]));
             var part = new Part { AssetId = Guid.NewGuid(), PlannedAssetId = Guid.NewGuid(), Name = "Shell" };
             var vm = new DraftViewModel { Part = part, SelectedInspectionMethod = new InspectionMethod { InspectionMethodId = 3 }, Evaluation = evaluation };
             vm.Attaches.Add(new File { Name = "weld.jpg" });
@@ -149,46 +162,12 @@ namespace Selnerex.Mobile.Tests
                 new Area { AreaName = "Boilers", Code = "AR-02" },
                 new Area { AreaName = "Docks", Code = "DK-1" }
             };
-            Context.AreaService = G4Fake.Of<IAreaService>(_calls, ("GetAreasByBranchId", a => new DtoPaginated<Area> { Dtos = areas }));
+            Context.AreaService = Fake<IAreaService>(("GetAreasByBranchId", a => new DtoPaginated<Area> { Dtos = areas }));
 
             var vm = new AreaListViewModel { SearchText = search };
             vm.SearchCommand.Execute(null);
 
             Assert.Equal(shown, vm.AreasToShow.Count);
-        }
-    }
-
-    /// <summary>
-    /// Any service interface: records each call as "Method firstArgument" and answers from the
-    /// answers given by method name (wrapped in a Task when the method returns one), else with an
-    /// empty result.
-    /// </summary>
-    public class G4Fake : DispatchProxy
-    {
-        private List<string> _calls;
-        private Dictionary<string, Func<object[], object>> _answers;
-
-        public static T Of<T>(List<string> calls, params (string method, Func<object[], object> answer)[] answers)
-        {
-            var proxy = Create<T, G4Fake>();
-            var fake = (G4Fake)(object)proxy;
-            fake._calls = calls;
-            fake._answers = answers.ToDictionary(a => a.method, a => a.answer);
-            return proxy;
-        }
-
-        protected override object Invoke(MethodInfo method, object[] args)
-        {
-            lock (_calls)
-                _calls.Add(method.Name + " " + args.FirstOrDefault());
-            var type = method.ReturnType;
-            if (type == typeof(Task))
-                return Task.CompletedTask;
-            var isTask = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>);
-            var result = isTask ? type.GetGenericArguments()[0] : type;
-            var value = _answers.TryGetValue(method.Name, out var answer) ? answer(args)
-                : result.IsValueType && result != typeof(void) ? Activator.CreateInstance(result) : null;
-            return isTask ? typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(result).Invoke(null, new[] { value }) : value;
         }
     }
 }

@@ -34,11 +34,11 @@ namespace Selnerex.Mobile.Tests
             foreach (var service in typeof(Context).GetProperties().Where(p => p.CanWrite && p.PropertyType.IsInterface))
             {
                 _saved[service] = service.GetValue(null);
-                service.SetValue(null, DispatchProxy.Create(service.PropertyType, typeof(Recorder)));
+                service.SetValue(null, DispatchProxy.Create(service.PropertyType, typeof(Fake)));
             }
             Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-g5-tests-{Guid.NewGuid():N}.json"));
             Settings.ProjectSelected = ProjectId;
-            Of(Context.ResourceContainerService).Answers["GetString"] = a => a[0];
+            Fake.Of(Context.ResourceContainerService).Answers["GetString"] = a => a[0];
         }
 
         public void Dispose()
@@ -50,15 +50,13 @@ namespace Selnerex.Mobile.Tests
             }
         }
 
-        private static Recorder Of(object service) => (Recorder)service;
-
         [Theory]
         [InlineData(1, 3)]
         [InlineData(2, 2)]
         [InlineData(3, 1)]
         public async Task Plan_filter_keeps_all_pending_or_done_methods(int statusId, int expected)
         {
-            Of(Context.InspectionPlanService).Answers["GetInspectionPlanDetail"] = _ => new List<MyShiftInspectionMethodDetail>
+            Fake.Of(Context.InspectionPlanService).Answers["GetInspectionPlanDetail"] = _ => new List<MyShiftInspectionMethodDetail>
             {
                 new MyShiftInspectionMethodDetail { PartName = "Placa 1", IsAccomplished = true },
                 new MyShiftInspectionMethodDetail { PartName = "Placa 2" },
@@ -81,9 +79,9 @@ namespace Selnerex.Mobile.Tests
         public void Commitment_note_with_neither_text_nor_file_is_refused(string notes, bool withFile, bool stored)
         {
             var commitment = new CommitmentModel { CommitmentId = Guid.NewGuid(), Description = "Enviar plan de izaje" };
-            Of(Context.Toast).Answers["ShowConfirmDialog"] = _ => true;
-            Of(Context.MeetingsService).Answers["AddCommitmentNote"] = a => a[2];
-            Of(Context.FileService).Answers["PostCollection"] = a => a[0];
+            Fake.Of(Context.Toast).Answers["ShowConfirmDialog"] = _ => true;
+            Fake.Of(Context.MeetingsService).Answers["AddCommitmentNote"] = a => a[2];
+            Fake.Of(Context.FileService).Answers["PostCollection"] = a => a[0];
             var vm = new MyCommitmentDetailViewModel { Commitment = commitment, Attaches = new ObservableRangeCollection<File>(), Notes = notes };
             if (withFile)
             {
@@ -92,10 +90,10 @@ namespace Selnerex.Mobile.Tests
 
             vm.SendCommand.Execute(null);
 
-            var sent = Of(Context.MeetingsService).Calls.Where(c => c.Name == "AddCommitmentNote").ToList();
+            var sent = Fake.Of(Context.MeetingsService).Calls.Where(c => c.Name == "AddCommitmentNote").ToList();
             Assert.Equal(stored, sent.Count == 1);
-            Assert.Equal(!stored, Of(Context.Toast).Calls.Any(c => c.Args.Contains("NoWriteNotesOrFiles")));
-            Assert.Equal(withFile, Of(Context.FileService).Calls.Any(c => ((List<File>)c.Args[0]).All(f => f.EntityId == commitment.CommitmentId)));
+            Assert.Equal(!stored, Fake.Of(Context.Toast).Calls.Any(c => c.Args.Contains("NoWriteNotesOrFiles")));
+            Assert.Equal(withFile, Fake.Of(Context.FileService).Calls.Any(c => ((List<File>)c.Args[0]).All(f => f.EntityId == commitment.CommitmentId)));
         }
 
         [Fact]
@@ -103,7 +101,7 @@ namespace Selnerex.Mobile.Tests
         {
             Connectivity.NetworkAccess = NetworkAccess.None;
             ResendHelper.Current.IsRunning = true;
-            var sql = Of(Context.InspectionPlanSqlService);
+            var sql = Fake.Of(Context.InspectionPlanSqlService);
             sql.Answers["SetTmlPointByIdLocally"] = a => a[0];
             sql.Answers["SavePatchUpdate"] = _ => true;
             sql.Answers["AddObservationLocally"] = _ => true;
@@ -120,7 +118,7 @@ namespace Selnerex.Mobile.Tests
             await vm.SaveObservation();
             ResendHelper.Current.IsRunning = false;
 
-            Assert.Empty(Of(Context.InspectionPlanService).Calls);
+            Assert.Empty(Fake.Of(Context.InspectionPlanService).Calls);
             var point = (SetTMLPointModel)Assert.Single(sql.Calls, c => c.Name == "SetTmlPointByIdLocally").Args[0];
             Assert.Equal((12.5, first.TmlPointId), (point.Value, point.TmlId));
             var update = (TmlUpdate)Assert.Single(sql.Calls, c => c.Name == "SavePatchUpdate").Args[0];
@@ -155,8 +153,8 @@ namespace Selnerex.Mobile.Tests
         [Fact]
         public async Task Tracking_search_starts_over_from_the_first_page_of_every_type()
         {
-            Of(Context.FlashService).Answers["GetFlashTypes"] = _ => new List<FlashType> { new FlashType { FlashTypeId = 1 }, new FlashType { FlashTypeId = 2 } };
-            Of(Context.FlashService).Answers["GetByFlashTypesEquipmentIdProjectId"] = a => new DtoPaginated<FlashItem>
+            Fake.Of(Context.FlashService).Answers["GetFlashTypes"] = _ => new List<FlashType> { new FlashType { FlashTypeId = 1 }, new FlashType { FlashTypeId = 2 } };
+            Fake.Of(Context.FlashService).Answers["GetByFlashTypesEquipmentIdProjectId"] = a => new DtoPaginated<FlashItem>
             {
                 Dtos = Enumerable.Range(0, (string)a[5] == "fisura" ? 1 : (int)a[3] == 1 ? 20 : 10).Select(i => new FlashItem()).ToList(),
                 QuantityItem = (string)a[5] == "fisura" ? 1 : 30
@@ -170,41 +168,9 @@ namespace Selnerex.Mobile.Tests
             vm.SearchText = "fisura";
             vm.SearchTextCommand.Execute(null);
 
-            var last = Of(Context.FlashService).Calls.Last().Args;
+            var last = Fake.Of(Context.FlashService).Calls.Last().Args;
             Assert.Equal(new object[] { ProjectId, equipment.AssetId, "1,2", 1, 20, "fisura" }, last);
             Assert.Single(vm.Flashes);
-        }
-
-        /// <summary>
-        /// Stands in for a Context service in G5Tests: records each call and answers from Answers
-        /// (by method name), else with the return type's default (a completed task for async ones).
-        /// </summary>
-        public class Recorder : DispatchProxy
-        {
-            public readonly List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
-            public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                lock (Calls)
-                {
-                    Calls.Add((method.Name, args));
-                }
-                var answer = Answers.TryGetValue(method.Name, out var answerFor) ? answerFor(args) : null;
-                var type = method.ReturnType;
-                if (type == typeof(Task))
-                {
-                    return Task.CompletedTask;
-                }
-                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
-                {
-                    var result = type.GetGenericArguments()[0];
-                    return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(result).Invoke(null, new[] { answer ?? Default(result) });
-                }
-                return answer ?? Default(type);
-            }
-
-            private static object Default(Type type) => type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
         }
     }
 }
