@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Acr.UserDialogs;
 using GalaSoft.MvvmLight.Ioc;
 using Rg.Plugins.Popup.Services;
@@ -10,6 +12,7 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Selnerex.Mobile.Host;
+using SQLite;
 using Xamarin.Forms;
 
 namespace Selnerex.Mobile.Tests
@@ -76,6 +79,12 @@ namespace Selnerex.Mobile.Tests
                 Resend.ResendIsRunning = false;
                 SimpleIoc.Default.Reset();
                 ((IDictionary)typeof(ViewModelLocator).GetField("Instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                // sqlite-net keeps its table mappings per process; BaseDataClass creates a table only when unmapped.
+                var mappings = (IDictionary)typeof(SQLiteConnection).GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                lock (mappings)
+                {
+                    mappings.Clear();
+                }
                 typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
                 // sqlite-net keeps its table mappings process-wide: a new process creates each table on its database anew.
                 var mappings = (IDictionary)typeof(SQLite.SQLiteConnection).GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -124,12 +133,19 @@ namespace Selnerex.Mobile.Tests
         /// A fresh app signed in through LoginPage, the seed's only company and branch chosen: the employee (on
         /// MainPage's HomePage) or the customer (on CostumerMainPage).
         /// </summary>
-        public static Screen SignIn(bool customer = false)
+        public static Screen SignIn(bool customer = false) => customer
+            ? SignIn(Start(), Customer, CustomerPassword, "== CostumerMainPage")
+            : SignIn(Start(), Employee, EmployeePassword, "== HomePage");
+
+        /// <summary>
+        /// Signs in on the login page shown and chooses the first company and branch; the screen must then show
+        /// lands (its title line).
+        /// </summary>
+        public static Screen SignIn(Screen screen, string user, string password, string lands)
         {
-            var screen = Start();
-            var shown = Run(screen, "type Email " + (customer ? Customer : Employee), "type Password " + (customer ? CustomerPassword : EmployeePassword), "tap Sign in",
+            var shown = Run(screen, "type Email " + user, "type Password " + password, "tap Sign in",
                 "pick Select a company 0", "pick Select a branch 0", "tap Continue");
-            if (!shown.Contains(customer ? "== CostumerMainPage" : "== HomePage"))
+            if (!shown.Contains(lands))
             {
                 throw new InvalidOperationException("sign-in did not get through:\n" + shown);
             }
@@ -150,5 +166,63 @@ namespace Selnerex.Mobile.Tests
         }
 
         private static string NewDataDir() => Path.Combine(Path.GetTempPath(), $"selnerex-app-tests-{Guid.NewGuid():N}");
+    }
+
+    /// <summary>
+    /// Stands in for a service (any interface Context holds) in the tests of view models: each call is recorded in
+    /// Calls, and answered from Answers by method name, else by the answer given to Of (which sees every such call,
+    /// so it may record it too), else with the return type's default. An answer is the method's result (wrapped in a
+    /// Task when the method returns one), or the Task itself.
+    /// </summary>
+    public class Fake : DispatchProxy
+    {
+        public readonly List<(string Name, object[] Args)> Calls = new List<(string, object[])>();
+        public readonly Dictionary<string, Func<object[], object>> Answers = new Dictionary<string, Func<object[], object>>();
+        private Func<MethodInfo, object[], object> _answer;
+
+        public static T Of<T>(Func<MethodInfo, object[], object> answer = null) where T : class
+        {
+            var service = Create<T, Fake>();
+            Of(service)._answer = answer;
+            return service;
+        }
+
+        /// <summary>
+        /// The fake behind a service it stands in for.
+        /// </summary>
+        public static Fake Of(object service) => (Fake)service;
+
+        /// <summary>
+        /// The arguments of the last call of the method (null if none).
+        /// </summary>
+        public object[] Args(string name)
+        {
+            lock (Calls)
+            {
+                return Calls.LastOrDefault(c => c.Name == name).Args;
+            }
+        }
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            lock (Calls)
+            {
+                Calls.Add((method.Name, args));
+            }
+            var value = Answers.TryGetValue(method.Name, out var answer) ? answer(args) : _answer?.Invoke(method, args);
+            var type = method.ReturnType;
+            if (value is Task || type == typeof(Task))
+            {
+                return value ?? Task.CompletedTask;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+            {
+                var result = type.GetGenericArguments()[0];
+                return typeof(Task).GetMethod(nameof(Task.FromResult)).MakeGenericMethod(result).Invoke(null, new[] { value ?? Default(result) });
+            }
+            return value ?? Default(type);
+        }
+
+        private static object Default(Type type) => type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
     }
 }

@@ -123,7 +123,7 @@ namespace Selnerex.Mobile.Tests
             var screen = withoutFunction ? AppHarness.Start() : AppHarness.SignIn();
             if (withoutFunction)
             {
-                AppHarness.Run(screen, "type Email luis@selnerex.test", "type Password Secret#3", "tap Sign in",
+                AppHarness.Run(screen, "type Email soto@selnerex.test", "type Password Secret#3", "tap Sign in",
                     "pick Select a company 0", "pick Select a branch 0", "tap Continue");
             }
             OnProject(screen);
