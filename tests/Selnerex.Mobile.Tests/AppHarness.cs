@@ -86,12 +86,6 @@ namespace Selnerex.Mobile.Tests
                     mappings.Clear();
                 }
                 typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-                // sqlite-net keeps its table mappings process-wide: a new process creates each table on its database anew.
-                var mappings = (IDictionary)typeof(SQLite.SQLiteConnection).GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                lock (mappings)
-                {
-                    mappings.Clear();
-                }
                 // Each pop is posted to this (the main) thread, so the stack shrinks only after this returns.
                 for (var open = PopupNavigation.Instance.PopupStack.Count; open > 0; open--)
                 {
