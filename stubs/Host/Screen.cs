@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Globalization;
 using System.Linq;
@@ -21,6 +22,7 @@ namespace Selnerex.Mobile.Host
     public sealed partial class Screen
     {
         static readonly ConditionalWeakTable<BindableObject, Dictionary<object, View>> Realised = new ConditionalWeakTable<BindableObject, Dictionary<object, View>>();
+        static readonly ConditionalWeakTable<INotifyCollectionChanged, object> Watched = new ConditionalWeakTable<INotifyCollectionChanged, object>();
         static List<Page> _shown = new List<Page>();
 
         /// <summary>
@@ -108,6 +110,9 @@ namespace Selnerex.Mobile.Host
                     case "open":
                         note = HostPlatform.Run(() => Open(rest));
                         break;
+                    case "web":
+                        note = HostPlatform.Run(() => HostPlatform.PostFromWebView(ShownPages(), rest));
+                        break;
                     case "wait":
                         quiet = TimeSpan.FromMilliseconds(500);
                         timeout = TimeSpan.FromSeconds(60);
@@ -120,7 +125,7 @@ namespace Selnerex.Mobile.Host
                         Closed = true;
                         return "bye";
                     default:
-                        note = "unknown command '" + verb + "': show, menu, tap, type, pick, answer, camera, back, offline, online, push, sleep, resume, open, wait, quit";
+                        note = "unknown command '" + verb + "': show, menu, tap, type, pick, answer, camera, back, offline, online, push, sleep, resume, open, web, wait, quit";
                         break;
                 }
             }
@@ -236,6 +241,10 @@ namespace Selnerex.Mobile.Host
             {
                 visual.IsPlatformEnabled = true;
             }
+            if (element is WebView web)
+            {
+                HostPlatform.AttachWebView(web);
+            }
             foreach (var child in element.LogicalChildren.ToList())
             {
                 Enable(child);
@@ -279,7 +288,7 @@ namespace Selnerex.Mobile.Host
         }
 
         /// <summary>
-        /// The screen as lines: the title line, the navigation bar's toolbar items, the tabs, the page's elements
+        /// The screen as lines: the title line, the navigation bar's toolbar items and title view, the tabs, the page's elements
         /// and the dialogs waiting for an answer.
         /// </summary>
         List<Node> Nodes(out string title)
@@ -313,6 +322,10 @@ namespace Selnerex.Mobile.Host
             {
                 var controller = (IMenuItemController)item;
                 nodes.Add(new Node { Text = item.Text ?? ImageName(item.IconImageSource), Line = "[" + (item.Text ?? ImageName(item.IconImageSource)) + "] (toolbar)", Element = item, Tap = controller.Activate });
+            }
+            if (NavigationPage.GetTitleView(page) is View titleView)
+            {
+                Walk(titleView, nodes, 1);
             }
             Walk(page, nodes, 1);
             foreach (var overlay in HostPlatform.Overlays())
@@ -438,7 +451,7 @@ namespace Selnerex.Mobile.Host
                     }
                     nodes.Add(new Node
                     {
-                        Text = placeholder ?? Name(element),
+                        Text = placeholder ?? Name(element) ?? element.GetType().Name,
                         Line = "<" + (placeholder ?? Name(element) ?? element.GetType().Name) + ": " + value + ">" + Disabled(element),
                         Element = element,
                         Type = text => TypeInto(input, text),
@@ -472,10 +485,30 @@ namespace Selnerex.Mobile.Host
                     nodes.Add(new Node { Text = radio.Content?.ToString(), Line = "(" + (radio.IsChecked ? "o" : " ") + ") " + radio.Content, Element = element, Tap = () => radio.IsChecked = true });
                     return;
                 case Slider slider:
-                    nodes.Add(new Node { Text = Name(element), Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text => slider.Value = double.Parse(text, CultureInfo.InvariantCulture) });
+                    nodes.Add(new Node { Text = Name(element) ?? "slider", Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text =>
+                    {
+                        // A finger drags the thumb there.
+                        ((ISliderController)slider).SendDragStarted();
+                        slider.Value = double.Parse(text, CultureInfo.InvariantCulture);
+                        ((ISliderController)slider).SendDragCompleted();
+                    } });
                     return;
                 case Stepper stepper:
                     nodes.Add(new Node { Text = Name(element), Line = "<stepper " + Name(element) + ": " + stepper.Value + ">", Element = element, Type = text => stepper.Value = double.Parse(text, CultureInfo.InvariantCulture) });
+                    return;
+                case View colourPicker when colourPicker.GetType().GetProperty("PickedColor") is System.Reflection.PropertyInfo picked:
+                    // A colour picker's spectrum: typing a colour (#RRGGBB) touches it there.
+                    nodes.Add(new Node { Text = Name(element), Line = "<colour " + Name(element) + ": " + ((Color)picked.GetValue(element)).ToHex() + ">", Element = element, Type = text => picked.SetValue(element, Color.FromHex(text)) });
+                    return;
+                case View range when range.GetType().GetMethod("Drag", new[] { typeof(float), typeof(float) }) is System.Reflection.MethodInfo drag:
+                    // A range slider: typing "LOWER UPPER" drags its two thumbs there.
+                    var bounds = new[] { "LowerValue", "UpperValue" }.Select(p => Convert.ToString(range.GetType().GetProperty(p)?.GetValue(range), CultureInfo.InvariantCulture));
+                    nodes.Add(new Node { Text = Name(element), Line = "<range " + Name(element) + ": " + string.Join(" ", bounds) + ">", Element = element, Type = text =>
+                        drag.Invoke(range, text.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(v => (object)float.Parse(v, CultureInfo.InvariantCulture)).ToArray()) });
+                    return;
+                case BoxView box when box.WidthRequest >= 20 && box.HeightRequest >= 20:
+                    // A colour swatch (a line or bar stays unshown).
+                    Add("(colour " + (box.Color != Color.Default ? box.Color : box.BackgroundColor).ToHex() + ")");
                     return;
                 case ActivityIndicator indicator:
                     Add(indicator.IsRunning ? "(loading)" : null);
@@ -487,6 +520,7 @@ namespace Selnerex.Mobile.Host
                     Add(ImageName(image.Source) is string name ? "(" + name + ")" : null);
                     return;
                 case WebView web:
+                    HostPlatform.AttachWebView(web);
                     Add("(web " + ((web.Source as UrlWebViewSource)?.Url ?? "html") + ")");
                     return;
                 case RefreshView refresh:
@@ -511,7 +545,9 @@ namespace Selnerex.Mobile.Host
             }
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
-                Add("(" + element.GetType().Name + ")");
+                // An image drawn by a control of the app's own shows its picture's name.
+                var picture = element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
+                Add("(" + (ImageName(picture) ?? element.GetType().Name) + ")");
             }
         }
 
@@ -571,6 +607,21 @@ namespace Selnerex.Mobile.Host
                 }
             }
             var cache = Realised.GetValue(view, _ => new Dictionary<object, View>());
+            if (source is INotifyCollectionChanged changing && !Watched.TryGetValue(changing, out _))
+            {
+                // A list draws a replaced item anew even when the same object is put back in its place.
+                Watched.Add(changing, null);
+                changing.CollectionChanged += (s, e) =>
+                {
+                    foreach (var old in e.Action == NotifyCollectionChangedAction.Replace ? e.OldItems.Cast<object>() : Enumerable.Empty<object>())
+                    {
+                        if (old != null && cache.Remove(old, out var row))
+                        {
+                            (view as ItemsView)?.RemoveLogicalChild(row);
+                        }
+                    }
+                };
+            }
             var fresh = new Dictionary<object, View>();
             var rows = new List<(Element, Action)>();
             foreach (var item in items)
@@ -728,6 +779,11 @@ namespace Selnerex.Mobile.Host
             {
                 search.OnSearchButtonPressed();
             }
+            else if (input is Entry entry)
+            {
+                // The keyboard's return key ends the typing (Completed, ReturnCommand).
+                entry.SendCompleted();
+            }
         }
 
         static string Name(Element element)
@@ -828,7 +884,13 @@ namespace Selnerex.Mobile.Host
             }
             var name = rest.Substring(0, space).Trim();
             var lists = Nodes(out _).Where(n => n.Pick != null).ToList();
-            var node = name == "-" ? (lists.Count == 1 ? lists[0] : null) : Find(lists, name, n => true);
+            // NAME#K: the K-th of the lists that NAME names (several may share a title).
+            var hash = name.LastIndexOf('#');
+            var nth = hash > 0 && int.TryParse(name.Substring(hash + 1), out var k) && k > 0 ? k : 1;
+            name = nth > 1 || name.EndsWith("#1", StringComparison.Ordinal) ? name.Substring(0, hash) : name;
+            var node = name == "-" ? (lists.Count == 1 ? lists[0] : null)
+                : nth > 1 ? lists.Where(n => Same(n.Text, name) || Same(n.Element?.AutomationId, name) || Same(n.Element?.StyleId, name)).Skip(nth - 1).FirstOrDefault()
+                : Find(lists, name, n => true);
             if (node == null)
             {
                 return name == "-" ? lists.Count + " lists on the screen: name one (" + string.Join(", ", lists.Select(l => l.Text)) + ")" : "no list '" + name + "'";

@@ -189,7 +189,7 @@ namespace Selnerex.Mobile.Server
                 var lines = c.Body.Ids("TmlPointIds").Select(id => c.Db.Find("TmlPoints", "TmlPointId", id)).Where(p => p != null).Select(p =>
                 {
                     var life = Life(c, p, Guid.Empty, Guid.Empty);
-                    return $"{p.Str("Name")} ({p.Str("Col")},{p.Str("Row")}): last {Num(life.Last)} mm, TCL {Num(life.Tcl)} mm/year, cut {life.Cut:yyyy-MM}";
+                    return $"{p.Str("Name")} ({p.Str("Col")},{p.Str("Row")}): last {Num(life.Last)} mm, TCL {Num(life.Tcl)} mm/month, cut {life.Cut:yyyy-MM}";
                 });
                 var report = Views.Obj(new JsonObject
                 {
@@ -199,6 +199,11 @@ namespace Selnerex.Mobile.Server
                 return CompanyRoutes.SaveFile(c, report);
             });
         }
+
+        /// <summary>
+        /// Corrosion rates are in mm a month (as the app labels them, "mm/month").
+        /// </summary>
+        private const double DaysAMonth = 365.25 / 12;
 
         private static string Num(double? v) => v?.ToString("0.##", CultureInfo.InvariantCulture) ?? "-";
 
@@ -265,7 +270,15 @@ namespace Selnerex.Mobile.Server
             change(e);
             e["Date"] = Json.Now();
             e["EmployeeId"] = c.UserId.ToString();
-            c.Push("measurementTmlPoint", TmlPoint(point, e, method));
+            var message = TmlPoint(point, e, method);
+            // The viewer (View3dPage.OnUpdatePoint) reads the point's grid place, value and colour as text.
+            message["Point"] = new JsonObject
+            {
+                ["TmlPointId"] = point.Str("TmlPointId"), ["PlannedTmlId"] = point.Str("PlannedTmlId"), ["AssetId"] = point.Str("AssetId"),
+                ["Col"] = point.Int("Col").ToString(), ["Row"] = point.Int("Row").ToString(), ["Value"] = Value(e)?.ToString(CultureInfo.InvariantCulture), ["Color"] = message.Str("color"),
+                ["X3d"] = point.Num("X3d"), ["Y3d"] = point.Num("Y3d"), ["Z3d"] = point.Num("Z3d"), ["YearMeasurement"] = e.Str("Date")
+            };
+            c.Push("measurementTmlPoint", message);
             return Cell(c, point, e, method.Id("PlannedAssetMethodId"));
         }
 
@@ -425,7 +438,7 @@ namespace Selnerex.Mobile.Server
                 {
                     var life = Life(c, p, simulation.Id("ProjectIdInit"), simulation.Id("ProjectIdEnd"));
                     var rate = simulation.Flag("WithTcl") ? life.Tcl : life.Tcc;
-                    value = life.Last == null ? null : life.Last - (rate ?? 0) * simulation.Num("Month") / 12 - (simulation.Flag("WithFs") ? m["Nominals"].Num("Fs") : 0);
+                    value = life.Last == null ? null : life.Last - (rate ?? 0) * simulation.Num("Month") - (simulation.Flag("WithFs") ? m["Nominals"].Num("Fs") : 0);
                 }
                 var colour = Colour(m["Nominals"], value);
                 positions.Add(p.Num("X3d"));
@@ -441,7 +454,7 @@ namespace Selnerex.Mobile.Server
             }
             return new JsonObject
             {
-                ["positions"] = positions, ["color"] = colours, ["size"] = sizes, ["values"] = values,
+                ["positions"] = positions, ["color"] = colours, ["size"] = sizes, ["values"] = values, ["matrix"] = m["PlannedTml"].Str("Matrix"),
                 ["plannedTml"] = new JsonObject { ["rows"] = m["PlannedTml"].Int("Rows"), ["cols"] = m["PlannedTml"].Int("Cols"), ["plannedTmlId"] = m["PlannedTml"].Str("PlannedTmlId") }
             };
         }
@@ -545,7 +558,7 @@ namespace Selnerex.Mobile.Server
             Json.Arr(events.Select(e => e.Id("ProjectId")).Distinct().Select(id => c.Db.Find("Projects", "ProjectId", id)).Where(p => p != null).OrderBy(p => p.Date("InitDate")));
 
         /// <summary>
-        /// A point's wall loss between two measurements: the long-term rate (TCL, mm/year) from
+        /// A point's wall loss between two measurements: the long-term rate (TCL, mm/month) from
         /// the first (or projectInit's) to the last (or projectEnd's) and the short-term rate
         /// (TCC) over the last two up to it; the date the minimum is reached at TCL.
         /// </summary>
@@ -555,10 +568,10 @@ namespace Selnerex.Mobile.Server
             var end = events.LastOrDefault(e => projectEnd.Is(e.Id("ProjectId")));
             var from = events.FirstOrDefault(e => projectInit.Is(e.Id("ProjectId")));
             var prev = end == null ? null : events.LastOrDefault(e => e.Date("Date") < end.Date("Date"));
-            double? Rate(JsonObject a) => a == null || end == null || a == end ? null : (Value(a) - Value(end)) / Math.Max((end.Date("Date") - a.Date("Date")).TotalDays / 365.25, 1.0 / 365.25);
+            double? Rate(JsonObject a) => a == null || end == null || a == end ? null : (Value(a) - Value(end)) / Math.Max((end.Date("Date") - a.Date("Date")).TotalDays / DaysAMonth, 1.0 / DaysAMonth);
             var tcl = Rate(from);
             var min = Nominals(c, point).Num("Min");
-            DateTime? cut = tcl > 0 ? (DateTime?)end.Date("Date").AddDays((Value(end).Value - min) / tcl.Value * 365.25) : null;
+            DateTime? cut = tcl > 0 ? (DateTime?)end.Date("Date").AddDays((Value(end).Value - min) / tcl.Value * DaysAMonth) : null;
             return (Value(end), tcl, Rate(prev), end?.Date("Date"), from, prev, cut);
         }
 
@@ -580,7 +593,7 @@ namespace Selnerex.Mobile.Server
                 var value = Value(e).Value;
                 real.Add(new JsonObject
                 {
-                    ["Date"] = e.Str("Date"), ["Value"] = value, ["ValueFs"] = value - fs, ["ColorMin"] = Colour(nominals, value), ["ColorMinWithFs"] = Colour(nominals, value - fs),
+                    ["Date"] = e.Str("Date"), ["Value"] = value, ["ValueFs"] = Math.Round(value - fs, 2), ["ColorMin"] = Colour(nominals, value), ["ColorMinWithFs"] = Colour(nominals, value - fs),
                     ["DeltaMonth"] = previousDate == null ? null : (int?)((e.Date("Date") - previousDate.Value).TotalDays / 30.44), ["Lost"] = previous == null ? null : (double?)Math.Round(previous.Value - value, 2)
                 });
                 previous = value;
@@ -610,18 +623,18 @@ namespace Selnerex.Mobile.Server
             var nominals = Nominals(c, point);
             var (min, fs) = (nominals.Num("Min"), nominals.Num("Fs"));
             var life = Life(c, point, c.QId("projectIdInit"), c.QId("projectIdEnd"));
-            string Cut(double? rate, double limit) => rate > 0 && life.Last != null ? life.LastDate.Value.AddDays((life.Last.Value - limit) / rate.Value * 365.25).ToString("o") : null;
+            string Cut(double? rate, double limit) => rate > 0 && life.Last != null ? life.LastDate.Value.AddDays((life.Last.Value - limit) / rate.Value * DaysAMonth).ToString("o") : null;
             var months = c.QInt("extraMonth", 0) > 0 ? c.QInt("extraMonth", 0)
-                : life.Last == null ? 0 : (int)Math.Min(240, Math.Ceiling((life.Last.Value - min) / Math.Max(Math.Min(life.Tcc ?? double.MaxValue, life.Tcl ?? double.MaxValue), 0.01) * 12));
+                : life.Last == null ? 0 : (int)Math.Min(240, Math.Ceiling((life.Last.Value - min) / Math.Max(Math.Min(life.Tcc ?? double.MaxValue, life.Tcl ?? double.MaxValue), 0.001)));
             var periods = new JsonArray();
             for (var i = 0; life.Last != null && i <= months; i++)
             {
-                var tcc = Math.Round(life.Last.Value - (life.Tcc ?? 0) * i / 12, 2);
-                var tcl = Math.Round(life.Last.Value - (life.Tcl ?? 0) * i / 12, 2);
+                var tcc = Math.Round(life.Last.Value - (life.Tcc ?? 0) * i, 2);
+                var tcl = Math.Round(life.Last.Value - (life.Tcl ?? 0) * i, 2);
                 periods.Add(new JsonObject
                 {
                     ["Period"] = i, ["Date"] = life.LastDate.Value.AddMonths(i).ToString("o"), ["TccValue"] = tcc, ["TclValue"] = tcl, ["TccPnValue"] = 0, ["TclPnValue"] = 0,
-                    ["TccValueFs"] = tcc - fs, ["TclValueFs"] = tcl - fs, ["TccPnValueFs"] = 0, ["TclPnValueFs"] = 0,
+                    ["TccValueFs"] = Math.Round(tcc - fs, 2), ["TclValueFs"] = Math.Round(tcl - fs, 2), ["TccPnValueFs"] = 0, ["TclPnValueFs"] = 0,
                     ["TccValueColorMin"] = Colour(nominals, tcc), ["TccValueColorMinWithFs"] = Colour(nominals, tcc - fs),
                     ["TclValueColorMin"] = Colour(nominals, tcl), ["TclValueColorMinWithFs"] = Colour(nominals, tcl - fs)
                 });

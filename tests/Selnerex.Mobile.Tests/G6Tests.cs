@@ -54,8 +54,8 @@ namespace Selnerex.Mobile.Tests
             {
                 Min = 5,
                 MinWithFs = 6,
-                TCC = new TCModel { Value = 0.5 },
-                TCL = new TCModel { Value = 0.25 },
+                TCC = new TCModel { Value = 0.5 / 12 },
+                TCL = new TCModel { Value = 0.25 / 12 },
                 Real = new List<RemainingLifePointValueModel>
                 {
                     new RemainingLifePointValueModel { Date = new DateTime(2022, 1, 1), Value = 9 },

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Models;
 using static Selnerex.Mobile.Core.Services.Context;
+using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 
 namespace Selnerex.Mobile.Core.ViewModels.View3d
 {
@@ -76,6 +77,11 @@ namespace Selnerex.Mobile.Core.ViewModels.View3d
                     return;
                 }
 
+                // The point's thresholds are the ones the remaining-life results show (RateCorrosionModel).
+                Settings.NominalMin = RemainingLifeTmlPoint.Min ?? 0;
+                Settings.NominalAlert = RemainingLifeTmlPoint.Alert ?? 0;
+                Settings.NominalBase = RemainingLifeTmlPoint.Base ?? 0;
+                Settings.NominalNominal = RemainingLifeTmlPoint.Nominal ?? 0;
                 TrendGraph = BuildTrendGraph(RemainingLifeTmlPoint);
                 await OnPointLoaded();
             }
@@ -107,8 +113,8 @@ namespace Selnerex.Mobile.Core.ViewModels.View3d
         /// <summary>
         /// One chart entry per measured value (year as a decimal, e.g. 1 July 2020 is 2020.5) with
         /// the minimum lines; from the last measurement, the thickness is projected at TCC (Yellow)
-        /// and TCL (Blue), in units per year, to the year each reaches the minimum, where that line
-        /// ends.
+        /// and TCL (Blue), in units per month (as CorrosionRatePage shows them), to the year each
+        /// reaches the minimum, where that line ends.
         /// </summary>
         public static List<TrendGraphInfoModel> BuildTrendGraph(RemainingLifeTmlPointModel point)
         {
@@ -133,8 +139,8 @@ namespace Selnerex.Mobile.Core.ViewModels.View3d
             last.Yellow = tcc.HasValue ? lastValue : (double?)null;
             last.Blue = tcl.HasValue ? lastValue : (double?)null;
 
-            double? Cut(double? rate) => rate.HasValue && lastValue > min ? Math.Round(last.Year + (lastValue - min) / rate.Value, 2) : (double?)null;
-            double? At(double? rate, double? cut, double year) => rate.HasValue && year <= cut ? Math.Round(lastValue - rate.Value * (year - last.Year), 2) : (double?)null;
+            double? Cut(double? rate) => rate.HasValue && lastValue > min ? Math.Round(last.Year + (lastValue - min) / (rate.Value * 12), 2) : (double?)null;
+            double? At(double? rate, double? cut, double year) => rate.HasValue && year <= cut ? Math.Round(lastValue - rate.Value * 12 * (year - last.Year), 2) : (double?)null;
 
             var tccCut = Cut(tcc);
             var tclCut = Cut(tcl);
