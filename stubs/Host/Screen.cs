@@ -547,7 +547,7 @@ namespace Selnerex.Mobile.Host
             {
                 // An image drawn by a control of the app's own shows its picture's name.
                 var picture = element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
-                Add("(" + (ImageName(picture) ?? element.GetType().Name) + ")");
+                Add("(" + (string.IsNullOrEmpty(ImageName(picture)) ? element.GetType().Name : ImageName(picture)) + ")");
             }
         }
 

@@ -77,7 +77,10 @@ namespace Selnerex.Mobile.Tests
                 SimpleIoc.Default.Reset();
                 ((IDictionary)typeof(ViewModelLocator).GetField("Instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
                 typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                // sqlite-net's table mappings are process-wide: kept, BaseDataClass would take the new install's tables as made.
+                ((IDictionary)typeof(SQLite.SQLiteConnection).GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+                // Each pop is queued on this main thread (it runs after this block): one per open popup.
+                for (var open = PopupNavigation.Instance.PopupStack.Count; open > 0; open--)
                 {
                     PopupNavigation.Instance.PopAsync(false);
                 }

@@ -35,6 +35,16 @@ namespace Selnerex.Mobile.Views.Popups
 
         }
 
+        /// <summary>
+        /// Closed: its list no longer takes the views the viewer sends, so a view is saved once,
+        /// by the list open now.
+        /// </summary>
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            MessengerService.Unsubscribe<string, View3D>(_viewModel, "newView");
+        }
+
         private void List_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var item = e.CurrentSelection.FirstOrDefault() as View3D;

@@ -145,6 +145,22 @@ namespace Selnerex.Mobile.Views.View3d
             MessengerService.Unsubscribe<string, Equipment>(this, "OpenView3dPage");
         }
 
+        /// <summary>
+        /// Popped from the navigation: the page and its view model stop listening, so only the
+        /// viewer open now answers the viewer's messages.
+        /// </summary>
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent != null)
+                return;
+
+            MessengerService.Unsubscribe<string, TMLPoint>(this, "measurementTmlPoint");
+            MessengerService.Unsubscribe<string>(this, "GetView");
+            MessengerService.Unsubscribe<string, string>(this, "SetView");
+            _viewModel.Close();
+        }
+
         private void RangeSliderOnUpperValueChanged(object sender, EventArgs eventArgs)
         {
         }

@@ -168,6 +168,20 @@ namespace Selnerex.Mobile.Core.ViewModels.View3d
             MessengerService.Subscribe<string, IEnumerable<Project>>(this, "SelectedProjects", (s, projects) => LoadChanges(projects));
         }
 
+        /// <summary>
+        /// The viewer is closed: it no longer answers the messages meant for an open viewer.
+        /// </summary>
+        public void Close()
+        {
+            MessengerService.Unsubscribe<string, Equipment>(this, "OpenView3dPage");
+            MessengerService.Unsubscribe<string, Part>(this, "OpenView3dPage");
+            MessengerService.Unsubscribe<Part>(this, "PartSetVisibility");
+            MessengerService.Unsubscribe<TmlPointVisor3dValue>(this, AppMessengers.SelectedPoint3d);
+            MessengerService.Unsubscribe<RemainingLife3dModel>(this, "LoadPointSimulation");
+            MessengerService.Unsubscribe<string, int>(this, "SelectedColorModel3dType");
+            MessengerService.Unsubscribe<string, IEnumerable<Project>>(this, "SelectedProjects");
+        }
+
         #region Opening
 
         private void OpenPart(Part part)
