@@ -26,7 +26,7 @@ namespace Selnerex.Mobile.Host
             "View3dListPage", "PredictiveControlPlanPage", "PredictiveControlPlanTabletPage", "CostumerGanttControlPage",
             "CostumerGanttControlTabletPage", "CostumerConsolidatedPage", "CostumerConsolidatedTabletPage",
             "CostumerTrackingPage", "CostumerTrackingTabletPage", "CostumerWhatsHappeningTabPage",
-            "PlannedAssetTabPage", "FlashTypePage", "Register",
+            "PlannedAssetTabPage", "FlashTypePage", "Register", "AreaListPage",
         };
 
         static readonly object Activity = new object();

@@ -45,6 +45,7 @@ namespace Selnerex.Mobile.Host
             public Action<string> Type;
             public Action<int> Pick;
             public int Count;
+            public string Image;
 
             public bool Plain => Tap == null && Type == null && Pick == null;
         }
@@ -372,7 +373,8 @@ namespace Selnerex.Mobile.Host
             }
             var inner = new List<Node>();
             WalkElement(element, inner, depth);
-            nodes.Add(new Node { Text = string.Join(" ", inner.Where(n => n.Plain && n.Line == null).Select(n => n.Text)), Element = element, Tap = tap });
+            nodes.Add(new Node { Text = string.Join(" ", inner.Where(n => n.Plain && n.Line == null).Select(n => n.Text)), Element = element, Tap = tap,
+                Image = inner.Select(n => n.Image).FirstOrDefault(i => i != null) });
             nodes.AddRange(inner.Where(n => !n.Plain || n.Line != null));
         }
 
@@ -487,6 +489,9 @@ namespace Selnerex.Mobile.Host
                 case ProgressBar progress:
                     Add("(progress " + Math.Round(progress.Progress * 100) + "%)");
                     return;
+                case ZXing.Net.Mobile.Forms.ZXingBarcodeImageView barcode:
+                    Add("(QR " + barcode.BarcodeValue + ")");
+                    return;
                 case Image image:
                     Add(ImageName(image.Source) is string name ? "(" + name + ")" : null);
                     return;
@@ -516,6 +521,10 @@ namespace Selnerex.Mobile.Host
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
                 Add("(" + element.GetType().Name + ")");
+                if (element is Selnerex.Mobile.Controls.SvgImageHelper svg && nodes.Count > 0 && nodes[nodes.Count - 1].Element == element)
+                {
+                    nodes[nodes.Count - 1].Image = ImageName(svg.Source);
+                }
             }
         }
 
@@ -762,13 +771,15 @@ namespace Selnerex.Mobile.Host
         }
 
         /// <summary>
-        /// The node meant by TEXT: shown text first, then AutomationId or x:Name, then text containing it.
+        /// The node meant by TEXT: shown text first, then AutomationId or x:Name, then the file of the SVG image it
+        /// shows (e.g. attach.svg, for a code-built page's unnamed icons), then text containing it.
         /// </summary>
         static Node Find(List<Node> nodes, string text, Func<Node, bool> can)
         {
             var candidates = nodes.Where(can).ToList();
             return candidates.FirstOrDefault(n => Same(n.Text, text))
                 ?? candidates.FirstOrDefault(n => n.Element != null && (Same(n.Element.AutomationId, text) || Same(n.Element.StyleId, text)))
+                ?? candidates.FirstOrDefault(n => Same(n.Image, text))
                 ?? candidates.FirstOrDefault(n => n.Text != null && n.Text.IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0);
         }
 

@@ -169,7 +169,11 @@ namespace Selnerex.Mobile.Server
                 var body = Views.Obj(c.Body);
                 var files = body["Files"] as JsonArray ?? new JsonArray();
                 body.Remove("Files");
-                body["Date"] ??= Json.Now();
+                // The app sends no date of its own (a default one): the check is dated when it is stored.
+                if (body.Date("Date") == DateTime.MinValue)
+                {
+                    body["Date"] = Json.Now();
+                }
                 var stored = c.Db.Add("ProductionControls", "ProductionControlId", body);
                 if (!Views.FilesOf(c, stored.Id("ProductionControlId")).Any())
                 {
@@ -464,7 +468,9 @@ namespace Selnerex.Mobile.Server
             o["UnionType"] = Json.Copy(c.Db.Find("Unions", "UnionTypeId", control.Id("UnionTypeId")));
             o["Material"] = Json.Copy(c.Db.Find("Materials", "MaterialId", control.Id("MaterialId")));
             o["Ambit"] = Json.Copy(c.Db.Find("ActivityTypes", "ActivityTypeId", control.Id("AmbitId")));
-            o["Equipment"] = new JsonObject { ["AssetId"] = control.Str("EquipmentId"), ["Name"] = c.Db.Find("Equipments", "AssetId", control.Id("EquipmentId"))?.Str("Name") };
+            var equipment = c.Db.Find("Equipments", "AssetId", control.Id("EquipmentId"));
+            o["Equipment"] = new JsonObject { ["AssetId"] = control.Str("EquipmentId"), ["Name"] = equipment?.Str("Name"), ["Tag"] = equipment?.Str("Tag"),
+                ["EquipmentTypeId"] = equipment?.Str("EquipmentTypeId"), ["EquipmentType"] = Json.Copy(c.Db.Find("EquipmentTypes", "EquipmentTypeId", equipment?.Id("EquipmentTypeId") ?? Guid.Empty)) };
             o["Files"] = Json.Arr(Views.FilesOf(c, control.Id("ProductionControlId")).Select(f => Views.File(c, f, false)));
             return o;
         }

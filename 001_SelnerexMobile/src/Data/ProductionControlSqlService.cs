@@ -12,6 +12,12 @@ namespace Selnerex.Mobile.Data
         {
             try
             {
+                // A new check has no id yet: each queued one gets its own, so a second check kept
+                // offline doesn't replace the first.
+                if (p.ProductionControlId == Guid.Empty)
+                {
+                    p.ProductionControlId = Guid.NewGuid();
+                }
                 // Returns the same object on success so the caller can chain; zero rows written or
                 // an exception both give null.
                 return await (await GetConnection()).InsertOrReplaceAsync(p) != 0 ? p : null;

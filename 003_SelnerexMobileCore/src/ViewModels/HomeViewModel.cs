@@ -25,6 +25,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         public const string NotificationModule = "Notification";
         public const string RegisterModule = "Register";
         public const string View3dModule = "View3d";
+        public const string ProductionControlModule = "ProductionControl";
 
         private ObservableRangeCollection<Project> _projects = new ObservableRangeCollection<Project>();
         private Project _selectedProject;
@@ -36,6 +37,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         public ICommand GoToFlashCommand { get; set; }
         public ICommand GoToRegisterCommand { get; set; }
         public ICommand GoToView3dCommand { get; set; }
+        public ICommand GoToProductionControlCommand { get; set; }
 
         public HomeViewModel()
         {
@@ -45,6 +47,8 @@ namespace Selnerex.Mobile.Core.ViewModels
             GoToRegisterCommand = new RelayCommand(async () => await GoTo(m => m.Module == RegisterModule, AppPages.Register));
             GoToView3dCommand = new RelayCommand(async () =>
                 await GoTo(m => m.Module == View3dModule && Settings.ApplicationFunctionView3d, AppPages.View3dListPage));
+            GoToProductionControlCommand = new RelayCommand(async () =>
+                await GoTo(m => m.Module == ProductionControlModule && Settings.IsProductionControlEnable, AppPages.AreaListPage));
         }
 
         /// <summary>
@@ -155,6 +159,10 @@ namespace Selnerex.Mobile.Core.ViewModels
             else if (module.Module == View3dModule)
             {
                 GoToView3dCommand.Execute(null);
+            }
+            else if (module.Module == ProductionControlModule)
+            {
+                GoToProductionControlCommand.Execute(null);
             }
         }
 
