@@ -374,7 +374,7 @@ namespace Selnerex.Mobile.Host
             var inner = new List<Node>();
             WalkElement(element, inner, depth);
             nodes.Add(new Node { Text = string.Join(" ", inner.Where(n => n.Plain && n.Line == null).Select(n => n.Text)), Element = element, Tap = tap,
-                Image = inner.Select(n => n.Image).FirstOrDefault(i => i != null) });
+                Image = inner.Select(n => n.Element).OfType<Selnerex.Mobile.Controls.SvgImageHelper>().Select(i => ImageName(i.Source)).FirstOrDefault() });
             nodes.AddRange(inner.Where(n => !n.Plain || n.Line != null));
         }
 
@@ -521,10 +521,6 @@ namespace Selnerex.Mobile.Host
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
                 Add("(" + element.GetType().Name + ")");
-                if (element is Selnerex.Mobile.Controls.SvgImageHelper svg && nodes.Count > 0 && nodes[nodes.Count - 1].Element == element)
-                {
-                    nodes[nodes.Count - 1].Image = ImageName(svg.Source);
-                }
             }
         }
 
