@@ -21,6 +21,7 @@ namespace Selnerex.Mobile.Host
     public sealed partial class Screen
     {
         static readonly ConditionalWeakTable<BindableObject, Dictionary<object, View>> Realised = new ConditionalWeakTable<BindableObject, Dictionary<object, View>>();
+        static readonly ConditionalWeakTable<BindableObject, object> RealisedFrom = new ConditionalWeakTable<BindableObject, object>();
         static List<Page> _shown = new List<Page>();
 
         /// <summary>
@@ -45,7 +46,6 @@ namespace Selnerex.Mobile.Host
             public Action<string> Type;
             public Action<int> Pick;
             public int Count;
-            public string Image;
 
             public bool Plain => Tap == null && Type == null && Pick == null;
         }
@@ -108,6 +108,9 @@ namespace Selnerex.Mobile.Host
                         break;
                     case "open":
                         note = HostPlatform.Run(() => Open(rest));
+                        break;
+                    case "touch":
+                        note = HostPlatform.Run(() => HostPlatform.Touch(TopPage(new List<Page>()), rest));
                         break;
                     case "wait":
                         quiet = TimeSpan.FromMilliseconds(500);
@@ -218,12 +221,23 @@ namespace Selnerex.Mobile.Host
                 page.SendAppearing();
             }
             var size = Device.Info.ScaledScreenSize;
+            // A flyout page's renderer gives its detail and its menu their place: the screen.
+            foreach (var flyout in now.OfType<IFlyoutPageController>().Where(f => f.DetailBounds.Size != size))
+            {
+                flyout.DetailBounds = flyout.FlyoutBounds = new Rectangle(Point.Zero, size);
+                ((Page)flyout).ForceLayout();
+            }
             foreach (var page in now.Where(p => p.Parent is Application || p.Parent == null || HostPlatform.Popups().Contains(p)))
             {
                 if (page.Bounds.Size != size)
                 {
                     page.Layout(new Rectangle(Point.Zero, size));
                 }
+            }
+            // A page pushed into a laid-out container (a navigation page) gets its place there, as its renderer's.
+            foreach (var page in come.Where(p => p.Width < 0 && p.Parent is Page parent && parent.Width >= 0))
+            {
+                ((Page)page.Parent).ForceLayout();
             }
         }
 
@@ -315,7 +329,7 @@ namespace Selnerex.Mobile.Host
                 var controller = (IMenuItemController)item;
                 nodes.Add(new Node { Text = item.Text ?? ImageName(item.IconImageSource), Line = "[" + (item.Text ?? ImageName(item.IconImageSource)) + "] (toolbar)", Element = item, Tap = controller.Activate });
             }
-            if (NavigationPage.GetTitleView(page) is View titleView)
+            foreach (var titleView in path.Select(NavigationPage.GetTitleView).OfType<View>())
             {
                 Walk(titleView, nodes, 1);
             }
@@ -373,8 +387,7 @@ namespace Selnerex.Mobile.Host
             }
             var inner = new List<Node>();
             WalkElement(element, inner, depth);
-            nodes.Add(new Node { Text = string.Join(" ", inner.Where(n => n.Plain && n.Line == null).Select(n => n.Text)), Element = element, Tap = tap,
-                Image = inner.Select(n => n.Element).OfType<Selnerex.Mobile.Controls.SvgImageHelper>().Select(i => ImageName(i.Source)).FirstOrDefault() });
+            nodes.Add(new Node { Text = string.Join(" ", inner.Where(n => n.Plain && n.Line == null).Select(n => n.Text)), Element = element, Tap = tap });
             nodes.AddRange(inner.Where(n => !n.Plain || n.Line != null));
         }
 
@@ -478,7 +491,7 @@ namespace Selnerex.Mobile.Host
                     nodes.Add(new Node { Text = radio.Content?.ToString(), Line = "(" + (radio.IsChecked ? "o" : " ") + ") " + radio.Content, Element = element, Tap = () => radio.IsChecked = true });
                     return;
                 case Slider slider:
-                    nodes.Add(new Node { Text = Name(element), Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text => slider.Value = double.Parse(text, CultureInfo.InvariantCulture) });
+                    nodes.Add(new Node { Text = Name(element) ?? "slider", Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text => slider.Value = double.Parse(text, CultureInfo.InvariantCulture) });
                     return;
                 case Stepper stepper:
                     nodes.Add(new Node { Text = Name(element), Line = "<stepper " + Name(element) + ": " + stepper.Value + ">", Element = element, Type = text => stepper.Value = double.Parse(text, CultureInfo.InvariantCulture) });
@@ -520,7 +533,9 @@ namespace Selnerex.Mobile.Host
             }
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
-                Add("(" + element.GetType().Name + ")");
+                // An image drawn by a control of the app's own shows its picture's name.
+                var picture = element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
+                Add("(" + (ImageName(picture) ?? element.GetType().Name) + ")");
             }
         }
 
@@ -580,11 +595,14 @@ namespace Selnerex.Mobile.Host
                 }
             }
             var cache = Realised.GetValue(view, _ => new Dictionary<object, View>());
+            // A new items source gets new rows, as a new adapter binds them afresh.
+            var reuse = !RealisedFrom.TryGetValue(view, out var from) || ReferenceEquals(from, source);
+            RealisedFrom.AddOrUpdate(view, source);
             var fresh = new Dictionary<object, View>();
             var rows = new List<(Element, Action)>();
             foreach (var item in items)
             {
-                if (item == null || !cache.TryGetValue(item, out var row))
+                if (item == null || !reuse || !cache.TryGetValue(item, out var row))
                 {
                     row = Realise(view, template, item);
                 }
@@ -681,7 +699,7 @@ namespace Selnerex.Mobile.Host
 
         /// <summary>
         /// A list: its name line, then each item numbered with what its view shows. The item's own tappable
-        /// elements and fields can be tapped and typed into by their text, as elsewhere.
+        /// elements and fields can be tapped and typed into by their text, as elsewhere, or as "N. TEXT" in item N.
         /// </summary>
         void AddList(Element list, List<(Element Row, Action Tap)> rows, List<Node> nodes, int depth)
         {
@@ -705,6 +723,10 @@ namespace Selnerex.Mobile.Host
                 {
                     node.Line = "";
                     nodes.Add(node);
+                }
+                foreach (var node in inner.Where(n => !n.Plain && !string.IsNullOrEmpty(n.Text)).ToList())
+                {
+                    nodes.Add(new Node { Text = i + ". " + node.Text, Line = "", Element = node.Element, Tap = node.Tap, Type = node.Type, Pick = node.Pick, Count = node.Count });
                 }
             }
         }
@@ -767,15 +789,13 @@ namespace Selnerex.Mobile.Host
         }
 
         /// <summary>
-        /// The node meant by TEXT: shown text first, then AutomationId or x:Name, then the file of the SVG image it
-        /// shows (e.g. attach.svg, for a code-built page's unnamed icons), then text containing it.
+        /// The node meant by TEXT: shown text first, then AutomationId or x:Name, then text containing it.
         /// </summary>
         static Node Find(List<Node> nodes, string text, Func<Node, bool> can)
         {
             var candidates = nodes.Where(can).ToList();
             return candidates.FirstOrDefault(n => Same(n.Text, text))
                 ?? candidates.FirstOrDefault(n => n.Element != null && (Same(n.Element.AutomationId, text) || Same(n.Element.StyleId, text)))
-                ?? candidates.FirstOrDefault(n => Same(n.Image, text))
                 ?? candidates.FirstOrDefault(n => n.Text != null && n.Text.IndexOf(text.Trim(), StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
@@ -857,6 +877,12 @@ namespace Selnerex.Mobile.Host
         /// </summary>
         static void Back()
         {
+            // The photo browser is a screen of its own over the app: back closes it first.
+            if (Stormlion.PhotoBrowser.PhotoBrowser.Current != null)
+            {
+                Stormlion.PhotoBrowser.PhotoBrowser.Close();
+                return;
+            }
             var done = false;
             HostPlatform.OnBackPressed(ref done);
             if (!done)

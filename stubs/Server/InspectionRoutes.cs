@@ -77,7 +77,7 @@ namespace Selnerex.Mobile.Server
                 var points = m["PlannedTml"] == null ? new List<JsonObject>() : PointsOf(c, m).ToList();
                 return (JsonNode)new JsonObject
                 {
-                    ["PlannedAssetMethodId"] = m.Str("PlannedAssetMethodId"), ["AssetId"] = m.Str("AssetId"), ["ProjectId"] = m.Str("ProjectId"),
+                    ["PlannedAssetMethodId"] = m.Str("PlannedAssetMethodId"), ["AssetId"] = m.Str("AssetId"), ["ProjectId"] = m.Str("ProjectId"), ["IsPlanned"] = m.Flag("IsPlanned"),
                     ["InspectionMethod"] = Views.Method(c, m.Int("InspectionMethodId")),
                     ["Cells"] = new JsonArray(points.Select(p => (JsonNode)TmlPoint(p, EventIn(c, p, m.Id("ProjectId")), m)).ToArray()),
                     ["PreviousMeasurements"] = new JsonArray(points.Select(p => (p, e: Previous(c, p, m))).Where(x => x.e != null).Select(x => (JsonNode)TmlPoint(x.p, x.e, m)).ToArray()),
@@ -92,15 +92,15 @@ namespace Selnerex.Mobile.Server
                 {
                     return c.Refuse(404, "No such planned asset.");
                 }
+                // The plan's figures (InspectionPlanMobile), counted from its methods and flashes.
                 var methods = MethodsOf(c, pa).ToList();
-                var o = Views.Obj(pa);
-                o["Programmed"] = methods.Count;
-                o["Accomplished"] = methods.Count(m => Accomplished(c, m));
-                o["Pending"] = methods.Count - o.Int("Accomplished");
-                o["RerNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 1).Count();
-                o["SlaNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 2).Count();
-                o["Methods"] = Json.Arr(methods.Select(m => Method(c, m)));
-                return o;
+                var accomplished = methods.Count(m => Accomplished(c, m));
+                return new JsonObject
+                {
+                    ["PlannedAssetId"] = pa.Str("PlannedAssetId"), ["Programmed"] = methods.Count, ["Accomplished"] = accomplished, ["Pending"] = methods.Count - accomplished,
+                    ["RerNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 1).Count(), ["SlaNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 2).Count(),
+                    ["Stopped"] = pa.Flag("Stopped"), ["CloseShiftObservation"] = Json.Copy(pa["CloseShiftObservation"] as JsonArray) ?? new JsonArray()
+                };
             });
             r.Get(Plan + "/DetailForApp", Wrap.Result, c => Json.Arr(MethodsOf(c, PlannedAsset(c)).Select(m => ShiftDetail(c, m))));
             r.Get(Plan + "/DetailTreeForApp", Wrap.Result, c =>
@@ -326,8 +326,18 @@ namespace Selnerex.Mobile.Server
                 ["Sketchs"] = new JsonArray(Sketches(c, m.Id("AssetId")).Select(s => Json.Copy(s["File"])).ToArray()),
                 ["Nominals"] = nominals, ["Coverage"] = Json.Copy(m["Coverage"]), ["PlannedTml"] = tml == null ? null : tmlOut,
                 ["Asset"] = new JsonObject { ["AssetId"] = m.Str("AssetId"), ["AssetType"] = Views.Part(c, m.Id("AssetId")) == null ? "Equipment" : "Part" },
-                ["Drafts"] = Json.Arr(Drafts(c, m)), ["InspectionMethod"] = Views.Method(c, m.Int("InspectionMethodId"))
+                ["Drafts"] = Json.Arr(Drafts(c, m).Select(d => DraftOut(c, d))), ["InspectionMethod"] = Views.Method(c, m.Int("InspectionMethodId"))
             };
+        }
+
+        /// <summary>
+        /// A sent draft with the files sent for it.
+        /// </summary>
+        private static JsonObject DraftOut(Call c, JsonObject draft)
+        {
+            var o = Views.Obj(draft);
+            o["Files"] = Json.Arr(Views.FilesOf(c, draft.Id("DraftId")).Select(f => Views.File(c, f)));
+            return o;
         }
 
         private static string Derive(Guid id, int n) => id.ToString().Substring(0, 24) + n.ToString("x12");
@@ -393,7 +403,7 @@ namespace Selnerex.Mobile.Server
                     ["AmountRer"] = Count(1), ["AmountSla"] = Count(2), ["AmountCl"] = Count(7), ["AmountRera"] = Count(8),
                     ["PercentageAdvance"] = own.Count == 0 ? 0 : Math.Round(100.0 * own.Count(x => x.done) / own.Count, 1),
                     ["PreDate"] = c.Db["Flashes"].Where(f => f.Int("FlashTypeId") == 4 && f.Id("PartId") == partId).Select(f => f.Str("Date")).LastOrDefault(),
-                    ["Methods"] = new JsonArray(own.Select(x => Views.Method(c, x.m.Int("InspectionMethodId"))).ToArray())
+                    ["Methods"] = new JsonArray(own.Select(x => Advance(Views.Method(c, x.m.Int("InspectionMethodId")), x.o, x.done)).ToArray())
                 };
             });
             return new JsonObject
@@ -405,6 +415,15 @@ namespace Selnerex.Mobile.Server
                 ["NumberEndPlanned"] = methods.Count, ["NumberEndClose"] = methods.Count(x => x.done),
                 ["Planned"] = new JsonArray(planned.ToArray())
             };
+        }
+
+        /// <summary>
+        /// A method of the plan with its own advance: TML points measured of planned, else done of one.
+        /// </summary>
+        private static JsonNode Advance(JsonNode method, JsonObject planned, bool done)
+        {
+            method["AdvanceString"] = planned["PlannedTml"] != null ? $"{planned.Int("PointMeasured")}/{planned.Int("PointPlanned")}" : done ? "1/1" : "0/1";
+            return method;
         }
 
         /// <summary>

@@ -131,6 +131,8 @@ namespace Selnerex.Mobile.Server
                 foreach (var part in parts)
                 {
                     part["ProjectId"] = c.R("projectId").ToString();
+                    // A top-level part's parent is the equipment: the device rebuilds the tree from there.
+                    part["ParentPartId"] ??= c.R("assetId").ToString();
                 }
                 return parts;
             });
@@ -218,7 +220,11 @@ namespace Selnerex.Mobile.Server
             {
                 body["UserId"] = c.UserId.ToString();
             }
-            body["DateTime"] ??= Json.Now();
+            // The app leaves DateTime at its default (year 1): the server stamps the report.
+            if (!DateTime.TryParse(body.Str("DateTime"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var at) || at.Year < 2)
+            {
+                body["DateTime"] = Json.Now();
+            }
             var notification = c.Db.Add("Notifications", "NotificationId", body);
             var activity = c.Db.Find("Activities", "ActivityId", notification.Id("ActivityId"));
             if (activity != null)
@@ -246,6 +252,7 @@ namespace Selnerex.Mobile.Server
             o["User"] = Json.Copy(user);
             o["UserFullName"] = $"{user?.Str("EmployeeName")} {user?.Str("EmployeeSurname")}".Trim();
             o["Status"] = Views.Status(c, notification.Int("StatusId"));
+            o["Activity"] = Json.Copy(c.Db.Find("Activities", "ActivityId", notification.Id("ActivityId")));
             o["HasFile"] = Views.FilesOf(c, notification.Id("NotificationId")).Any();
             return o;
         }
@@ -294,6 +301,10 @@ namespace Selnerex.Mobile.Server
             o["CountRer"] = rer;
             o["CountSla"] = sla;
             o["StatusId"] = pa.Int("StatusId");
+            // How the planned asset's top activity reports progress (1 percentage, 2 milestone, 3 check).
+            var progressType = c.Db.Where("Activities", "PlannedAssetId", pa.Id("PlannedAssetId")).FirstOrDefault(a => a.Id("ParentId") == Guid.Empty)?.Int("ProgressType") ?? 0;
+            o["ProgressType"] = progressType < 1 || progressType > 3 ? null
+                : new JsonObject { ["ProgressTypeId"] = progressType, ["ProgressName"] = new[] { "Porcentaje", "Hito", "Check" }[progressType - 1] };
             foreach (var key in new[] { "PlannedStartDateTime", "PlannedEndDateTime", "RealStartDateTime", "RealEndDateTime" })
             {
                 o[key] = Json.Copy(pa[key]);
@@ -377,7 +388,7 @@ namespace Selnerex.Mobile.Server
             if (pa != null)
             {
                 pa["Stopped"] = stopped;
-                pa["CloseShiftObservation"] = c.Body.Str("CloseShiftObservation");
+                pa["CloseShiftObservation"] = Json.Copy(c.Body?["CloseShiftObservation"]);
             }
             return pa != null;
         }
@@ -411,6 +422,7 @@ namespace Selnerex.Mobile.Server
                     var equipment = Views.Equipment(c, c.Db.Find("Equipments", "AssetId", assetId) ?? Json.Obj(), pa?.Id("PlannedAssetId"));
                     var favourite = c.Db["FavoriteActivities"].FirstOrDefault(f => f.Id("AssetId") == assetId && f.Id("UserId") == c.UserId && f.Id("ProjectId") == shift.Id("ProjectId"));
                     equipment["PlannedAssetId"] = pa?.Str("PlannedAssetId") ?? Guid.Empty.ToString();
+                    equipment["Progress"] = pa?.Num("Progress") ?? 0;
                     equipment["InitDate"] = startsAt;
                     equipment["WorkShift"] = new JsonObject { ["WorkShiftId"] = shift.Str("ShiftId"), ["WorkShiftName"] = shift.Str("WorkShiftName"), ["StartTime"] = startsAt, ["EndTime"] = endsAt };
                     equipment["FavoriteAssetId"] = favourite?.Str("FavoriteActivityId");

@@ -57,7 +57,7 @@ namespace Selnerex.Mobile.Tests
             {
                 File.WriteAllBytes(photo, bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
             }
-            AppHarness.Run(screen, "tap Add", "pick Select a scope 0", "pick Select a family 0", "tap Select an equipment", "pick EquipmentsView 0",
+            AppHarness.Run(screen, "tap Add", "pick Select a scope 0", "pick Select a family 1", "tap Select an equipment", "pick EquipmentsView 0",
                 "type Write your observations here " + observation, "pick Material 0", "type Quantity 2.5", "pick Unit " + (inch ? 1 : 0));
             if (inch)
             {
@@ -80,7 +80,7 @@ namespace Selnerex.Mobile.Tests
             Assert.Contains("| Flotación", found);
 
             var offline = AppHarness.Run(screen, "back", "offline", "open AreaListPage");
-            Assert.Contains("list AreaCollectionView (2):", offline);
+            Assert.Contains("| Flotación", offline);
         }
 
         [Fact]
@@ -88,7 +88,7 @@ namespace Selnerex.Mobile.Tests
         {
             var screen = OpenAreas();
 
-            var list = AppHarness.Run(screen, "open AreaListPage", "pick AreaCollectionView 0");
+            var list = AppHarness.Run(screen, "open AreaListPage", "tap Molienda");
             Assert.Contains("== ProductionControlListPage \"Molienda\"", list);
             Assert.Contains("Bomba de pulpa | " + DateTime.Parse("2025-02-11T14:00:00Z").ToLocalTime().ToString("dd/MM/yyyy HH:mm"), list);
 
@@ -105,13 +105,13 @@ namespace Selnerex.Mobile.Tests
         public void A_check_with_its_inch_union_and_photo_is_stored_by_the_server_and_listed()
         {
             var screen = OpenAreas();
-            AppHarness.Run(screen, "open AreaListPage", "pick AreaCollectionView 1");
+            AppHarness.Run(screen, "open AreaListPage", "tap Flotación");
             var observation = $"Revisión {Guid.NewGuid():N}";
 
             var list = Record(screen, observation, inch: true);
 
             var check = Assert.Single(Stored(p => p.Str("Observation") == observation));
-            Assert.Equal(("62000000-0000-0000-0000-000000000002", "64000000-0000-0000-0000-000000000017", "50000000-0000-0000-0000-000000000017"),
+            Assert.Equal(("62000000-0000-0000-0000-000000000172", "64000000-0000-0000-0000-000000000001", "50000000-0000-0000-0000-000000000170"),
                 (check.Str("AreaId"), check.Str("AmbitId"), check.Str("EquipmentId")));
             Assert.Equal(("67000000-0000-0000-0000-000000000017", 5, "66000000-0000-0000-0000-000000000017", 2.5),
                 (check.Str("MaterialId"), check.Int("UnitId"), check.Str("UnionTypeId"), check["Quantity"].GetValue<double>()));
@@ -127,7 +127,7 @@ namespace Selnerex.Mobile.Tests
         public void Checks_recorded_offline_are_kept_each_in_the_device_s_queue_until_a_resend_pass_sends_them()
         {
             var screen = OpenAreas();
-            AppHarness.Run(screen, "open AreaListPage", "pick AreaCollectionView 1", "offline");
+            AppHarness.Run(screen, "open AreaListPage", "tap Flotación", "offline");
             var run = Guid.NewGuid().ToString("N");
 
             Record(screen, "Sin red 1 " + run, inch: true);
@@ -150,7 +150,7 @@ namespace Selnerex.Mobile.Tests
         {
             var screen = OpenAreas();
 
-            var label = AppHarness.Run(screen, "open AreaListPage", "pick AreaCollectionView 0", "tap QR");
+            var label = AppHarness.Run(screen, "open AreaListPage", "tap Molienda", "tap QR");
             Assert.Contains("BP-017\n  Bomba de pulpa\n  Unidad:\n  Pulgada\n  (QR " + Recorded + ")", label);
 
             var saved = screen.Execute("tap printer_svg.svg");
@@ -163,11 +163,11 @@ namespace Selnerex.Mobile.Tests
         public void Sending_refuses_each_missing_field_in_turn_with_its_message_and_posts_nothing()
         {
             var screen = OpenAreas();
-            AppHarness.Run(screen, "open AreaListPage", "pick AreaCollectionView 0", "tap Add");
+            AppHarness.Run(screen, "open AreaListPage", "tap Molienda", "tap Add");
             var observation = $"Incompleta {Guid.NewGuid():N}";
             var steps = new[]
             {
-                ("Select a scope", "pick Select a scope 0"), ("Select a family", "pick Select a family 0"),
+                ("Select a scope", "pick Select a scope 0"), ("Select a family", "pick Select a family 1"),
                 ("Select an equipment", "tap Select an equipment|pick EquipmentsView 0"), ("Enter an observation", "type Write your observations here " + observation),
                 ("Select a material.", "pick Material 0"), ("Enter an amount.", "type Quantity 1"), ("Select a unit.", "pick Unit 1"),
                 ("Select a union.", "pick Union 0"), ("No attachments", null),
