@@ -27,7 +27,7 @@ namespace Selnerex.Mobile.Host
             "View3dListPage", "PredictiveControlPlanPage", "PredictiveControlPlanTabletPage", "CostumerGanttControlPage",
             "CostumerGanttControlTabletPage", "CostumerConsolidatedPage", "CostumerConsolidatedTabletPage",
             "CostumerTrackingPage", "CostumerTrackingTabletPage", "CostumerWhatsHappeningTabPage",
-            "PlannedAssetTabPage", "FlashTypePage", "Register", "ApplicationLicensePage",
+            "PlannedAssetTabPage", "FlashTypePage", "Register", "ApplicationLicensePage", "AreaListPage",
         };
 
         static readonly object Activity = new object();

@@ -531,6 +531,9 @@ namespace Selnerex.Mobile.Host
                 case ProgressBar progress:
                     Add("(progress " + Math.Round(progress.Progress * 100) + "%)");
                     return;
+                case ZXing.Net.Mobile.Forms.ZXingBarcodeImageView barcode:
+                    Add("(QR " + barcode.BarcodeValue + ")");
+                    return;
                 case Image image:
                     Add(ImageName(image.Source) is string name ? "(" + name + ")" : null);
                     return;
