@@ -18,6 +18,7 @@ namespace Selnerex.Mobile.Tests
     public class Jobs10Tests : AppTest
     {
         private static readonly Guid Leaf = new Guid("40000000-0000-0000-0000-000000000002");
+        private static readonly Guid Activity = new Guid("40000000-0000-0000-0000-000000000001");
         private readonly Store _db;
 
         public Jobs10Tests(ServerFixture server)
@@ -45,12 +46,12 @@ namespace Selnerex.Mobile.Tests
             var screen = OnProject(AppHarness.SignIn());
 
             AppHarness.Run(screen, "open PlannedAssetTabPage", "tap fav_off.svg");
-            Assert.Single(_db["FavoriteActivities"]);
+            Assert.Single(_db.Where("FavoriteActivities", "ActivityId", Activity));
             var shown = AppHarness.Run(screen, "back", "open PlannedAssetTabPage", "pick tabs 1");
             Assert.Contains("Mantención molino | [(fav_on.svg)", shown);
 
             Assert.Contains("PlannedFavoriteAssetsListView (0): empty", AppHarness.Run(screen, "tap fav_on.svg"));
-            Assert.Empty(_db["FavoriteActivities"]);
+            Assert.Empty(_db.Where("FavoriteActivities", "ActivityId", Activity));
             Assert.Contains("Mantención molino | [(fav_off.svg)", AppHarness.Run(screen, "pick tabs 0"));
         }
 

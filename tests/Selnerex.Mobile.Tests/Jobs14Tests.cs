@@ -82,7 +82,7 @@ namespace Selnerex.Mobile.Tests
 
             var missing = AppHarness.Run(screen, "tap " + sla, "tap " + action, "tap Send");
             Assert.Contains("confirm \"Some fields are missing\"", missing);
-            AppHarness.Run(screen, "answer Ok", "type Observation " + observation, "camera " + photo, "tap (not_navbar.svg)", "tap CameraStackLayout",
+            AppHarness.Run(screen, "answer Ok", "type Observation " + observation, "camera " + photo, "tap (attach.svg)", "tap CameraStackLayout",
                 "type Enter a caption Sello", "tap Accept");
             Assert.Contains("! toast: Flash sent.", screen.Execute("tap Send"));
 

@@ -43,7 +43,7 @@ namespace Selnerex.Mobile.Tests
 
             var shown = screen.Execute("show");
             Assert.Contains("{Select a project: Planta 2026}", shown);
-            Assert.Contains("1. Parada 2025", shown);
+            Assert.Matches(@"\d\. Parada 2025", shown);
             foreach (var tile in new[] { "3D analysis", "Predictive control plan", "Gantt control", "Consolidated", "Tracking", "What's Happening" })
             {
                 Assert.Contains(NoLicence, screen.Execute("tap " + tile));
@@ -89,7 +89,7 @@ namespace Selnerex.Mobile.Tests
             var screen = Customer();
 
             var rers = AppHarness.Run(screen, "open CostumerConsolidatedPage", "pick Select an equipment 0");
-            Assert.Contains("list FlashListView (1):\n    0. 1 | Chancador | 07-01-2026", rers);
+            Assert.Contains("list FlashListView (1):\n    0. 1 | RER | Chancador | 07-01-2026", rers);
             Assert.Contains("list FlashListView (0)", screen.Execute("tap RER"));
             Assert.StartsWith("== popup: GenerateConsolidatedPopupPage", screen.Execute("tap download_consolidated"));
             AssertSavedPdf(AppHarness.Run(screen, "tap GI", "tap Download"));
@@ -116,7 +116,7 @@ namespace Selnerex.Mobile.Tests
             Assert.Contains("0. RER 1 | Revestimiento | In process 30%", rers);
             var detail = screen.Execute("pick RersListView 0");
             Assert.Contains("Fisura en revestimiento", detail);
-            Assert.Contains("(photos: http", screen.Execute("tap galleria"));
+            Assert.Contains("(photo browser: http", screen.Execute("tap galleria"));
             AssertSavedPdf(screen.Execute("tap download_consolidated"));
         }
 

@@ -109,7 +109,12 @@ namespace Selnerex.Mobile.Tests
             Assert.Contains("It has no applications.", home);
             Assert.Contains("list ApplicationList (0): empty", home);
             Assert.Equal(ProjectId, Settings.ProjectSelected);
-            Assert.Equal("Molino SAG", Assert.Single(await Context.PlannedAssetSqlService.SelectAllPlannedAssetsFromDb(ProjectId, "")).Name);
+            var synchronised = await Context.PlannedAssetSqlService.SelectAllPlannedAssetsFromDb(ProjectId, "");
+            lock (_server)
+            {
+                Assert.Equal(_server.Where("PlannedAssets", "ProjectId", ProjectId).Select(p => p.Id("PlannedAssetId")).OrderBy(id => id), synchronised.Select(p => p.PlannedAssetId).OrderBy(id => id));
+            }
+            Assert.Contains(synchronised, p => p.Name == "Molino SAG");
         }
 
         [Theory]
