@@ -378,6 +378,11 @@ namespace Selnerex.Mobile.Host
         static Action TapOf(View view)
         {
             var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+            if (taps.Any(t => t.NumberOfTapsRequired <= 1))
+            {
+                // One tap: a recognizer waiting for a double tap does not fire.
+                taps.RemoveAll(t => t.NumberOfTapsRequired > 1);
+            }
             Action touch = null;
             HostPlatform.TouchOf(view, ref touch);
             if (taps.Count == 0)
@@ -472,7 +477,7 @@ namespace Selnerex.Mobile.Host
                     nodes.Add(new Node { Text = radio.Content?.ToString(), Line = "(" + (radio.IsChecked ? "o" : " ") + ") " + radio.Content, Element = element, Tap = () => radio.IsChecked = true });
                     return;
                 case Slider slider:
-                    nodes.Add(new Node { Text = Name(element), Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text => slider.Value = double.Parse(text, CultureInfo.InvariantCulture) });
+                    nodes.Add(new Node { Text = Name(element) ?? "slider", Line = "<slider " + Name(element) + ": " + slider.Value + ">", Element = element, Type = text => slider.Value = double.Parse(text, CultureInfo.InvariantCulture) });
                     return;
                 case Stepper stepper:
                     nodes.Add(new Node { Text = Name(element), Line = "<stepper " + Name(element) + ": " + stepper.Value + ">", Element = element, Type = text => stepper.Value = double.Parse(text, CultureInfo.InvariantCulture) });
@@ -511,7 +516,8 @@ namespace Selnerex.Mobile.Host
             }
             if (element is View unknown && !(unknown is Layout) && element.LogicalChildren.Count == 0 && element.GetType().Namespace?.StartsWith("Xamarin.Forms", StringComparison.Ordinal) != true)
             {
-                Add("(" + element.GetType().Name + ")");
+                var source = element.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
+                Add("(" + element.GetType().Name + (source == null ? "" : " " + ImageName(source)) + ")");
             }
         }
 
@@ -640,7 +646,7 @@ namespace Selnerex.Mobile.Host
         /// </summary>
         static void SelectItem(View list, View row, object item)
         {
-            var tap = TapOf(row);
+            var tap = TapOf(row) ?? (Overlay(row) is View cover ? TapOf(cover) : null);
             if (tap != null)
             {
                 tap();
@@ -662,6 +668,28 @@ namespace Selnerex.Mobile.Host
                     selectable.UpdateSelectedItems(selected);
                 }
             }
+        }
+
+        /// <summary>
+        /// A text-less tap area laid in a grid over earlier cells that show text: a touch on the item's text lands
+        /// on it (null: none).
+        /// </summary>
+        static View Overlay(Element root)
+        {
+            bool Shows(Element e) => e is Label || e.LogicalChildren.Any(Shows);
+            bool Overlaps(View a, View b) => Grid.GetRow(a) < Grid.GetRow(b) + Grid.GetRowSpan(b) && Grid.GetRow(b) < Grid.GetRow(a) + Grid.GetRowSpan(a)
+                && Grid.GetColumn(a) < Grid.GetColumn(b) + Grid.GetColumnSpan(b) && Grid.GetColumn(b) < Grid.GetColumn(a) + Grid.GetColumnSpan(a);
+            if (root is Grid grid)
+            {
+                var children = grid.Children.ToList();
+                var cover = children.Where((c, i) => c.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && !Shows(c)
+                    && children.Take(i).Any(s => Shows(s) && Overlaps(s, c))).FirstOrDefault();
+                if (cover != null)
+                {
+                    return cover;
+                }
+            }
+            return root.LogicalChildren.Select(Overlay).FirstOrDefault(v => v != null);
         }
 
         void WalkBindable(Layout layout, List<Node> nodes, int depth)

@@ -88,6 +88,7 @@ namespace Selnerex.Mobile.Server
             o["AssetId"] = o.Str("PartId");
             o["EquipmentId"] = equipmentId.ToString();
             o["RootAssetId"] = equipmentId.ToString();
+            o["ParentPartId"] ??= equipmentId.ToString(); // a top-level part hangs from its equipment
             o["PlannedAssetId"] = plannedAssetId?.ToString() ?? Guid.Empty.ToString();
             o["Models"] = Models(c, part.Id("PartId"));
             o["HasPart"] = part.List("Children").Any();

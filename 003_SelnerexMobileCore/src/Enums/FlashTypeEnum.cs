@@ -13,8 +13,6 @@ namespace Selnerex.Mobile.Core.Enums
         Fc,
         Cl,
         RerA,
-        Gi,
-        Planning,
-        Shutdown
+        Gi
     }
 }

@@ -55,7 +55,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             AllFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             // The initial filter and highlighting match the "all" tab, so opening the screen
             // behaves as if that tab was tapped.
-            FlashTypeIds = $"{(int) FlashTypeEnum.Planning},{(int) FlashTypeEnum.Shutdown}"; //Todos, sendo "supervisor de limpeza", recebe os cls de "planejamento" e "parada"
+            FlashTypeIds = $"{(int) FlashTypeEnum.Tr},{(int) FlashTypeEnum.Sla}"; // All: the TR and SLA flashes a CL closes
             Page = 1;
             AllIsVisible = true;
         }
@@ -301,7 +301,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             AllFontAttributes = FormsHelper.GetFontAttributesEnum(FontAttributesEnum.Bold);
             AllFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             AllIsVisible = true;
-            FlashTypeIds = $"{(int) FlashTypeEnum.Planning},{(int) FlashTypeEnum.Shutdown}"; //Todos, sendo "supervisor de limpeza", recebe os cls de "planejamento" e "parada"
+            FlashTypeIds = $"{(int) FlashTypeEnum.Tr},{(int) FlashTypeEnum.Sla}"; // All: the TR and SLA flashes a CL closes
             // Changing the filter restarts paging from the first page on an empty list.
             Page = 1;
 
@@ -318,8 +318,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             TrFontAttributes = FormsHelper.GetFontAttributesEnum(FontAttributesEnum.Bold);
             TrFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             TrIsVisible = true;
-            // This tab shows only the planning category.
-            FlashTypeIds = $"{(int) FlashTypeEnum.Planning}";
+            FlashTypeIds = $"{(int) FlashTypeEnum.Tr}";
             Page = 1;
 
             Flashes.Clear();
@@ -335,8 +334,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             SlaFontAttributes = FormsHelper.GetFontAttributesEnum(FontAttributesEnum.Bold);
             SlaFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             SlaIsVisible = true;
-            // This tab shows only the shutdown category.
-            FlashTypeIds = $"{(int) FlashTypeEnum.Shutdown}";
+            FlashTypeIds = $"{(int) FlashTypeEnum.Sla}";
             Page = 1;
 
             Flashes.Clear();

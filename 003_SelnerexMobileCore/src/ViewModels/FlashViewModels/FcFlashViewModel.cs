@@ -241,7 +241,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             AllFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             // FlashTypeIds is a comma-separated list of the enum's integer values. It starts with
             // all three types, matching the "All" tab that is shown as selected.
-            FlashTypeIds = $"{(int)(FlashTypeEnum.RerA)},{(int)(FlashTypeEnum.Tr)},{(int)(FlashTypeEnum.Sla)}";
+            FlashTypeIds = $"{(int)(FlashTypeEnum.Rer)},{(int)(FlashTypeEnum.Tr)},{(int)(FlashTypeEnum.Sla)}";
             AllIsVisible = true;
             Page = 1;
         }
@@ -299,7 +299,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             AllFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             AllIsVisible = true;
 
-            FlashTypeIds = $"{(int)(FlashTypeEnum.RerA)},{(int)(FlashTypeEnum.Tr)},{(int)(FlashTypeEnum.Sla)}";
+            FlashTypeIds = $"{(int)(FlashTypeEnum.Rer)},{(int)(FlashTypeEnum.Tr)},{(int)(FlashTypeEnum.Sla)}";
             Page = 1;
             Flashes.Clear();
             LoadData();
@@ -315,7 +315,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             RerFontSize = FormsHelper.GetFontSizeEnum(FontSizeEnum.ExtraLarge);
             RerIsVisible = true;
 
-            FlashTypeIds = $"{(int)(FlashTypeEnum.RerA)}";
+            FlashTypeIds = $"{(int)(FlashTypeEnum.Rer)}";
             Page = 1;
             Flashes.Clear();
             LoadData();

@@ -73,8 +73,9 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                 Flashes.Add(flashTypes.FirstOrDefault(_f => _f.FlashTypeId == (int)FlashTypeEnum.RerA));
 
             // The displayed order follows FlashTypeId, not the order of the checks above. For
-            // example, if the user may send Tr and Gi, the lower id is shown first.
-            var orderedFlashes = Flashes.OrderBy(o => o.FlashTypeId).ToList();
+            // example, if the user may send Tr and Gi, the lower id is shown first. A permitted
+            // kind not stored on the device was added as null and is left out.
+            var orderedFlashes = Flashes.Where(f => f != null).OrderBy(o => o.FlashTypeId).ToList();
             // A new collection is assigned instead of sorting in place, so the Flashes setter runs
             // again and the view is notified of the change.
             Flashes = new ObservableCollection<FlashType> (orderedFlashes);
