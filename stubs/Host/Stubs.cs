@@ -52,26 +52,9 @@ namespace Selnerex.Mobile.Host
             CrossFilePicker.NextFilePath = file;
         }
 
-        static string _server;
-        static bool _cut;
-
-        /// <summary>
-        /// Offline, the app's calls reach no server either (ServiceUrls reads SELNEREX_SERVER on every call: it points
-        /// at a closed loopback port until the network is back).
-        /// </summary>
         static partial void OnNetwork(bool online, ref string result)
         {
             Connectivity.NetworkAccess = online ? NetworkAccess.Internet : NetworkAccess.None;
-            if (!online && !_cut)
-            {
-                (_server, _cut) = (Environment.GetEnvironmentVariable("SELNEREX_SERVER"), true);
-                Environment.SetEnvironmentVariable("SELNEREX_SERVER", "http://127.0.0.1:9");
-            }
-            else if (online && _cut)
-            {
-                Environment.SetEnvironmentVariable("SELNEREX_SERVER", _server);
-                _cut = false;
-            }
             result = null;
         }
 

@@ -77,6 +77,12 @@ namespace Selnerex.Mobile.Tests
                 SimpleIoc.Default.Reset();
                 ((IDictionary)typeof(ViewModelLocator).GetField("Instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
                 typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                // sqlite-net's table mappings are process-wide; BaseDataClass creates a table only for a type not mapped yet.
+                var mappings = (IDictionary)typeof(SQLite.SQLiteConnection).GetField("_mappings", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                lock (mappings)
+                {
+                    mappings.Clear();
+                }
                 while (PopupNavigation.Instance.PopupStack.Count > 0)
                 {
                     PopupNavigation.Instance.PopAsync(false);
