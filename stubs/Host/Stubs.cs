@@ -3,6 +3,7 @@
 // the file picker, the settings file in the app's storage).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -24,6 +25,8 @@ namespace Selnerex.Mobile.Host
     public static partial class HostPlatform
     {
         static string _toast;
+        static int _toastCount;
+        static long _finger;
         static Uri _opened;
 
         /// <summary>
@@ -40,6 +43,8 @@ namespace Selnerex.Mobile.Host
             {
                 HttpClient.DefaultProxy = new NetworkSwitch();
             }
+            // The phone's GPS has a fix (a fixed position; the app reads it when it sends a progress report).
+            Geolocation.Location = new Location(-22.4567, -68.9290);
         }
 
         /// <summary>
@@ -73,6 +78,30 @@ namespace Selnerex.Mobile.Host
         }
 
         /// <summary>
+        /// touch NAME X,Y [X,Y ...]: one finger on the view named NAME that reports touches (TouchTracking's
+        /// effect): pressed at the first point, moved through the others, released at the last (the view's units).
+        /// </summary>
+        internal static string Touch(Page page, string rest)
+        {
+            var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            var points = words.Skip(1).Select(w => w.Split(',')).Where(p => p.Length == 2)
+                .Select(p => new TouchTracking.TouchTrackingPoint(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture))).ToList();
+            var view = words.Length == 0 ? null : page?.Descendants().OfType<View>().FirstOrDefault(v => v.StyleId == words[0] || v.AutomationId == words[0]);
+            var effect = view?.Effects.OfType<TouchTracking.Forms.TouchEffect>().FirstOrDefault();
+            if (effect == null || points.Count == 0 || points.Count != words.Length - 1)
+            {
+                return "touch NAME X,Y [X,Y ...]: NAME a view on the page that reports touches";
+            }
+            var finger = ++_finger;
+            for (var i = 0; i <= points.Count; i++)
+            {
+                var type = i == 0 ? TouchTracking.TouchActionType.Pressed : i == points.Count ? TouchTracking.TouchActionType.Released : TouchTracking.TouchActionType.Moved;
+                effect.OnTouchAction(view, new TouchTracking.TouchActionEventArgs(finger, type, points[Math.Min(i, points.Count - 1)], i < points.Count));
+            }
+            return null;
+        }
+
+        /// <summary>
         /// What shows over the page besides its own elements: the loading indicator, and once each, a new toast or
         /// a link opened in another app.
         /// </summary>
@@ -83,17 +112,22 @@ namespace Selnerex.Mobile.Host
                 lines.Add("(loading" + (string.IsNullOrEmpty(UserDialogs.LoadingTitle) ? "" : ": " + UserDialogs.LoadingTitle) + ")");
             }
             var toast = UserDialogs.LastToast;
-            if (toast != null && toast != _toast)
+            if (toast != null && (toast != _toast || UserDialogs.ToastCount != _toastCount))
             {
                 Report("toast: " + toast);
             }
             _toast = toast;
+            _toastCount = UserDialogs.ToastCount;
             var opened = Launcher.LastOpened;
-            if (opened != null && opened != _opened)
+            if (opened != null && !ReferenceEquals(opened, _opened))
             {
                 Report("opened: " + opened);
             }
             _opened = opened;
+            if (Stormlion.PhotoBrowser.PhotoBrowser.Current is Stormlion.PhotoBrowser.PhotoBrowser browser)
+            {
+                lines.Add("(photo browser: " + string.Join(", ", browser.Photos?.Select(p => p.URL) ?? Enumerable.Empty<string>()) + "; back closes it)");
+            }
         }
     }
 

@@ -20,7 +20,7 @@ namespace Selnerex.Mobile.Server
                 ["sub"] = c.User.Str("Sub"), ["preferred_username"] = c.User.Str("UserName"), ["name"] = c.User.Str("Name")
             });
 
-            r.Get("/api/Employees/ByIdentityId/{sub:guid}", Wrap.Plain, c => c.Db["Employees"].FirstOrDefault(e => e.Id("IdentityId") == c.R("sub")));
+            r.Get("/api/Employees/ByIdentityId/{sub:guid}", Wrap.Plain, c => WithAvatar(c, c.Db["Employees"].FirstOrDefault(e => e.Id("IdentityId") == c.R("sub"))));
             r.Get("/api/Companies/Assigned", Wrap.Plain, c => Json.Page(AssignedBranches(c).Select(b => b.Id("CompanyId")).Distinct()
                 .Select(id => c.Db.Find("Companies", "CompanyId", id)).Where(co => co != null && co.Matches(c.Q("searchText"), "CompanyName")), c.QInt("pageNumber", 1), c.QInt("pageSize", 0)));
             r.Get("/api/Branches/ByCompanyId/{companyId:guid}/Assigned", Wrap.Plain, c => Json.Page(AssignedBranches(c)
@@ -61,7 +61,10 @@ namespace Selnerex.Mobile.Server
 
             r.Post("/api/Files", Wrap.Plain, c => SaveFile(c, c.Body));
             r.Post("/api/Files/SaveCollection", Wrap.Plain, c => new JsonArray((c.Body as JsonArray ?? new JsonArray()).Select(f => (JsonNode)SaveFile(c, f)).ToArray()));
+            // Flash files asked by an asset id are the photos of the flashes on that asset (part or equipment).
             r.Get("/api/Files/GetByEntityEntityId", Wrap.Plain, c => Json.Arr(Views.FilesOf(c, c.QId("entityId"), c.Q("entity"))
+                .Concat(!c.Q("entity").Equals("Flash", StringComparison.OrdinalIgnoreCase) ? Enumerable.Empty<JsonObject>() : c.Db["Flashes"]
+                    .Where(f => f.Id("PartId") == c.QId("entityId") || f.Id("EquipmentId") == c.QId("entityId")).SelectMany(f => Views.FilesOf(c, f.Id("FlashId"), "Flash")))
                 .Where(f => c.QInt("app", 0) == 0 || f.Int("App") == c.QInt("app", 0))
                 .Select(f => Views.File(c, f, c.Q("includeData").Equals("true", StringComparison.OrdinalIgnoreCase)))));
             r.Post("/api/Files/GetByEntityIds", Wrap.Plain, c =>
@@ -86,9 +89,15 @@ namespace Selnerex.Mobile.Server
                 c.Db["Devices"].RemoveAll(d => d.Str("Token") == c.Body.Str("Token"));
                 var device = c.Db.Add("Devices", "DeviceId", c.Body);
                 device["CreateAt"] = Json.Now();
+                Console.WriteLine($"device registered: {device.ToJsonString()}");
                 return device;
             });
-            r.Delete("/api/Devices", Wrap.Result, c => c.Db["Devices"].RemoveAll(d => d.Str("Token") == c.Q("token")) > 0);
+            r.Delete("/api/Devices", Wrap.Result, c =>
+            {
+                var removed = c.Db["Devices"].RemoveAll(d => d.Str("Token") == c.Q("token"));
+                Console.WriteLine($"device deleted: token {c.Q("token")} ({removed} removed)");
+                return removed > 0;
+            });
         }
 
         /// <summary>
@@ -102,6 +111,21 @@ namespace Selnerex.Mobile.Server
             var user = grant == "password" ? c.Db.Login(form["username"], form["password"])
                 : grant == "refresh_token" ? c.Db.Redeem(form["refresh_token"]) : null;
             return user == null ? c.Refuse(400, "invalid_grant") : c.Db.Issue(user);
+        }
+
+        /// <summary>
+        /// The employee with AvatarUrl on the content route of their stored avatar file (EmployeePreferences.AvatarId).
+        /// </summary>
+        private static JsonObject WithAvatar(Call c, JsonObject employee)
+        {
+            var avatar = c.Db.Find("Files", "FileId", (employee?["EmployeePreferences"]).Id("AvatarId"));
+            if (avatar == null)
+            {
+                return employee;
+            }
+            var o = Json.Copy(employee).AsObject();
+            o["AvatarUrl"] = Views.File(c, avatar, false).Str("Url");
+            return o;
         }
 
         private static System.Collections.Generic.IEnumerable<JsonObject> AssignedBranches(Call c) =>

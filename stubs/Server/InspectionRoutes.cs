@@ -77,7 +77,7 @@ namespace Selnerex.Mobile.Server
                 var points = m["PlannedTml"] == null ? new List<JsonObject>() : PointsOf(c, m).ToList();
                 return (JsonNode)new JsonObject
                 {
-                    ["PlannedAssetMethodId"] = m.Str("PlannedAssetMethodId"), ["AssetId"] = m.Str("AssetId"), ["ProjectId"] = m.Str("ProjectId"),
+                    ["PlannedAssetMethodId"] = m.Str("PlannedAssetMethodId"), ["AssetId"] = m.Str("AssetId"), ["ProjectId"] = m.Str("ProjectId"), ["IsPlanned"] = m.Flag("IsPlanned"),
                     ["InspectionMethod"] = Views.Method(c, m.Int("InspectionMethodId")),
                     ["Cells"] = new JsonArray(points.Select(p => (JsonNode)TmlPoint(p, EventIn(c, p, m.Id("ProjectId")), m)).ToArray()),
                     ["PreviousMeasurements"] = new JsonArray(points.Select(p => (p, e: Previous(c, p, m))).Where(x => x.e != null).Select(x => (JsonNode)TmlPoint(x.p, x.e, m)).ToArray()),
@@ -92,15 +92,15 @@ namespace Selnerex.Mobile.Server
                 {
                     return c.Refuse(404, "No such planned asset.");
                 }
+                // The plan's figures (InspectionPlanMobile), counted from its methods and flashes.
                 var methods = MethodsOf(c, pa).ToList();
-                var o = Views.Obj(pa);
-                o["Programmed"] = methods.Count;
-                o["Accomplished"] = methods.Count(m => Accomplished(c, m));
-                o["Pending"] = methods.Count - o.Int("Accomplished");
-                o["RerNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 1).Count();
-                o["SlaNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 2).Count();
-                o["Methods"] = Json.Arr(methods.Select(m => Method(c, m)));
-                return o;
+                var accomplished = methods.Count(m => Accomplished(c, m));
+                return new JsonObject
+                {
+                    ["PlannedAssetId"] = pa.Str("PlannedAssetId"), ["Programmed"] = methods.Count, ["Accomplished"] = accomplished, ["Pending"] = methods.Count - accomplished,
+                    ["RerNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 1).Count(), ["SlaNumber"] = Views.FlashesOf(c, pa.Id("PlannedAssetId"), 2).Count(),
+                    ["Stopped"] = pa.Flag("Stopped"), ["CloseShiftObservation"] = Json.Copy(pa["CloseShiftObservation"] as JsonArray) ?? new JsonArray()
+                };
             });
             r.Get(Plan + "/DetailForApp", Wrap.Result, c => Json.Arr(MethodsOf(c, PlannedAsset(c)).Select(m => ShiftDetail(c, m))));
             r.Get(Plan + "/DetailTreeForApp", Wrap.Result, c =>
@@ -189,7 +189,7 @@ namespace Selnerex.Mobile.Server
                 var lines = c.Body.Ids("TmlPointIds").Select(id => c.Db.Find("TmlPoints", "TmlPointId", id)).Where(p => p != null).Select(p =>
                 {
                     var life = Life(c, p, Guid.Empty, Guid.Empty);
-                    return $"{p.Str("Name")} ({p.Str("Col")},{p.Str("Row")}): last {Num(life.Last)} mm, TCL {Num(life.Tcl)} mm/year, cut {life.Cut:yyyy-MM}";
+                    return $"{p.Str("Name")} ({p.Str("Col")},{p.Str("Row")}): last {Num(life.Last)} mm, TCL {Num(life.Tcl)} mm/month, cut {life.Cut:yyyy-MM}";
                 });
                 var report = Views.Obj(new JsonObject
                 {
@@ -199,6 +199,11 @@ namespace Selnerex.Mobile.Server
                 return CompanyRoutes.SaveFile(c, report);
             });
         }
+
+        /// <summary>
+        /// Corrosion rates are in mm a month (as the app labels them, "mm/month").
+        /// </summary>
+        private const double DaysAMonth = 365.25 / 12;
 
         private static string Num(double? v) => v?.ToString("0.##", CultureInfo.InvariantCulture) ?? "-";
 
@@ -265,7 +270,15 @@ namespace Selnerex.Mobile.Server
             change(e);
             e["Date"] = Json.Now();
             e["EmployeeId"] = c.UserId.ToString();
-            c.Push("measurementTmlPoint", TmlPoint(point, e, method));
+            var message = TmlPoint(point, e, method);
+            // The viewer (View3dPage.OnUpdatePoint) reads the point's grid place, value and colour as text.
+            message["Point"] = new JsonObject
+            {
+                ["TmlPointId"] = point.Str("TmlPointId"), ["PlannedTmlId"] = point.Str("PlannedTmlId"), ["AssetId"] = point.Str("AssetId"),
+                ["Col"] = point.Int("Col").ToString(), ["Row"] = point.Int("Row").ToString(), ["Value"] = Value(e)?.ToString(CultureInfo.InvariantCulture), ["Color"] = message.Str("color"),
+                ["X3d"] = point.Num("X3d"), ["Y3d"] = point.Num("Y3d"), ["Z3d"] = point.Num("Z3d"), ["YearMeasurement"] = e.Str("Date")
+            };
+            c.Push("measurementTmlPoint", message);
             return Cell(c, point, e, method.Id("PlannedAssetMethodId"));
         }
 
@@ -326,8 +339,18 @@ namespace Selnerex.Mobile.Server
                 ["Sketchs"] = new JsonArray(Sketches(c, m.Id("AssetId")).Select(s => Json.Copy(s["File"])).ToArray()),
                 ["Nominals"] = nominals, ["Coverage"] = Json.Copy(m["Coverage"]), ["PlannedTml"] = tml == null ? null : tmlOut,
                 ["Asset"] = new JsonObject { ["AssetId"] = m.Str("AssetId"), ["AssetType"] = Views.Part(c, m.Id("AssetId")) == null ? "Equipment" : "Part" },
-                ["Drafts"] = Json.Arr(Drafts(c, m)), ["InspectionMethod"] = Views.Method(c, m.Int("InspectionMethodId"))
+                ["Drafts"] = Json.Arr(Drafts(c, m).Select(d => DraftOut(c, d))), ["InspectionMethod"] = Views.Method(c, m.Int("InspectionMethodId"))
             };
+        }
+
+        /// <summary>
+        /// A sent draft with the files sent for it.
+        /// </summary>
+        private static JsonObject DraftOut(Call c, JsonObject draft)
+        {
+            var o = Views.Obj(draft);
+            o["Files"] = Json.Arr(Views.FilesOf(c, draft.Id("DraftId")).Select(f => Views.File(c, f)));
+            return o;
         }
 
         private static string Derive(Guid id, int n) => id.ToString().Substring(0, 24) + n.ToString("x12");
@@ -393,7 +416,7 @@ namespace Selnerex.Mobile.Server
                     ["AmountRer"] = Count(1), ["AmountSla"] = Count(2), ["AmountCl"] = Count(7), ["AmountRera"] = Count(8),
                     ["PercentageAdvance"] = own.Count == 0 ? 0 : Math.Round(100.0 * own.Count(x => x.done) / own.Count, 1),
                     ["PreDate"] = c.Db["Flashes"].Where(f => f.Int("FlashTypeId") == 4 && f.Id("PartId") == partId).Select(f => f.Str("Date")).LastOrDefault(),
-                    ["Methods"] = new JsonArray(own.Select(x => Views.Method(c, x.m.Int("InspectionMethodId"))).ToArray())
+                    ["Methods"] = new JsonArray(own.Select(x => Advance(Views.Method(c, x.m.Int("InspectionMethodId")), x.o, x.done)).ToArray())
                 };
             });
             return new JsonObject
@@ -405,6 +428,15 @@ namespace Selnerex.Mobile.Server
                 ["NumberEndPlanned"] = methods.Count, ["NumberEndClose"] = methods.Count(x => x.done),
                 ["Planned"] = new JsonArray(planned.ToArray())
             };
+        }
+
+        /// <summary>
+        /// A method of the plan with its own advance: TML points measured of planned, else done of one.
+        /// </summary>
+        private static JsonNode Advance(JsonNode method, JsonObject planned, bool done)
+        {
+            method["AdvanceString"] = planned["PlannedTml"] != null ? $"{planned.Int("PointMeasured")}/{planned.Int("PointPlanned")}" : done ? "1/1" : "0/1";
+            return method;
         }
 
         /// <summary>
@@ -425,7 +457,7 @@ namespace Selnerex.Mobile.Server
                 {
                     var life = Life(c, p, simulation.Id("ProjectIdInit"), simulation.Id("ProjectIdEnd"));
                     var rate = simulation.Flag("WithTcl") ? life.Tcl : life.Tcc;
-                    value = life.Last == null ? null : life.Last - (rate ?? 0) * simulation.Num("Month") / 12 - (simulation.Flag("WithFs") ? m["Nominals"].Num("Fs") : 0);
+                    value = life.Last == null ? null : life.Last - (rate ?? 0) * simulation.Num("Month") - (simulation.Flag("WithFs") ? m["Nominals"].Num("Fs") : 0);
                 }
                 var colour = Colour(m["Nominals"], value);
                 positions.Add(p.Num("X3d"));
@@ -441,7 +473,7 @@ namespace Selnerex.Mobile.Server
             }
             return new JsonObject
             {
-                ["positions"] = positions, ["color"] = colours, ["size"] = sizes, ["values"] = values,
+                ["positions"] = positions, ["color"] = colours, ["size"] = sizes, ["values"] = values, ["matrix"] = m["PlannedTml"].Str("Matrix"),
                 ["plannedTml"] = new JsonObject { ["rows"] = m["PlannedTml"].Int("Rows"), ["cols"] = m["PlannedTml"].Int("Cols"), ["plannedTmlId"] = m["PlannedTml"].Str("PlannedTmlId") }
             };
         }
@@ -545,7 +577,7 @@ namespace Selnerex.Mobile.Server
             Json.Arr(events.Select(e => e.Id("ProjectId")).Distinct().Select(id => c.Db.Find("Projects", "ProjectId", id)).Where(p => p != null).OrderBy(p => p.Date("InitDate")));
 
         /// <summary>
-        /// A point's wall loss between two measurements: the long-term rate (TCL, mm/year) from
+        /// A point's wall loss between two measurements: the long-term rate (TCL, mm/month) from
         /// the first (or projectInit's) to the last (or projectEnd's) and the short-term rate
         /// (TCC) over the last two up to it; the date the minimum is reached at TCL.
         /// </summary>
@@ -555,10 +587,10 @@ namespace Selnerex.Mobile.Server
             var end = events.LastOrDefault(e => projectEnd.Is(e.Id("ProjectId")));
             var from = events.FirstOrDefault(e => projectInit.Is(e.Id("ProjectId")));
             var prev = end == null ? null : events.LastOrDefault(e => e.Date("Date") < end.Date("Date"));
-            double? Rate(JsonObject a) => a == null || end == null || a == end ? null : (Value(a) - Value(end)) / Math.Max((end.Date("Date") - a.Date("Date")).TotalDays / 365.25, 1.0 / 365.25);
+            double? Rate(JsonObject a) => a == null || end == null || a == end ? null : (Value(a) - Value(end)) / Math.Max((end.Date("Date") - a.Date("Date")).TotalDays / DaysAMonth, 1.0 / DaysAMonth);
             var tcl = Rate(from);
             var min = Nominals(c, point).Num("Min");
-            DateTime? cut = tcl > 0 ? (DateTime?)end.Date("Date").AddDays((Value(end).Value - min) / tcl.Value * 365.25) : null;
+            DateTime? cut = tcl > 0 ? (DateTime?)end.Date("Date").AddDays((Value(end).Value - min) / tcl.Value * DaysAMonth) : null;
             return (Value(end), tcl, Rate(prev), end?.Date("Date"), from, prev, cut);
         }
 
@@ -580,7 +612,7 @@ namespace Selnerex.Mobile.Server
                 var value = Value(e).Value;
                 real.Add(new JsonObject
                 {
-                    ["Date"] = e.Str("Date"), ["Value"] = value, ["ValueFs"] = value - fs, ["ColorMin"] = Colour(nominals, value), ["ColorMinWithFs"] = Colour(nominals, value - fs),
+                    ["Date"] = e.Str("Date"), ["Value"] = value, ["ValueFs"] = Math.Round(value - fs, 2), ["ColorMin"] = Colour(nominals, value), ["ColorMinWithFs"] = Colour(nominals, value - fs),
                     ["DeltaMonth"] = previousDate == null ? null : (int?)((e.Date("Date") - previousDate.Value).TotalDays / 30.44), ["Lost"] = previous == null ? null : (double?)Math.Round(previous.Value - value, 2)
                 });
                 previous = value;
@@ -610,18 +642,18 @@ namespace Selnerex.Mobile.Server
             var nominals = Nominals(c, point);
             var (min, fs) = (nominals.Num("Min"), nominals.Num("Fs"));
             var life = Life(c, point, c.QId("projectIdInit"), c.QId("projectIdEnd"));
-            string Cut(double? rate, double limit) => rate > 0 && life.Last != null ? life.LastDate.Value.AddDays((life.Last.Value - limit) / rate.Value * 365.25).ToString("o") : null;
+            string Cut(double? rate, double limit) => rate > 0 && life.Last != null ? life.LastDate.Value.AddDays((life.Last.Value - limit) / rate.Value * DaysAMonth).ToString("o") : null;
             var months = c.QInt("extraMonth", 0) > 0 ? c.QInt("extraMonth", 0)
-                : life.Last == null ? 0 : (int)Math.Min(240, Math.Ceiling((life.Last.Value - min) / Math.Max(Math.Min(life.Tcc ?? double.MaxValue, life.Tcl ?? double.MaxValue), 0.01) * 12));
+                : life.Last == null ? 0 : (int)Math.Min(240, Math.Ceiling((life.Last.Value - min) / Math.Max(Math.Min(life.Tcc ?? double.MaxValue, life.Tcl ?? double.MaxValue), 0.001)));
             var periods = new JsonArray();
             for (var i = 0; life.Last != null && i <= months; i++)
             {
-                var tcc = Math.Round(life.Last.Value - (life.Tcc ?? 0) * i / 12, 2);
-                var tcl = Math.Round(life.Last.Value - (life.Tcl ?? 0) * i / 12, 2);
+                var tcc = Math.Round(life.Last.Value - (life.Tcc ?? 0) * i, 2);
+                var tcl = Math.Round(life.Last.Value - (life.Tcl ?? 0) * i, 2);
                 periods.Add(new JsonObject
                 {
                     ["Period"] = i, ["Date"] = life.LastDate.Value.AddMonths(i).ToString("o"), ["TccValue"] = tcc, ["TclValue"] = tcl, ["TccPnValue"] = 0, ["TclPnValue"] = 0,
-                    ["TccValueFs"] = tcc - fs, ["TclValueFs"] = tcl - fs, ["TccPnValueFs"] = 0, ["TclPnValueFs"] = 0,
+                    ["TccValueFs"] = Math.Round(tcc - fs, 2), ["TclValueFs"] = Math.Round(tcl - fs, 2), ["TccPnValueFs"] = 0, ["TclPnValueFs"] = 0,
                     ["TccValueColorMin"] = Colour(nominals, tcc), ["TccValueColorMinWithFs"] = Colour(nominals, tcc - fs),
                     ["TclValueColorMin"] = Colour(nominals, tcl), ["TclValueColorMinWithFs"] = Colour(nominals, tcl - fs)
                 });

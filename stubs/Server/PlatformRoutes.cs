@@ -131,6 +131,8 @@ namespace Selnerex.Mobile.Server
                 foreach (var part in parts)
                 {
                     part["ProjectId"] = c.R("projectId").ToString();
+                    // A top-level part's parent is the equipment: the device rebuilds the tree from there.
+                    part["ParentPartId"] ??= c.R("assetId").ToString();
                 }
                 return parts;
             });
@@ -169,7 +171,11 @@ namespace Selnerex.Mobile.Server
                 var body = Views.Obj(c.Body);
                 var files = body["Files"] as JsonArray ?? new JsonArray();
                 body.Remove("Files");
-                body["Date"] ??= Json.Now();
+                // The app sends no date of its own (a default one): the check is dated when it is stored.
+                if (body.Date("Date") == DateTime.MinValue)
+                {
+                    body["Date"] = Json.Now();
+                }
                 var stored = c.Db.Add("ProductionControls", "ProductionControlId", body);
                 if (!Views.FilesOf(c, stored.Id("ProductionControlId")).Any())
                 {
@@ -214,7 +220,11 @@ namespace Selnerex.Mobile.Server
             {
                 body["UserId"] = c.UserId.ToString();
             }
-            body["DateTime"] ??= Json.Now();
+            // The app leaves DateTime at its default (year 1): the server stamps the report.
+            if (!DateTime.TryParse(body.Str("DateTime"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out var at) || at.Year < 2)
+            {
+                body["DateTime"] = Json.Now();
+            }
             var notification = c.Db.Add("Notifications", "NotificationId", body);
             var activity = c.Db.Find("Activities", "ActivityId", notification.Id("ActivityId"));
             if (activity != null)
@@ -242,6 +252,7 @@ namespace Selnerex.Mobile.Server
             o["User"] = Json.Copy(user);
             o["UserFullName"] = $"{user?.Str("EmployeeName")} {user?.Str("EmployeeSurname")}".Trim();
             o["Status"] = Views.Status(c, notification.Int("StatusId"));
+            o["Activity"] = Json.Copy(c.Db.Find("Activities", "ActivityId", notification.Id("ActivityId")));
             o["HasFile"] = Views.FilesOf(c, notification.Id("NotificationId")).Any();
             return o;
         }
@@ -290,6 +301,10 @@ namespace Selnerex.Mobile.Server
             o["CountRer"] = rer;
             o["CountSla"] = sla;
             o["StatusId"] = pa.Int("StatusId");
+            // How the planned asset's top activity reports progress (1 percentage, 2 milestone, 3 check).
+            var progressType = c.Db.Where("Activities", "PlannedAssetId", pa.Id("PlannedAssetId")).FirstOrDefault(a => a.Id("ParentId") == Guid.Empty)?.Int("ProgressType") ?? 0;
+            o["ProgressType"] = progressType < 1 || progressType > 3 ? null
+                : new JsonObject { ["ProgressTypeId"] = progressType, ["ProgressName"] = new[] { "Porcentaje", "Hito", "Check" }[progressType - 1] };
             foreach (var key in new[] { "PlannedStartDateTime", "PlannedEndDateTime", "RealStartDateTime", "RealEndDateTime" })
             {
                 o[key] = Json.Copy(pa[key]);
@@ -351,11 +366,13 @@ namespace Selnerex.Mobile.Server
         private static JsonNode SlaItem(Call c, JsonObject flash)
         {
             var f = Views.Flash(c, flash);
+            var plannedAsset = c.Db.Find("PlannedAssets", "PlannedAssetId", flash.Id("PlannedAssetId"));
             return new JsonObject
             {
                 ["FlashId"] = f.Str("FlashId"), ["Number"] = f.Str("Number"), ["Title"] = f.Str("Title"), ["EquipmentTag"] = f.Str("Tag"),
                 ["EquipmentName"] = f.Str("Name"), ["PartName"] = f.Str("PartName"), ["Date"] = f.Str("Date"), ["Observation"] = f.Str("Observations"),
                 ["PlannedAssetId"] = f.Str("PlannedAssetId"), ["PartId"] = f.Str("PartId"), ["IsSLA"] = true,
+                ["PlannedStartDateTime"] = plannedAsset?.Str("PlannedStartDateTime"), ["PlannedEndDateTime"] = plannedAsset?.Str("PlannedEndDateTime"),
                 ["FollowingAndControls"] = new JsonArray(c.Db["Flashes"].Where(fc => fc.Int("FlashTypeId") == 6 && fc.Id("FollowedFlashId") == flash.Id("FlashId")).Select(fc => (JsonNode)new JsonObject
                 {
                     ["FlashId"] = fc.Str("FlashId"), ["FollowedFlashId"] = fc.Str("FollowedFlashId"), ["Number"] = fc.Str("Number"), ["Title"] = fc.Str("Title"),
@@ -371,7 +388,7 @@ namespace Selnerex.Mobile.Server
             if (pa != null)
             {
                 pa["Stopped"] = stopped;
-                pa["CloseShiftObservation"] = c.Body.Str("CloseShiftObservation");
+                pa["CloseShiftObservation"] = Json.Copy(c.Body?["CloseShiftObservation"]);
             }
             return pa != null;
         }
@@ -405,6 +422,7 @@ namespace Selnerex.Mobile.Server
                     var equipment = Views.Equipment(c, c.Db.Find("Equipments", "AssetId", assetId) ?? Json.Obj(), pa?.Id("PlannedAssetId"));
                     var favourite = c.Db["FavoriteActivities"].FirstOrDefault(f => f.Id("AssetId") == assetId && f.Id("UserId") == c.UserId && f.Id("ProjectId") == shift.Id("ProjectId"));
                     equipment["PlannedAssetId"] = pa?.Str("PlannedAssetId") ?? Guid.Empty.ToString();
+                    equipment["Progress"] = pa?.Num("Progress") ?? 0;
                     equipment["InitDate"] = startsAt;
                     equipment["WorkShift"] = new JsonObject { ["WorkShiftId"] = shift.Str("ShiftId"), ["WorkShiftName"] = shift.Str("WorkShiftName"), ["StartTime"] = startsAt, ["EndTime"] = endsAt };
                     equipment["FavoriteAssetId"] = favourite?.Str("FavoriteActivityId");
@@ -462,7 +480,9 @@ namespace Selnerex.Mobile.Server
             o["UnionType"] = Json.Copy(c.Db.Find("Unions", "UnionTypeId", control.Id("UnionTypeId")));
             o["Material"] = Json.Copy(c.Db.Find("Materials", "MaterialId", control.Id("MaterialId")));
             o["Ambit"] = Json.Copy(c.Db.Find("ActivityTypes", "ActivityTypeId", control.Id("AmbitId")));
-            o["Equipment"] = new JsonObject { ["AssetId"] = control.Str("EquipmentId"), ["Name"] = c.Db.Find("Equipments", "AssetId", control.Id("EquipmentId"))?.Str("Name") };
+            var equipment = c.Db.Find("Equipments", "AssetId", control.Id("EquipmentId"));
+            o["Equipment"] = new JsonObject { ["AssetId"] = control.Str("EquipmentId"), ["Name"] = equipment?.Str("Name"), ["Tag"] = equipment?.Str("Tag"),
+                ["EquipmentTypeId"] = equipment?.Str("EquipmentTypeId"), ["EquipmentType"] = Json.Copy(c.Db.Find("EquipmentTypes", "EquipmentTypeId", equipment?.Id("EquipmentTypeId") ?? Guid.Empty)) };
             o["Files"] = Json.Arr(Views.FilesOf(c, control.Id("ProductionControlId")).Select(f => Views.File(c, f, false)));
             return o;
         }

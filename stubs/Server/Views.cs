@@ -88,7 +88,6 @@ namespace Selnerex.Mobile.Server
             o["AssetId"] = o.Str("PartId");
             o["EquipmentId"] = equipmentId.ToString();
             o["RootAssetId"] = equipmentId.ToString();
-            o["ParentPartId"] ??= equipmentId.ToString(); // a top-level part hangs from its equipment
             o["PlannedAssetId"] = plannedAssetId?.ToString() ?? Guid.Empty.ToString();
             o["Models"] = Models(c, part.Id("PartId"));
             o["HasPart"] = part.List("Children").Any();
@@ -166,6 +165,7 @@ namespace Selnerex.Mobile.Server
             o["ActivityTypeString"] = type?.Str("Name");
             o["Area"] = Json.Copy(c.Db.Find("Areas", "AssetId", activity.Id("AreaId")));
             o["Family"] = Json.Copy(c.Db.Find("EquipmentTypes", "EquipmentTypeId", activity.Id("FamilyId")));
+            o["ServiceProvider"] = Json.Copy(c.Db.Find("Companies", "CompanyId", activity.Id("ServiceProviderId")));
             var favourite = c.Db["FavoriteActivities"].FirstOrDefault(f => f.Id("ActivityId") == id && f.Id("UserId") == c.UserId);
             o["FavoriteId"] = favourite?.Str("FavoriteActivityId");
             o["REROpen"] = FlashesOf(c, paId, 1).Count(f => IsOpen(c, f));
@@ -194,7 +194,8 @@ namespace Selnerex.Mobile.Server
             o["IsOpen"] = IsOpen(c, flash);
             o["FlashState"] = IsOpen(c, flash) ? "Open" : "Closed";
             var sender = c.Db.Employee(flash.Id("EmployeeId"));
-            o["SentBy"] = new JsonObject { ["Name"] = $"{sender.Str("EmployeeName")} {sender.Str("EmployeeSurname")}".Trim() };
+            var sentBy = $"{sender.Str("EmployeeName")} {sender.Str("EmployeeSurname")}".Trim();
+            o["SentBy"] = new JsonObject { ["Name"] = sentBy, ["FullName"] = sentBy };
             return o;
         }
     }

@@ -19,12 +19,21 @@ namespace Xamarin.Essentials
     }
 
     /// <summary>
-    /// Runs code on the UI thread, through Xamarin.Forms' platform services.
+    /// Runs code on the UI thread, through Xamarin.Forms' platform services: at once when called on it (as the
+    /// package does), else queued.
     /// </summary>
     public static class MainThread
     {
+        /// <summary>
+        /// As Xamarin.Essentials does: on the main thread the action runs at once, from another thread it is posted.
+        /// </summary>
         public static void BeginInvokeOnMainThread(Action action)
         {
+            if (!Xamarin.Forms.Device.IsInvokeRequired)
+            {
+                action();
+                return;
+            }
             Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
         }
     }

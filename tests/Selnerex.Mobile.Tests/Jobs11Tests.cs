@@ -16,18 +16,18 @@ namespace Selnerex.Mobile.Tests
     [Collection("Server stand-in")]
     public class Jobs11Tests : AppTest
     {
-        private static readonly Guid Project = new Guid("30000000-0000-0000-0000-000000000001");
-        private static readonly Guid Rer = new Guid("73000000-0000-0000-0000-000000000001");
-        private static readonly Guid Sla = new Guid("73000000-0000-0000-0000-000000000002");
-        private static readonly Guid Placa = new Guid("51000000-0000-0000-0000-000000000002");
+        private static readonly Guid Project = new Guid("30000000-0000-0000-0000-000000000110");
+        private static readonly Guid Rer = new Guid("73000000-0000-0000-0000-000000000110");
+        private static readonly Guid Sla = new Guid("73000000-0000-0000-0000-000000000111");
+        private static readonly Guid Placa = new Guid("51000000-0000-0000-0000-000000000111");
         private Screen _screen;
 
         /// <summary>
-        /// Signed in with the project chosen, on FlashTypePage (behind its licensed tile).
+        /// The seed's flash inspector signed in, her project chosen, on FlashTypePage (behind its licensed tile).
         /// </summary>
         private string FlashTypes()
         {
-            _screen = AppHarness.SignIn();
+            _screen = AppHarness.SignIn(AppHarness.Start(), "rosa@selnerex.test", "Secret#11", "== HomePage");
             return Run("pick Select a project 0", "open FlashTypePage");
         }
 
@@ -45,7 +45,7 @@ namespace Selnerex.Mobile.Tests
         /// <summary>
         /// The type at its place in the list (RER, FC, CL, RERA, GI), the equipment, then its part Placa 1.
         /// </summary>
-        private string ToPlaca(int type) => Run($"pick FlashList {type}", "tap Molino SAG", "tap Manto", "tap Placa 1");
+        private string ToPlaca(int type) => Run($"pick FlashList {type}", "tap Molino de bolas", "tap Manto", "tap Placa 1");
 
         private static string Photo()
         {
@@ -73,10 +73,10 @@ namespace Selnerex.Mobile.Tests
             Assert.Contains("list PlannedAssetsListView (1)", Run("pick FlashList 4"));
             Assert.Contains("list PlannedAssetsListView (0)", Run("type search bomba"));
             Run("type search", "tap fav_off.svg", "back", "pick FlashList 4");
-            Assert.Contains("Molino SAG", Run("tap Favorites"));
+            Assert.Contains("Molino de bolas", Run("tap Favorites"));
             Assert.Contains("list PlannedAssetsFavoriteListView (0)", Run("tap fav_on.svg", "back", "pick FlashList 4", "tap Favorites"));
 
-            var form = Run("tap Equipment", "tap Molino SAG", "tap Manto", "tap Placa 1");
+            var form = Run("tap Equipment", "tap Molino de bolas", "tap Manto", "tap Placa 1");
 
             Assert.StartsWith("== SendSimpleFlashPage", form);
             Assert.Contains("  Placa 1\n  GI\n", form);

@@ -7,6 +7,7 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
+using Selnerex.Mobile.Core.ViewModels.Base;
 using static Selnerex.Mobile.Core.Services.Context;
 using Settings = Selnerex.Mobile.Core.Helpers.Settings;
 
@@ -25,6 +26,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         public const string NotificationModule = "Notification";
         public const string RegisterModule = "Register";
         public const string View3dModule = "View3d";
+        public const string ProductionControlModule = "ProductionControl";
 
         private ObservableRangeCollection<Project> _projects = new ObservableRangeCollection<Project>();
         private Project _selectedProject;
@@ -36,6 +38,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         public ICommand GoToFlashCommand { get; set; }
         public ICommand GoToRegisterCommand { get; set; }
         public ICommand GoToView3dCommand { get; set; }
+        public ICommand GoToProductionControlCommand { get; set; }
 
         public HomeViewModel()
         {
@@ -45,6 +48,8 @@ namespace Selnerex.Mobile.Core.ViewModels
             GoToRegisterCommand = new RelayCommand(async () => await GoTo(m => m.Module == RegisterModule, AppPages.Register));
             GoToView3dCommand = new RelayCommand(async () =>
                 await GoTo(m => m.Module == View3dModule && Settings.ApplicationFunctionView3d, AppPages.View3dListPage));
+            GoToProductionControlCommand = new RelayCommand(async () =>
+                await GoTo(m => m.Module == ProductionControlModule && Settings.IsProductionControlEnable, AppPages.AreaListPage));
         }
 
         /// <summary>
@@ -156,6 +161,10 @@ namespace Selnerex.Mobile.Core.ViewModels
             {
                 GoToView3dCommand.Execute(null);
             }
+            else if (module.Module == ProductionControlModule)
+            {
+                GoToProductionControlCommand.Execute(null);
+            }
         }
 
         /// <summary>
@@ -238,6 +247,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                 Settings.ProjectSelected = value.ProjectId;
                 Settings.SelectedBranchId = value.BranchId;
                 OnPropertyChanged();
+                ViewModelLocator.Resolve<MyShiftViewModel>().ProjectChanged();
                 _ = Synchronize(value);
             }
         }
