@@ -406,6 +406,11 @@ namespace Selnerex.Mobile.Host
         static Action TapOf(View view)
         {
             var taps = view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+            if (taps.Any(t => t.NumberOfTapsRequired <= 1))
+            {
+                // One tap: a recognizer waiting for a double tap does not fire.
+                taps.RemoveAll(t => t.NumberOfTapsRequired > 1);
+            }
             Action touch = null;
             HostPlatform.TouchOf(view, ref touch);
             if (taps.Count == 0)
@@ -712,7 +717,7 @@ namespace Selnerex.Mobile.Host
         /// </summary>
         static void SelectItem(View list, View row, object item)
         {
-            var tap = TapOf(row);
+            var tap = TapOf(row) ?? (Overlay(row) is View cover ? TapOf(cover) : null);
             if (tap != null)
             {
                 tap();
@@ -734,6 +739,28 @@ namespace Selnerex.Mobile.Host
                     selectable.UpdateSelectedItems(selected);
                 }
             }
+        }
+
+        /// <summary>
+        /// A text-less tap area laid in a grid over earlier cells that show text: a touch on the item's text lands
+        /// on it (null: none).
+        /// </summary>
+        static View Overlay(Element root)
+        {
+            bool Shows(Element e) => e is Label || e.LogicalChildren.Any(Shows);
+            bool Overlaps(View a, View b) => Grid.GetRow(a) < Grid.GetRow(b) + Grid.GetRowSpan(b) && Grid.GetRow(b) < Grid.GetRow(a) + Grid.GetRowSpan(a)
+                && Grid.GetColumn(a) < Grid.GetColumn(b) + Grid.GetColumnSpan(b) && Grid.GetColumn(b) < Grid.GetColumn(a) + Grid.GetColumnSpan(a);
+            if (root is Grid grid)
+            {
+                var children = grid.Children.ToList();
+                var cover = children.Where((c, i) => c.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && !Shows(c)
+                    && children.Take(i).Any(s => Shows(s) && Overlaps(s, c))).FirstOrDefault();
+                if (cover != null)
+                {
+                    return cover;
+                }
+            }
+            return root.LogicalChildren.Select(Overlay).FirstOrDefault(v => v != null);
         }
 
         void WalkBindable(Layout layout, List<Node> nodes, int depth)
