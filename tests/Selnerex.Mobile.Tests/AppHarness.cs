@@ -101,7 +101,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         /// <summary>
-        /// Closes the app: its work settled, Context, Application.Current and the network put back as they were
+        /// Closes the app: its work settled, Context, Application.Current, the photo browser and the network put back as they were
         /// before it started, so the tests of view models with fakes see no app.
         /// </summary>
         public static void Stop()
@@ -118,6 +118,7 @@ namespace Selnerex.Mobile.Tests
                     Services[i].SetValue(null, _before[i]);
                 }
                 Application.Current = null;
+                Stormlion.PhotoBrowser.PhotoBrowser.Close();
                 Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
             });
             _before = null;

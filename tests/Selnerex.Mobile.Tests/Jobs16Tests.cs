@@ -2,7 +2,9 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Selnerex.Mobile.Core.Services;
+using Microsoft.Extensions.DependencyInjection;
 using Selnerex.Mobile.Host;
+using Selnerex.Mobile.Server;
 using Xunit;
 
 namespace Selnerex.Mobile.Tests
@@ -15,6 +17,12 @@ namespace Selnerex.Mobile.Tests
     public class Jobs16Tests : AppTest
     {
         private const string NoLicence = "! toast: You do not have the license to access this functionality.";
+        private readonly Store _server;
+
+        public Jobs16Tests(ServerFixture fixture)
+        {
+            _server = fixture.Server.Services.GetRequiredService<Store>();
+        }
 
         /// <summary>
         /// The customer signed in (phone or tablet) with the project "Planta 2026" chosen on the home page.
@@ -48,7 +56,10 @@ namespace Selnerex.Mobile.Tests
             {
                 Assert.Contains(NoLicence, screen.Execute("tap " + tile));
             }
-            Assert.Equal("Chancador", Assert.Single(Context.EquipmentTypeSqlService.GetAll().Result).EquipmentTypeName);
+            lock (_server)
+            {
+                Assert.Equal(_server["EquipmentTypes"].Select(t => t.Str("EquipmentTypeName")).OrderBy(n => n), Context.EquipmentTypeSqlService.GetAll().Result.Select(t => t.EquipmentTypeName).OrderBy(n => n));
+            }
         }
 
         [Theory]
