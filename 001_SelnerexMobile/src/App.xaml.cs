@@ -126,8 +126,8 @@ namespace Selnerex.Mobile
         /// <summary>
         /// Async void, so callers continue at the first await. Every exception, including a failed
         /// queue query, is caught here and sent to Crashes. It does nothing while a resend is
-        /// running. The flash queue is queried only when the notification queue is empty, and a
-        /// pending item in either one starts the resend.
+        /// running. Each queue (notifications, flashes, drafts, production controls) is queried
+        /// only when the ones before it are empty, and a pending item in any starts the resend.
         /// </summary>
         private async void CheckAndSendNotificationQueue()
         {
@@ -139,6 +139,10 @@ namespace Selnerex.Mobile
                     
                     if (!hasPending)
                         hasPending = await Context.FlashSqlService.HasFlashQueue();
+                    if (!hasPending)
+                        hasPending = await Context.DraftSqlService.HasDraftQueue();
+                    if (!hasPending)
+                        hasPending = await Context.ProductionControlSqlService.HasQueue();
 
                     if (hasPending)
                         Resend.Current.TaskToResendQueue();

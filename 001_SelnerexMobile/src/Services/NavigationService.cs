@@ -56,6 +56,8 @@ namespace Selnerex.Mobile.Services
 
 		public void GoToMainPage()
 		{
+			// Signed in: the hub connects with the new token (Connect returns at once when connected).
+			Task.Run(((App)Application.Current).Connect);
 			MainThread.BeginInvokeOnMainThread(() =>
 		   {
 			   // Customers start on their home page (CostumerMainPage) as the detail of a fresh MainPage.

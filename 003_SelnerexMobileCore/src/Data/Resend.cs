@@ -44,6 +44,16 @@ namespace Selnerex.Mobile.Core.Data
             var isWithQueue = true;
             while (isWithQueue)
             {
+                ResendIsRunning = true;
+                // The resend is started without waiting, so a slow pass can still be running when
+                // the next two-minute tick starts another.
+                if (HasInternetConnection())
+                    TryToResendItemsInQueue();
+
+                // 120000 ms is two minutes. The queues are checked after the wait, so what the
+                // callers save without awaiting is there; the loop ends when all four are empty.
+                await Task.Delay(120000);
+
                 var notTask = NotificationSqlService.HasNotificationQueue();
                 var flashTask = FlashSqlService.HasFlashQueue();
                 var draftTask = DraftSqlService.HasDraftQueue();
@@ -53,15 +63,6 @@ namespace Selnerex.Mobile.Core.Data
                 await Task.WhenAll(notTask, flashTask, draftTask, productionControlTask);
 
                 isWithQueue = notTask.Result || flashTask.Result || draftTask.Result || productionControlTask.Result;
-                ResendIsRunning = true;
-                // The resend is started without waiting, so a slow pass can still be running when
-                // the next two-minute tick starts another.
-                if (HasInternetConnection())
-                    TryToResendItemsInQueue();
-
-                // 120000 ms is two minutes. The loop only ends after a pass that found all four
-                // queues empty.
-                await Task.Delay(120000);
             }
 
             ResendIsRunning = false;
@@ -100,13 +101,13 @@ namespace Selnerex.Mobile.Core.Data
             await HandleDraftsInQueue();
             await HandleProductionControlInQueue();
 
-            // Only the notice and flash queues decide whether queued files are deleted; drafts and
-            // production controls are not checked here.
+            // The notice, flash and draft queues, whose files are queued, decide whether queued
+            // files are deleted; production controls keep theirs in their own rows.
             var hasQueue = await NotificationSqlService.HasNotificationQueue();
             if (!hasQueue)
                 hasQueue = await FlashSqlService.HasFlashQueue();
             if (!hasQueue)
-                hasQueue = await FlashSqlService.HasFlashQueue();
+                hasQueue = await DraftSqlService.HasDraftQueue();
 
             if (!hasQueue)
                 CheckAndDeleteFiles();

@@ -27,6 +27,19 @@ namespace Selnerex.Mobile.Core.Helpers
         public bool IsRunning;
 
         /// <summary>
+        /// Called after saving into one of its queues: marks the queue as holding elements and
+        /// starts the loop unless it is running.
+        /// </summary>
+        public void Queue()
+        {
+            Settings.HasElementInQueue = true;
+            if (!IsRunning)
+            {
+                TaskToResend();
+            }
+        }
+
+        /// <summary>
         /// Keeps going while the queue flag is set; it starts with no wait, then pauses 5 minutes
         /// between rounds.
         /// </summary>

@@ -190,7 +190,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                         return;
                     }
 
-                    QueueForResend();
+                    ResendHelper.Current.Queue();
                 }
 
                 cell.PointStatus = TmlPointStatus.Measured;
@@ -267,7 +267,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                         return;
                     }
 
-                    QueueForResend();
+                    ResendHelper.Current.Queue();
                 }
 
                 SelectedObservation = null;
@@ -278,18 +278,6 @@ namespace Selnerex.Mobile.Core.ViewModels
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
-            }
-        }
-
-        /// <summary>
-        /// Marks the queue as holding elements and starts ResendHelper unless it is running.
-        /// </summary>
-        private static void QueueForResend()
-        {
-            Settings.HasElementInQueue = true;
-            if (!ResendHelper.Current.IsRunning)
-            {
-                ResendHelper.Current.TaskToResend();
             }
         }
     }

@@ -109,6 +109,7 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
                 else
                 {
                     await SingularityStatusSqlService.SaveLocally(singularityStatus);
+                    ResendHelper.Current.Queue();
                 }
 
                 Toast.ShowToast(ResourceContainerService.GetString("AllMarksReleased"));
@@ -310,6 +311,7 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
                     if (!result)
                     {
                         await SingularityPhotoSqlService.SaveLocally(singularityPhoto);
+                        ResendHelper.Current.Queue();
                     }
                 }
             }

@@ -264,6 +264,7 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
                 else
                 {
                     await SingularitySqlService.SaveLocally(singularity);
+                    ResendHelper.Current.Queue();
                 }
 
                 await SavePhoto();
@@ -305,6 +306,7 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
                 if (!resultGallery)
                 {
                     await SingularityPhotoSqlService.SaveLocally(singularityPhoto);
+                    ResendHelper.Current.Queue();
                 }
             }
             catch (Exception)
@@ -432,6 +434,7 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
                 else
                 {
                     await SingularityImageMarksService.SaveLocally(imageDiscontinuity);
+                    ResendHelper.Current.Queue();
                 }
             }
             catch (Exception)

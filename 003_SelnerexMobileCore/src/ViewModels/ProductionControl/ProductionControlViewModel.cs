@@ -569,6 +569,7 @@ namespace Selnerex.Mobile.Core.ViewModels.ProductionControl
                     // stored row self-contained for later resending.
                     productionControl.FilesString = JsonConvert.SerializeObject(Files.ToList());
                     resultProductionControl = await Task.Run(() => ProductionControlSqlService.SaveLocally(productionControl));
+                    TaskToResendQueue();
                 }
 
                 // A null result, online or offline, keeps the form and its files so the user can
