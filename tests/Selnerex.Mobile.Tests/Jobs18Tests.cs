@@ -107,6 +107,11 @@ namespace Selnerex.Mobile.Tests
             Assert.Empty(HostPlatform.Run(() => Context.SingularitySqlService.GetAllInQueue()).Result);
             Assert.False(HostPlatform.Run(() => Context.SingularityPhotoSqlService.HasInQueue()).Result);
             Assert.True(Count("Files", f => f["Entity"]?.ToString() == "Discontinuity") >= files + 3);
+            lock (_db)
+            {
+                // Jobs12 marks the same part and method from an empty sketch.
+                _db["Singularities"].RemoveAll(s => s.Id("AssetId") == new Guid("51000000-0000-0000-0000-000000000012") && s.Int("InspectionMethodId") == 1);
+            }
         }
 
         [Fact]
