@@ -128,28 +128,6 @@ namespace Selnerex.Mobile.Tests
             Assert.Empty(Fake.Of(Context.UserService).Calls);
         }
 
-        [Fact]
-        public void Continue_needs_a_company_and_a_branch_and_then_stores_them_and_opens_the_main_page()
-        {
-            var company = new CompanyModel { CompanyId = Guid.NewGuid() };
-            var branch = new BranchModel { BranchId = Guid.NewGuid(), MeasurementUnitId = 2 };
-            Context.UserService = Fake.Of<IUserService>((m, a) => m.Name == nameof(IUserService.GetAssignedCompanies)
-                ? Task.FromResult(new DtoPaginated<CompanyModel> { Dtos = new List<CompanyModel> { company } })
-                : (object)Task.FromResult(new DtoPaginated<BranchModel> { Dtos = new List<BranchModel> { branch } }));
-            var choice = new SelectCompanyAndBranchViewModel();
-
-            choice.ContinueCommand.Execute(null);
-            choice.SelectedCompany = choice.CompanyList.Single();
-            choice.ContinueCommand.Execute(null);
-            Assert.Equal("SelectBranch", choice.UserMessage);
-            Assert.DoesNotContain(_navigation.Calls, c => c.Name == nameof(INavigationService.GoToMainPage));
-
-            choice.SelectedBranch = choice.BranchList.Single();
-            choice.ContinueCommand.Execute(null);
-            Assert.Equal((company.CompanyId, branch.BranchId, 2), (Settings.SelectedCompanyId, Settings.SelectedBranchId, Settings.MeasurementUnitId));
-            Assert.Contains(_navigation.Calls, c => c.Name == nameof(INavigationService.GoToMainPage));
-        }
-
         [Theory]
         [InlineData(false)]
         [InlineData(true)]

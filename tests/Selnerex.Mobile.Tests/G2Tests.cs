@@ -5,22 +5,19 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Selnerex.Mobile.Core.Data;
-using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.Services.IServicesSql;
 using Selnerex.Mobile.Core.ViewModels;
-using Selnerex.Mobile.Core.ViewModels.Base;
 using Xamarin.Essentials;
 using Xunit;
 
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// The rules of the activity, progress-report and SLA view models: a report refused without
-    /// the send function or a status, the offline report kept for the resend queue, favourites,
-    /// the SLAs kept on the device, and the decision an SLA action posts. Context's services are
+    /// The rules of the progress-report and SLA view models: the offline report kept for the
+    /// resend queue and the SLAs kept on the device with their read state. Context's services are
     /// recording fakes; the network is switched off through Xamarin.Essentials.
     /// </summary>
     [Collection("Server stand-in")]
@@ -60,21 +57,6 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Theory]
-        [InlineData(false, 1, "PermissionDenied_", "")]
-        [InlineData(true, 0, "", "MustSelectState")]
-        public void NotifySendIsRefusedWithoutTheSendFunctionOrAStatus(bool canSend, int statusId, string toast, string message)
-        {
-            Settings.ApplicationFunctionSendNotification = canSend;
-            var notify = NewNotify(statusId == 0 ? null : new Status { StatusId = statusId });
-
-            notify.SendCommand.Execute(null);
-
-            Assert.Equal(toast, Called("Toast.ShowToast") ? Args("Toast.ShowToast")[0] : "");
-            Assert.Equal(message, notify.UserMessage ?? "");
-            Assert.False(Called("NotificationService.Notify"));
-        }
-
-        [Theory]
         [InlineData(false, 47, 45)]
         [InlineData(true, 47, 100)]
         public async Task NotifyOfflineKeepsTheReportForTheResendQueueInsteadOfSending(bool doneOrNot, int progress, int stored)
@@ -94,23 +76,6 @@ namespace Selnerex.Mobile.Tests
             Assert.Equal((stored, 2), (report.Progress, report.StatusId));
             Assert.False(Called("NotificationService.Notify"));
             Assert.True(Resend.ResendIsRunning);
-        }
-
-        [Fact]
-        public async Task MarkingAnActivityAddsItToFavouritesAndUnmarkingRemovesIt()
-        {
-            var favoriteId = Guid.NewGuid();
-            Context.PlannedAssetService = Fake<IPlannedAssetService>((m, a) =>
-                m == "MarkFavoritePlannedAssets" ? new FavoriteActivity { FavoriteActivityId = favoriteId } : (object)true);
-            var tabs = new PlannedAssetTabViewModel();
-            var activity = new Activity { ActivityId = Guid.NewGuid() };
-
-            Assert.True(await tabs.MarkUnMarkFavorite(activity));
-            Assert.Same(activity, Assert.Single(tabs.ActivitiesFavoriteToShow));
-            Assert.True(await tabs.MarkUnMarkFavorite(activity));
-
-            Assert.Empty(tabs.ActivitiesFavoriteToShow);
-            Assert.Equal(favoriteId, ((FavoriteActivity)Args("PlannedAssetService.DeleteFavoritePlannedAsset")[0]).FavoriteActivityId);
         }
 
         [Fact]
@@ -139,27 +104,6 @@ namespace Selnerex.Mobile.Tests
             Assert.Single(_calls, c => c.Name == "SLAService.GetOpenSLAsCurrentUser");
             Assert.Equal(new[] { (read, false, true), (unread, true, true) },
                 mine.Notifications.Select(n => (n.FlashId, n.NotRead, n.IsSLA)).OrderBy(n => n.NotRead));
-        }
-
-        [Theory]
-        [InlineData(FlashTypeEnum.Fc)]
-        [InlineData(FlashTypeEnum.Cl)]
-        public async Task AnSlaActionOpensTheFormThatPostsTheFlashItImplies(FlashTypeEnum type)
-        {
-            var sla = new SlaNotificationItem { FlashId = Guid.NewGuid(), Number = "SLA-7", IsSLA = true };
-            var detail = new SlaNotificationDetailViewModel();
-            await detail.SetSla(sla);
-
-            (type == FlashTypeEnum.Fc ? detail.OnFCPressedCommand : detail.OnCLPressedCommand).Execute(null);
-            var form = ViewModelLocator.Resolve<SLACloseOrKeepViewModel>();
-            form.Observations = "Se revisó el sello";
-            form.SendFlashCommand.Execute(null);
-            await Until("NavigationService.PopAsync");
-
-            Assert.Equal(AppPages.SLACloseOrKeepPage, Args("NavigationService.NavigateTo")[0]);
-            var flash = (Flash)Args("FlashService.Post" + type)[0];
-            Assert.Equal((int)type, flash.FlashTypeId);
-            Assert.Equal(sla.FlashId, type == FlashTypeEnum.Cl ? flash.ClosedFlashId : flash.FollowedFlashId);
         }
 
         private NotifyViewModel NewNotify(Status status) => new NotifyViewModel

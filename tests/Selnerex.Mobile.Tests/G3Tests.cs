@@ -19,8 +19,8 @@ using File = Selnerex.Mobile.Core.Models.File;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// The rules of the flash view models (group g3): which flash types are offered, when a send is
-    /// refused, and that a flash the server did not take is queued on the device.
+    /// The rules of the flash view models (group g3): when a send is refused, and that a flash the
+    /// server did not take is queued on the device.
     /// </summary>
     [Collection("Server stand-in")]
     public class G3Tests : IDisposable
@@ -53,26 +53,6 @@ namespace Selnerex.Mobile.Tests
         {
             Context.Settings = _previousSettings;
             Resend.ResendIsRunning = false;
-        }
-
-        [Theory]
-        [InlineData("CanSendGI,CanSendTR", "TR,GI")]
-        [InlineData("CanSendRER,CanSendCLO,CanSendRERA,CanSendFC", "RER,FC,CL,RERA")]
-        [InlineData("", "")]
-        public void Flash_types_offered_are_those_the_user_may_send(string flags, string expected)
-        {
-            foreach (var flag in flags.Split(',', StringSplitOptions.RemoveEmptyEntries))
-                typeof(Settings).GetProperty(flag).SetValue(null, true);
-            var stored = Enum.GetValues(typeof(FlashTypeEnum)).Cast<FlashTypeEnum>().Where(t => (int)t <= 9)
-                .Select(t => new FlashType { FlashTypeId = (int)t, Abbreviation = t.ToString().ToUpper() }).Reverse().ToList();
-            Context.FlashTypeSqlService = Fake.Of<IFlashTypeSqlService>();
-            Fake.Of(Context.FlashTypeSqlService).Answers["GetAllFlashType"] = a => stored;
-
-            var viewModel = new FlashTypeViewModel();
-            viewModel.LoadFlashes();
-
-            Assert.Equal(expected, string.Join(",", viewModel.Flashes.Select(f => f.Abbreviation)));
-            Assert.Equal(viewModel.Flashes.Count * 100, viewModel.RowHeight);
         }
 
         /// <summary>

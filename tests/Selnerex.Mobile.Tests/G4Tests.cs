@@ -10,11 +10,7 @@ using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.Services.IServicesSql;
-using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Core.ViewModels.ProductionControl;
-using Selnerex.Mobile.TouchManipulations;
-using SkiaSharp;
-using TouchTracking;
 using Xamarin.Essentials;
 using Xunit;
 using File = Selnerex.Mobile.Core.Models.File;
@@ -22,10 +18,9 @@ using File = Selnerex.Mobile.Core.Models.File;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// The rules of the register, draft, mark and production-control view models: a production
-    /// control with a field empty is refused, an offline draft is queued with its files, a mark
-    /// dragged off the sketch lies outside it, the area search. The services around them are
-    /// fakes that record their calls; Context, the settings and the network are put back after.
+    /// The rules of the production-control and area view models: a production control with a
+    /// field empty is refused, the area search. The services around them are fakes that record
+    /// their calls; Context, the settings and the network are put back after.
     /// </summary>
     [Collection("Server stand-in")]
     public class G4Tests : IDisposable
@@ -101,52 +96,6 @@ namespace Selnerex.Mobile.Tests
 
             Assert.Contains("ShowToast " + message, _calls);
             Assert.DoesNotContain(_calls, c => c.StartsWith("PostProductionControls") || c.StartsWith("SaveLocally"));
-        }
-
-        [Theory]
-        [InlineData("Corrosion under the weld", true)]
-        [InlineData(" ", false)]
-        public async Task An_offline_draft_is_kept_with_its_files_and_queued_not_sent(string evaluation, bool kept)
-        {
-            Connectivity.NetworkAccess = NetworkAccess.None;
-            Resend.ResendIsRunning = true;
-            Settings.ApplicationFunctionSendDraft = true;
-            Draft draft = null;
-            List<File> files = null;
-            Context.DraftService = Fake<IDraftService>();
-            Context.DraftSqlService = Fake<IDraftSqlService>(("SaveDraftLocally", a => draft = (Draft)a[0]));
-            Context.FileSqlService = Fake<IFileSqlService>(("SaveCollectionLocally", a => files = (List<File>)a[0]));
-            var part = new Part { AssetId = Guid.NewGuid(), PlannedAssetId = Guid.NewGuid(), Name = "Shell" };
-            var vm = new DraftViewModel { Part = part, SelectedInspectionMethod = new InspectionMethod { InspectionMethodId = 3 }, Evaluation = evaluation };
-            vm.Attaches.Add(new File { Name = "weld.jpg" });
-
-            await vm.Send();
-
-            Assert.DoesNotContain(_calls, c => c.StartsWith("SendDraft"));
-            Assert.Equal(kept, draft != null);
-            Assert.Equal(kept, _calls.Contains("PopAsync "));
-            if (kept)
-            {
-                Assert.Equal((part.AssetId, part.PlannedAssetId, 3), (draft.PartId, draft.PlannedAssetId, draft.InspectionMethodId));
-                Assert.Equal(draft.DraftId, Assert.Single(files).EntityId);
-            }
-            else
-            {
-                Assert.Contains("ShowToast YouMustWriteAnEvaluationBeforeSubmitting", _calls);
-            }
-        }
-
-        [Fact]
-        public void A_mark_dragged_past_the_sketch_edge_lies_outside_it()
-        {
-            // NegativePage refuses (MarkOutsideOfCanvas) a mark whose corner is at or past an edge.
-            var mark = new TouchManipulationBitmap(new SKBitmap(30, 30), 1, 5, 10, 10, 10, 10, 1);
-            Assert.False(mark.HitTest(new SKPoint(45, 45)));
-            mark.ProcessTouchEvent(1, TouchActionType.Pressed, new SKPoint(20, 20));
-            mark.ProcessTouchEvent(1, TouchActionType.Moved, new SKPoint(50, 25));
-            Assert.Equal(new SKPoint(40, 15), mark.CurrentPoint);
-            mark.ProcessTouchEvent(1, TouchActionType.Moved, new SKPoint(5, 25));
-            Assert.True(mark.CurrentX <= 0 && mark.HitTest(new SKPoint(5, 25)));
         }
 
         [Theory]

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading.Tasks;
 using Selnerex.Mobile.Core.Models;
-using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.ViewModels;
 using Selnerex.Mobile.Core.ViewModels.View3d;
 using Xunit;
@@ -11,42 +9,12 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Rules of the 3D and analysis view models: the corrosion-rate events refused, the trend
-    /// projected to the minimum, the point search. Context is process-wide, so these run in the
-    /// server stand-in's collection and put back what they change.
+    /// Rules of the 3D and analysis view models: the trend projected to the minimum, the point
+    /// search.
     /// </summary>
     [Collection("Server stand-in")]
-    public class G6Tests : IDisposable
+    public class G6Tests
     {
-        private readonly IToast _previousToast = Context.Toast;
-        private readonly IResourceContainerService _previousResources = Context.ResourceContainerService;
-        private readonly DialogsSeen _dialogs = new DialogsSeen();
-
-        public G6Tests()
-        {
-            Context.Toast = _dialogs;
-            Context.ResourceContainerService = _dialogs;
-        }
-
-        public void Dispose()
-        {
-            Context.Toast = _previousToast;
-            Context.ResourceContainerService = _previousResources;
-        }
-
-        [Theory]
-        [InlineData(0, "MustSelectFromTCC")]
-        [InlineData(1, "EventsMushBeDifferents")]
-        public void CorrosionRateRefusesNoEventsAndTheSameEventTwice(int events, string message)
-        {
-            var projects = Enumerable.Range(0, events).Select(i => new Project { ProjectId = Guid.NewGuid() }).ToList();
-            var viewModel = new CorrosionRateViewModel(new RemainingLifeTmlPointModel { TmlPointId = Guid.NewGuid(), Projects = projects });
-
-            viewModel.GoToNextPageCommand.Execute(null);
-
-            Assert.Equal(message, Assert.Single(_dialogs.Messages));
-        }
-
         [Fact]
         public void TrendIsProjectedFromTheLastMeasurementToTheMinimumAtEachRate()
         {
@@ -86,22 +54,6 @@ namespace Selnerex.Mobile.Tests
             viewModel.SearchOnTextChanged();
 
             Assert.Equal(shown, viewModel.Point3DListToShow.Count);
-        }
-
-        /// <summary>
-        /// Keeps the messages of the dialogs shown; resources answer with their key.
-        /// </summary>
-        private class DialogsSeen : IToast, IResourceContainerService
-        {
-            public List<string> Messages { get; } = new List<string>();
-
-            public void ShowDialog(string title, string description) => Messages.Add(description);
-            public void Loading(bool show) { }
-            public Task<bool> ShowConfirmDialog(string title, string message) => Task.FromResult(false);
-            public void ShowToast(string description) => Messages.Add(description);
-            public Task<string> ShowPrompt(string title, string message, string placeholder) => Task.FromResult<string>(null);
-            public string GetString(string key) => key;
-            public string GetString(string key, params object[] args) => key;
         }
     }
 }

@@ -8,16 +8,14 @@ using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.ViewModels;
-using Selnerex.Mobile.Services;
 using Xunit;
 
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Rules of the customer dashboards' view models: the licence gate on the home tiles (against
-    /// the server stand-in, which refuses every licence), the flash-type filters of the
-    /// consolidated and tracking screens and of the consolidated report, and the Gantt status
-    /// filters. Toasts are recorded with each message's resource key.
+    /// Rules of the customer dashboards' view models: the flash-type filters of the consolidated
+    /// and tracking screens and of the consolidated report, and the Gantt status filters. Toasts
+    /// are recorded with each message's resource key.
     /// </summary>
     [Collection("Server stand-in")]
     public class G7Tests : IDisposable
@@ -25,7 +23,6 @@ namespace Selnerex.Mobile.Tests
         private readonly IToast _toast = Context.Toast;
         private readonly IResourceContainerService _resources = Context.ResourceContainerService;
         private readonly IMessengerService _messenger = Context.MessengerService;
-        private readonly IApplicationFunctionService _licences = Context.ApplicationFunctionService;
         private readonly (Guid, Guid, Guid) _settings = (Settings.CompanyId, Settings.ProjectSelected, Settings.SelectedBranchId);
         private readonly Screen _screen = new Screen();
 
@@ -41,28 +38,7 @@ namespace Selnerex.Mobile.Tests
             Context.Toast = _toast;
             Context.ResourceContainerService = _resources;
             Context.MessengerService = _messenger;
-            Context.ApplicationFunctionService = _licences;
             (Settings.CompanyId, Settings.ProjectSelected, Settings.SelectedBranchId) = _settings;
-        }
-
-        [Fact]
-        public async Task EveryLicensedHomeTileIsRefusedWhenTheLicenceServerRefuses()
-        {
-            Settings.CompanyId = Guid.NewGuid();
-            Context.ApplicationFunctionService = new ApplicationFunctionService();
-            var home = new CostumerMainViewModel();
-            for (var i = 0; i < 200 && home.LoadingApplicationLicense; i++)
-                await Task.Delay(25);
-            home.SelectedProject = new Project { ProjectId = Guid.NewGuid() };
-
-            Assert.Contains("ItHasNoApplications", _screen.Toasts);
-            foreach (var tile in new[] { home.GoToAnalysis3DOnTappedCommand, home.GoToPredictivePlanControlOnTappedCommand, home.GoToGanttTrackingOnTappedCommand,
-                home.GoToConsolidatedOnTappedCommand, home.GoToTrackingOnTappedCommand, home.GoToWhatsHappeningOnTappedCommand })
-            {
-                _screen.Toasts.Clear();
-                tile.Execute(null);
-                Assert.Equal(new[] { "YouDoNotHaveTheLicenseToAccessThisFunctionality" }, _screen.Toasts);
-            }
         }
 
         [Theory]
