@@ -160,6 +160,19 @@ namespace Selnerex.Mobile.Tests
             return shown;
         }
 
+        /// <summary>
+        /// A new PNG of the given size in the temp folder, for `camera FILE`.
+        /// </summary>
+        public static string Photo(int width = 8, int height = 8)
+        {
+            var path = Path.Combine(Path.GetTempPath(), $"selnerex-photo-{Guid.NewGuid():N}.png");
+            using (var bitmap = new SkiaSharp.SKBitmap(width, height))
+            {
+                File.WriteAllBytes(path, bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100).ToArray());
+            }
+            return path;
+        }
+
         private static string NewDataDir() => Path.Combine(Path.GetTempPath(), $"selnerex-app-tests-{Guid.NewGuid():N}");
     }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Microsoft.Extensions.DependencyInjection;
 using Selnerex.Mobile.Host;
 using Selnerex.Mobile.Server;
-using SkiaSharp;
 using Xunit;
 
 namespace Selnerex.Mobile.Tests
@@ -79,12 +78,7 @@ namespace Selnerex.Mobile.Tests
         public void A_sent_report_is_stored_with_its_photo_and_location_and_the_flash_raised_with_it(string flash, int flashType)
         {
             var screen = OnProject(AppHarness.SignIn());
-            var photo = Path.Combine(Path.GetTempPath(), $"selnerex-photo-{Guid.NewGuid():N}.png");
-            using (var bitmap = new SKBitmap(32, 24))
-            {
-                bitmap.Erase(SKColors.Gray);
-                File.WriteAllBytes(photo, SKImage.FromBitmap(bitmap).Encode(SKEncodedImageFormat.Png, 100).ToArray());
-            }
+            var photo = AppHarness.Photo(32, 24);
 
             AppHarness.Run(screen, "open PlannedAssetTabPage", "pick PlannedAssetsListView 0", "wait", "pick PlannedAssetsListView 0",
                 "pick Select a status 0", "type slider 60", "type Write your observations here Manto instalado " + flash,

@@ -47,13 +47,6 @@ namespace Selnerex.Mobile.Tests
         /// </summary>
         private string ToPlaca(int type) => Run($"pick FlashList {type}", "tap Molino de bolas", "tap Manto", "tap Placa 1");
 
-        private static string Photo()
-        {
-            var file = Path.Combine(Path.GetTempPath(), $"i11-{Guid.NewGuid():N}.png");
-            File.WriteAllBytes(file, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR4nGM4YWSEFTEMLQkAc/tLAZi7j8gAAAAASUVORK5CYII="));
-            return file;
-        }
-
         private static async Task<Core.Models.FlashItem> Stored(string type, string text) =>
             (await Context.FlashService.GetByFlashTypesEquipmentIdProjectId(Project, Guid.Empty, type, 1, 100, text)).Dtos.SingleOrDefault();
 
@@ -89,7 +82,7 @@ namespace Selnerex.Mobile.Tests
             ToPlaca(4);
             Assert.Contains("Write a comment before sending.", Run("tap Send", "answer Ok"));
 
-            var sent = Run("answer Ok", "type observations Fuga en la placa GI", $"camera {Photo()}", "tap attach.svg", "tap camara.svg",
+            var sent = Run("answer Ok", "type observations Fuga en la placa GI", $"camera {AppHarness.Photo()}", "tap attach.svg", "tap camara.svg",
                 "type caption Placa húmeda", "tap Accept", "tap Send", "answer Ok");
 
             Assert.Contains("! toast: Flash sent.", sent);
@@ -158,7 +151,7 @@ namespace Selnerex.Mobile.Tests
             Run("offline");
             ToPlaca(4);
 
-            var sent = Run("type observations Sin red GI", $"camera {Photo()}", "tap attach.svg", "tap camara.svg", "tap Accept", "tap Send", "answer Ok");
+            var sent = Run("type observations Sin red GI", $"camera {AppHarness.Photo()}", "tap attach.svg", "tap camara.svg", "tap Accept", "tap Send", "answer Ok");
 
             Assert.Contains("! toast: Flash sent.", sent);
             var kept = Assert.Single(await Context.FlashSqlService.GetAllFlashesInQueue());

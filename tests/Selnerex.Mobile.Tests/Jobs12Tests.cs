@@ -4,7 +4,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Host;
 using Selnerex.Mobile.Server;
-using SkiaSharp;
 using Xunit;
 using static Selnerex.Mobile.Tests.AppHarness;
 
@@ -19,15 +18,11 @@ namespace Selnerex.Mobile.Tests
     {
         private const string Celda = "Celda de flotación";
         private readonly Store _db;
-        private readonly string _photo = Path.Combine(Path.GetTempPath(), "selnerex-jobs12-photo.png");
+        private readonly string _photo = AppHarness.Photo(32, 24);
 
         public Jobs12Tests(ServerFixture server)
         {
             _db = server.Server.Services.GetRequiredService<Store>();
-            using var bitmap = new SKBitmap(32, 24);
-            bitmap.Erase(SKColors.Orange);
-            using var png = bitmap.Encode(SKEncodedImageFormat.Png, 100);
-            File.WriteAllBytes(_photo, png.ToArray());
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Host;
 using Selnerex.Mobile.Server;
-using SkiaSharp;
 using Xunit;
 
 namespace Selnerex.Mobile.Tests
@@ -55,17 +54,6 @@ namespace Selnerex.Mobile.Tests
             {
                 return _db[set].Where(which).ToArray();
             }
-        }
-
-        private static string Photo()
-        {
-            var path = Path.Combine(Path.GetTempPath(), "jobs13-photo.png");
-            using (var bitmap = new SKBitmap(16, 16))
-            {
-                bitmap.Erase(SKColors.IndianRed);
-                File.WriteAllBytes(path, bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
-            }
-            return path;
         }
 
         [Fact]
@@ -129,7 +117,7 @@ namespace Selnerex.Mobile.Tests
         [Fact]
         public void A_draft_sent_with_a_photo_is_stored_with_its_file()
         {
-            var screen = Open(Summary(), "tap See plan", "wait", "tap 0. Draft", "wait", "tap Add", "tap attach.svg", "camera " + Photo(), "tap CameraStackLayout",
+            var screen = Open(Summary(), "tap See plan", "wait", "tap 0. Draft", "wait", "tap Add", "tap attach.svg", "camera " + AppHarness.Photo(16, 16), "tap CameraStackLayout",
                 "type Evaluation Harnero sin fisuras");
 
             var shown = AppHarness.Run(screen, "tap Send", "wait");
@@ -193,7 +181,7 @@ namespace Selnerex.Mobile.Tests
             var commitment = new Guid("6a000000-0000-0000-0000-000000000013");
             Assert.Null(Stored("Commitments", c => c.Id("CommitmentId") == commitment).Single()["Notes"]);
 
-            shown = AppHarness.Run(screen, "type Notes Informe enviado", "tap attach.svg", "camera " + Photo(), "tap CameraStackLayout", "tap Send", "wait");
+            shown = AppHarness.Run(screen, "type Notes Informe enviado", "tap attach.svg", "camera " + AppHarness.Photo(16, 16), "tap CameraStackLayout", "tap Send", "wait");
             Assert.StartsWith("== MyCommitmentPage", shown);
             Assert.Contains(Stored("Commitments", c => c.Id("CommitmentId") == commitment).Single().List("Notes"), n => n.Str("Note") == "Informe enviado");
             Assert.Single(Stored("Files", f => f.Id("EntityId") == commitment));

@@ -5,7 +5,6 @@ using System.Text.Json.Nodes;
 using Microsoft.Extensions.DependencyInjection;
 using Selnerex.Mobile.Host;
 using Selnerex.Mobile.Server;
-using SkiaSharp;
 using Xunit;
 
 namespace Selnerex.Mobile.Tests
@@ -72,11 +71,7 @@ namespace Selnerex.Mobile.Tests
         [InlineData("Ruido en descanso", "Close", 7, SlaB)]
         public void Keeping_or_closing_an_SLA_posts_the_flash_it_implies_with_its_photo(string sla, string action, int type, string slaId)
         {
-            var photo = Path.Combine(Path.GetTempPath(), $"sla-{Guid.NewGuid():N}.png");
-            using (var bitmap = new SKBitmap(16, 12))
-            {
-                File.WriteAllBytes(photo, bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
-            }
+            var photo = AppHarness.Photo(16, 12);
             var screen = OpenMyNotifications();
             var observation = $"Revisado {Guid.NewGuid():N}";
 

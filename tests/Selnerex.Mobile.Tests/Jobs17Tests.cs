@@ -9,7 +9,6 @@ using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Host;
 using Selnerex.Mobile.Server;
-using SkiaSharp;
 using Xunit;
 
 namespace Selnerex.Mobile.Tests
@@ -52,11 +51,7 @@ namespace Selnerex.Mobile.Tests
         /// </summary>
         private static string Record(Screen screen, string observation, bool inch = false)
         {
-            var photo = Path.Combine(Path.GetTempPath(), $"pc-{Guid.NewGuid():N}.png");
-            using (var bitmap = new SKBitmap(8, 6))
-            {
-                File.WriteAllBytes(photo, bitmap.Encode(SKEncodedImageFormat.Png, 100).ToArray());
-            }
+            var photo = AppHarness.Photo(8, 6);
             AppHarness.Run(screen, "tap Add", "pick Select a scope 0", "pick Select a family 1", "tap Select an equipment", "pick EquipmentsView 0",
                 "type Write your observations here " + observation, "pick Material 0", "type Quantity 2.5", "pick Unit " + (inch ? 1 : 0));
             if (inch)

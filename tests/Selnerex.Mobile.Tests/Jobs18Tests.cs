@@ -22,13 +22,12 @@ namespace Selnerex.Mobile.Tests
     [Collection("Server stand-in")]
     public class Jobs18Tests : AppTest
     {
-        private static readonly string Photo = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "selnerex-jobs18-photo.png");
+        private static readonly string Photo = AppHarness.Photo();
         private readonly Store _db;
 
         public Jobs18Tests(ServerFixture server)
         {
             _db = server.Server.Services.GetRequiredService<Store>();
-            System.IO.File.WriteAllBytes(Photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR4nGM4YWSEFTEMLQkAc/tLAZi7j8gAAAAASUVORK5CYII="));
         }
 
         private static void Settle() => new Screen().Settle(TimeSpan.FromMilliseconds(300), TimeSpan.FromSeconds(10));
