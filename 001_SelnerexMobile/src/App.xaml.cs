@@ -126,8 +126,8 @@ namespace Selnerex.Mobile
         /// <summary>
         /// Async void, so callers continue at the first await. Every exception, including a failed
         /// queue query, is caught here and sent to Crashes. It does nothing while a resend is
-        /// running. Each queue (notifications, flashes, drafts, production controls) is queried
-        /// only when the ones before it are empty, and a pending item in any starts the resend.
+        /// running. A pending item in any of Resend's queues (notifications, flashes, drafts,
+        /// production controls) starts the resend.
         /// </summary>
         private async void CheckAndSendNotificationQueue()
         {
@@ -135,16 +135,7 @@ namespace Selnerex.Mobile
 			{
                 if (!Resend.ResendIsRunning && Context.NotificationSqlService != null)
                 {
-                    var hasPending = await Context.NotificationSqlService.HasNotificationQueue();
-                    
-                    if (!hasPending)
-                        hasPending = await Context.FlashSqlService.HasFlashQueue();
-                    if (!hasPending)
-                        hasPending = await Context.DraftSqlService.HasDraftQueue();
-                    if (!hasPending)
-                        hasPending = await Context.ProductionControlSqlService.HasQueue();
-
-                    if (hasPending)
+                    if (await Resend.Current.HasQueue())
                         Resend.Current.TaskToResendQueue();
                 }
             }

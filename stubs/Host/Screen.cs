@@ -960,12 +960,6 @@ namespace Selnerex.Mobile.Host
         /// </summary>
         static void Back()
         {
-            // The photo browser is a screen of its own over the app: back closes it first.
-            if (Stormlion.PhotoBrowser.PhotoBrowser.Current != null)
-            {
-                Stormlion.PhotoBrowser.PhotoBrowser.Close();
-                return;
-            }
             var done = false;
             HostPlatform.OnBackPressed(ref done);
             if (!done)

@@ -54,18 +54,27 @@ namespace Selnerex.Mobile.Core.Data
                 // callers save without awaiting is there; the loop ends when all four are empty.
                 await Task.Delay(120000);
 
-                var notTask = NotificationSqlService.HasNotificationQueue();
-                var flashTask = FlashSqlService.HasFlashQueue();
-                var draftTask = DraftSqlService.HasDraftQueue();
-                var productionControlTask = ProductionControlSqlService.HasQueue();
-                // The four queue checks run concurrently; reading Result afterwards does not block
-                // because WhenAll has already completed.
-                await Task.WhenAll(notTask, flashTask, draftTask, productionControlTask);
-
-                isWithQueue = notTask.Result || flashTask.Result || draftTask.Result || productionControlTask.Result;
+                isWithQueue = await HasQueue();
             }
 
             ResendIsRunning = false;
+        }
+
+        /// <summary>
+        /// True when any of the four local queues (notices, flashes, drafts, production controls)
+        /// holds an item.
+        /// </summary>
+        public async Task<bool> HasQueue()
+        {
+            var notTask = NotificationSqlService.HasNotificationQueue();
+            var flashTask = FlashSqlService.HasFlashQueue();
+            var draftTask = DraftSqlService.HasDraftQueue();
+            var productionControlTask = ProductionControlSqlService.HasQueue();
+            // The four queue checks run concurrently; reading Result afterwards does not block
+            // because WhenAll has already completed.
+            await Task.WhenAll(notTask, flashTask, draftTask, productionControlTask);
+
+            return notTask.Result || flashTask.Result || draftTask.Result || productionControlTask.Result;
         }
 
         /// <summary>
