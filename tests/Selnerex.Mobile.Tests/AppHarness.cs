@@ -7,16 +7,50 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using GalaSoft.MvvmLight.Ioc;
+using Microsoft.AspNetCore.Builder;
+using Plugin.Settings;
 using Rg.Plugins.Popup.Services;
 using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Selnerex.Mobile.Host;
+using Selnerex.Mobile.Server;
 using SQLite;
 using Xamarin.Forms;
+using Xunit;
 
 namespace Selnerex.Mobile.Tests
 {
+    /// <summary>
+    /// Initialises the host's platform (AppHarness) before any request is sent, starts the server stand-in
+    /// in-process on a free loopback port with the tests' own seed, points ServiceUrls at it (SELNEREX_SERVER)
+    /// and gives the app a settings file of its own. Tests that use it (or ServiceUrls, Settings, Context or the
+    /// app) join the "Server stand-in" collection.
+    /// </summary>
+    public class ServerFixture : IDisposable
+    {
+        public WebApplication Server { get; }
+
+        public ServerFixture()
+        {
+            AppHarness.InitPlatform();
+            Server = ServerApp.Build("http://127.0.0.1:0", Path.Combine(AppContext.BaseDirectory, "server-seed.json"));
+            Environment.SetEnvironmentVariable("SELNEREX_SERVER", Server.Urls.First());
+            Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-server-tests-{Guid.NewGuid():N}.json"));
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("SELNEREX_SERVER", null);
+            Server.StopAsync().GetAwaiter().GetResult();
+        }
+    }
+
+    [CollectionDefinition("Server stand-in")]
+    public class ServerCollection : ICollectionFixture<ServerFixture>
+    {
+    }
+
     /// <summary>
     /// A job test's base: [Collection("Server stand-in")] on the class, AppHarness.Start or SignIn in the test;
     /// after each test the app is closed (AppHarness.Stop).

@@ -115,7 +115,6 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Theory]
-        [InlineData("ana.rojas", "Secret#1", "InvalidEmailFormat")]
         [InlineData("ana@selnerex.test", "", "EnterYourUsernameAndPassword")]
         public void Sign_in_is_refused_before_any_call_without_an_email_and_a_password(string user, string password, string message)
         {

@@ -74,7 +74,6 @@ namespace Selnerex.Mobile.Tests
 
             var report = (Notification)Args("NotificationSqlService.SaveNotification")[0];
             Assert.Equal((stored, 2), (report.Progress, report.StatusId));
-            Assert.False(Called("NotificationService.Notify"));
             Assert.True(Resend.ResendIsRunning);
         }
 

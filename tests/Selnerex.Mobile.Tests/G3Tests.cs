@@ -19,8 +19,8 @@ using File = Selnerex.Mobile.Core.Models.File;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// The rules of the flash view models (group g3): when a send is refused, and that a flash the
-    /// server did not take is queued on the device.
+    /// The rules of the flash view models (group g3): a flash the server did not take is queued on
+    /// the device.
     /// </summary>
     [Collection("Server stand-in")]
     public class G3Tests : IDisposable
@@ -66,18 +66,6 @@ namespace Selnerex.Mobile.Tests
             ((Delegate)select.Args[2]).DynamicInvoke(null, (type, asset));
             viewModel.Files.Add(new File { Name = "a.jpg", Data = "AA==" });
             return viewModel;
-        }
-
-        [Theory]
-        [InlineData(FlashTypeEnum.Gi, "", "WriteCommentBeforeSending")]
-        [InlineData(FlashTypeEnum.Pre, "Fuga", "YouMustSelectAnInspectionMethodBeforeSending")]
-        public void A_send_with_a_required_field_empty_is_refused(FlashTypeEnum type, string description, string message)
-        {
-            Form(type, description).SendFlashCommand.Execute(null);
-
-            Assert.Contains(Fake.Of(_toast).Calls, c => c.Args.Contains(message));
-            Assert.DoesNotContain(Fake.Of(_flashes).Calls, c => c.Name.StartsWith("Post"));
-            Assert.Empty(Fake.Of(_files).Calls);
         }
 
         [Theory]

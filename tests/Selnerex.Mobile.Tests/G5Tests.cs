@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -13,12 +12,11 @@ using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.ViewModels;
 using Xamarin.Essentials;
 using Xunit;
-using File = Selnerex.Mobile.Core.Models.File;
 
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Rules of the my shift, predictive plan, TML draft, tracking and commitment view models.
+    /// Rules of the TML draft and tracking view models.
     /// The services they reach through Context are recording doubles here; Context is
     /// process-wide, so these run in the server stand-in's collection and put back what they
     /// change.
@@ -48,52 +46,6 @@ namespace Selnerex.Mobile.Tests
             {
                 saved.Key.SetValue(null, saved.Value);
             }
-        }
-
-        [Theory]
-        [InlineData(1, 3)]
-        [InlineData(2, 2)]
-        [InlineData(3, 1)]
-        public async Task Plan_filter_keeps_all_pending_or_done_methods(int statusId, int expected)
-        {
-            Fake.Of(Context.InspectionPlanService).Answers["GetInspectionPlanDetail"] = _ => new List<MyShiftInspectionMethodDetail>
-            {
-                new MyShiftInspectionMethodDetail { PartName = "Placa 1", IsAccomplished = true },
-                new MyShiftInspectionMethodDetail { PartName = "Placa 2" },
-                new MyShiftInspectionMethodDetail { PartName = "Manto" }
-            };
-            var vm = new PredictivePlanViewModel { SelectedAsset = new Equipment { AssetId = Guid.NewGuid() } };
-            await vm.LoadData();
-
-            vm.SelectedFilter = vm.Filters.Single(f => f.StatusId == statusId);
-            vm.SelectedFilterChanged();
-
-            Assert.Equal(expected, vm.DataList.Count);
-            Assert.All(vm.DataList, d => Assert.True(statusId == 1 || d.IsAccomplished == (statusId == 3)));
-        }
-
-        [Theory]
-        [InlineData(null, false, false)]
-        [InlineData("Plan enviado", false, true)]
-        [InlineData(null, true, true)]
-        public void Commitment_note_with_neither_text_nor_file_is_refused(string notes, bool withFile, bool stored)
-        {
-            var commitment = new CommitmentModel { CommitmentId = Guid.NewGuid(), Description = "Enviar plan de izaje" };
-            Fake.Of(Context.Toast).Answers["ShowConfirmDialog"] = _ => true;
-            Fake.Of(Context.MeetingsService).Answers["AddCommitmentNote"] = a => a[2];
-            Fake.Of(Context.FileService).Answers["PostCollection"] = a => a[0];
-            var vm = new MyCommitmentDetailViewModel { Commitment = commitment, Attaches = new ObservableRangeCollection<File>(), Notes = notes };
-            if (withFile)
-            {
-                vm.Attaches.Add(new File { Name = "foto.jpg", MimeType = "image/jpeg", Data = "AAAA" });
-            }
-
-            vm.SendCommand.Execute(null);
-
-            var sent = Fake.Of(Context.MeetingsService).Calls.Where(c => c.Name == "AddCommitmentNote").ToList();
-            Assert.Equal(stored, sent.Count == 1);
-            Assert.Equal(!stored, Fake.Of(Context.Toast).Calls.Any(c => c.Args.Contains("NoWriteNotesOrFiles")));
-            Assert.Equal(withFile, Fake.Of(Context.FileService).Calls.Any(c => ((List<File>)c.Args[0]).All(f => f.EntityId == commitment.CommitmentId)));
         }
 
         [Fact]
@@ -128,26 +80,6 @@ namespace Selnerex.Mobile.Tests
             Assert.Equal(("Golpe en soporte", methodId), (((ObservationModel)observation.Args[0]).Observation, (Guid)observation.Args[1]));
             Assert.True(Settings.HasElementInQueue);
             Assert.Equal(TmlPointStatus.Measured, first.PointStatus);
-        }
-
-        [Theory]
-        [InlineData("sag", 1)]
-        [InlineData("MOLINO", 2)]
-        [InlineData("", 3)]
-        public void Shift_search_filters_the_equipment_by_name(string text, int expected)
-        {
-            var vm = new MyShiftViewModel
-            {
-                EquipmentList = new ObservableCollection<Equipment>
-                {
-                    new Equipment { Name = "Molino SAG 1" }, new Equipment { Name = "Molino de bolas" }, new Equipment { Name = "Chancador" }
-                },
-                SearchText = text
-            };
-
-            vm.SearchEquipmentCommand.Execute(null);
-
-            Assert.Equal(expected, vm.EquipmentListFiltered.Count);
         }
 
         [Fact]

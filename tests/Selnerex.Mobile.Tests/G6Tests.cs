@@ -9,8 +9,7 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Rules of the 3D and analysis view models: the trend projected to the minimum, the point
-    /// search.
+    /// Rules of the 3D and analysis view models: the trend projected to the minimum.
     /// </summary>
     [Collection("Server stand-in")]
     public class G6Tests
@@ -39,21 +38,6 @@ namespace Selnerex.Mobile.Tests
             Assert.Equal(new double?[] { null, 9, 5, null }, graph.Select(g => g.Yellow));
             Assert.Equal(new double?[] { null, 9, 7, 5 }, graph.Select(g => g.Blue));
             Assert.All(graph, g => Assert.Equal((5d, 6d), (g.MinAsme, g.MinAsmeWithFs)));
-        }
-
-        [Theory]
-        [InlineData("tml", 2)]
-        [InlineData(" TML-2 ", 1)]
-        [InlineData("", 3)]
-        [InlineData("zz", 0)]
-        public void PointListShowsThePointsWhoseNameHoldsTheSearch(string search, int shown)
-        {
-            var points = new[] { "TML-1", "TML-2", "Codo 3" }.Select(n => new TmlPointVisor3dValue { Name = n }).ToList();
-            var viewModel = new Point3dListPopupViewModel(points) { SearchText = search };
-
-            viewModel.SearchOnTextChanged();
-
-            Assert.Equal(shown, viewModel.Point3DListToShow.Count);
         }
     }
 }

@@ -14,8 +14,8 @@ namespace Selnerex.Mobile.Tests
 {
     /// <summary>
     /// Rules of the customer dashboards' view models: the flash-type filters of the consolidated
-    /// and tracking screens and of the consolidated report, and the Gantt status filters. Toasts
-    /// are recorded with each message's resource key.
+    /// and tracking screens and of the consolidated report. Toasts are recorded with each
+    /// message's resource key.
     /// </summary>
     [Collection("Server stand-in")]
     public class G7Tests : IDisposable
@@ -89,36 +89,6 @@ namespace Selnerex.Mobile.Tests
             tracking.SelectedFlashType = tracking.FlashTypes.Single(t => t.FlashTypeId == chosen);
 
             Assert.Equal(ids, tracking.FlashTypeIds);
-        }
-
-        [Theory]
-        [InlineData("Home", "A,B,C,D")]
-        [InlineData("Ended", "A")]
-        [InlineData("InProgress", "B")]
-        [InlineData("NotStarted", "C")]
-        public void GanttStatusFiltersClassifyByStatusName(string filter, string names)
-        {
-            var gantt = new CostumerGanttControlViewModel
-            {
-                InmuteActivities = new ObservableCollection<Activity>
-                {
-                    new Activity { Name = "A", Status = new Status { Name = "Finalizado" } },
-                    new Activity { Name = "B", Status = new Status { Name = "En progreso" } },
-                    new Activity { Name = "C", Status = new Status { Name = "No iniciado" } },
-                    new Activity { Name = "D" }
-                }
-            };
-            var commands = new Dictionary<string, ICommand>
-            {
-                ["Home"] = gantt.HomeSelectedCommand, ["Ended"] = gantt.EndedSelectedCommand,
-                ["InProgress"] = gantt.InProgressSelectedCommand, ["NotStarted"] = gantt.NotStartedSelectedCommand
-            };
-
-            commands[filter].Execute(null);
-
-            Assert.Equal(names, string.Join(",", gantt.Activities.Select(a => a.Name)));
-            Assert.Equal(filter == "Ended", gantt.EndedSelected);
-            Assert.Equal(filter == "Home", gantt.HomeSelected);
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Selnerex.Mobile.Tests
         {
             var screen = AppHarness.Start(tablet);
             Run(screen, "type Email ines@selnerex.test", "type Password Secret#15", "tap Sign in",
-                "pick Select a company 0", "pick Select a branch 0", "tap Continue", "pick ProjectPicker 0", "open View3dListPage");
+                "pick Select a company 0", "pick Select a branch 0", "tap Continue", "pick Select a project 0", "open View3dListPage");
             return screen;
         }
 

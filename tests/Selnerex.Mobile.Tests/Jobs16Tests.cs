@@ -72,8 +72,10 @@ namespace Selnerex.Mobile.Tests
             var plan = AppHarness.Run(screen, "open " + page, "pick Select an equipment 0");
             Assert.Contains("0. 1 | Revestimiento | 1 | list StackLayout (1): | 0. VT | list StackLayout (1): | 0. 1/1 | 100.0", plan);
             Assert.Contains("1. 2 | Eje | 0 | list StackLayout (1): | 0. TML | list StackLayout (1): | 0. 0/1 | 0.0", plan);
-            Assert.StartsWith("== " + page, screen.Execute("pick collectionView 1"));
-            var detail = screen.Execute("pick collectionView 0");
+            // The phone page's code-built list has no name.
+            var list = tablet ? "collectionView" : "list";
+            Assert.StartsWith("== " + page, screen.Execute($"pick {list} 1"));
+            var detail = screen.Execute($"pick {list} 0");
             Assert.StartsWith("== PredictiveControlPlanDetailPage", detail);
             Assert.Contains("[Visual Testing (VT)", detail);
             Assert.Contains("| vt-revestimiento.png", detail);

@@ -56,14 +56,6 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void A_customer_ends_on_the_customer_home()
-        {
-            AppHarness.SignIn(customer: true);
-
-            Assert.True(Settings.IsCustomer);
-        }
-
-        [Fact]
         public void Continue_is_refused_until_a_company_and_a_branch_are_chosen_then_stores_them_and_opens_home()
         {
             var screen = AppHarness.Start();

@@ -14,9 +14,6 @@ namespace Selnerex.Mobile.Views
         public PredictiveControlPlanPage()
         {
             InitializeComponent();
-            // The rows' method columns take their item templates from the continuation (.4).
-            Resources.Add("InspectionMethodTemplate", CreateInspectionMethodTemplate());
-            Resources.Add("AdvanceTemplate", CreateAdvanceTemplate());
 
             BindingContext = vm = new PredictiveControlPlanViewModel();
         }

@@ -230,10 +230,9 @@ namespace Selnerex.Mobile.Core.ViewModels
                     notification.Longitude = location.Longitude;
                 }
 
-                // A null result means the server did not accept the report or the device is
-                // offline. The notification is then kept on the device below and queued for
-                // resending.
-                var notificationResult = InternetConnection.CheckForInternetConnection() ? await NotificationService.Notify(notification) : null;
+                // A null result means the server did not accept the report. The notification is
+                // then kept on the device below and queued for resending.
+                var notificationResult = await NotificationService.Notify(notification);
 
                 // The local id is assigned after the send attempt, so it exists before either the
                 // stored notification or its file is written and can be used to link them.
@@ -323,7 +322,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                 // exists even if the post fails or throws.
                 SaveFlashLocally(flash, true);
 
-                var sla = InternetConnection.CheckForInternetConnection() ? await FlashService.PostSla(flash) : null;
+                var sla = await FlashService.PostSla(flash);
 
                 if (sla != null)
                     await PostFile(sla.FlashId);
@@ -345,7 +344,7 @@ namespace Selnerex.Mobile.Core.ViewModels
 
                 // Here the post happens before the local save, the reverse of the SLA order. An
                 // exception from PostGi therefore skips the local copy.
-                var gi = InternetConnection.CheckForInternetConnection() ? await FlashService.PostGi(flash) : null;
+                var gi = await FlashService.PostGi(flash);
 
                 SaveFlashLocally(flash, true);
 
