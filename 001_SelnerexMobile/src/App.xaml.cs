@@ -127,12 +127,16 @@ namespace Selnerex.Mobile
         /// Async void, so callers continue at the first await. Every exception, including a failed
         /// queue query, is caught here and sent to Crashes. It does nothing while a resend is
         /// running. A pending item in any of Resend's queues (notifications, flashes, drafts,
-        /// production controls) starts the resend.
+        /// production controls) starts the resend; ResendHelper's loop starts, as its Queue does,
+        /// when its queue flag is set.
         /// </summary>
         private async void CheckAndSendNotificationQueue()
         {
 			try
 			{
+                if (Core.Helpers.Settings.HasElementInQueue && !ResendHelper.Current.IsRunning)
+                    ResendHelper.Current.TaskToResend();
+
                 if (!Resend.ResendIsRunning && Context.NotificationSqlService != null)
                 {
                     if (await Resend.Current.HasQueue())

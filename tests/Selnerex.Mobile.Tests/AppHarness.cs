@@ -11,6 +11,7 @@ using Microsoft.AspNetCore.Builder;
 using Plugin.Settings;
 using Rg.Plugins.Popup.Services;
 using Selnerex.Mobile.Core.Data;
+using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Selnerex.Mobile.Host;
@@ -111,6 +112,7 @@ namespace Selnerex.Mobile.Tests
                 App.HubConnection?.DisposeAsync();
                 App.HubConnection = null;
                 Resend.ResendIsRunning = false;
+                ResendHelper.Current.IsRunning = false;
                 SimpleIoc.Default.Reset();
                 ((IDictionary)typeof(ViewModelLocator).GetField("Instances", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
                 // sqlite-net keeps its table mappings per process; BaseDataClass creates a table only when unmapped.

@@ -130,7 +130,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public async Task The_tml_draft_stores_a_point_and_an_observation_and_keeps_a_point_measured_offline()
+        public async Task The_tml_draft_stores_a_point_and_an_observation_and_keeps_what_is_saved_offline_until_a_restart_sends_it()
         {
             var screen = Open(Summary(), "tap See plan", "wait", "tap 1. Draft", "wait");
             Assert.Contains("Point 1-1 | Planned", screen.Execute("show"));
@@ -144,6 +144,24 @@ namespace Selnerex.Mobile.Tests
             var kept = await Context.InspectionPlanSqlService.SelectAllTmlPointsFromDb();
             Assert.Contains(kept, p => p.TmlId == new Guid("54000000-0000-0000-0000-000000000132") && p.Value == 11);
             Assert.True(Settings.HasElementInQueue);
+
+            // Restarted online, ResendHelper's first round sends what it keeps: the point, then both points changed
+            // and two observations saved offline.
+            double Value(string point) => Stored("MeasurementEvents", e => e.Id("TmlPointId") == new Guid("54000000-0000-0000-0000-000000000" + point)).Single().Num("Value");
+            var draft = new[] { "tap My shift", "wait", "pick EquipmentsListView 0", "wait", "tap See plan", "wait", "tap 1. Draft", "wait" };
+            screen.Execute("online");
+            screen = Open(AppHarness.Restart(), draft);
+            Assert.Equal(11, Value("132"));
+            AppHarness.Run(screen, "offline", "type 0. mm 12.1", "tap 0. Save", "wait", "type 1. mm 10.9", "tap 1. Save", "wait",
+                "tap Observations", "pick Select 0", "tap Save", "wait", "tap Observations", "pick Select 3", "tap Save", "wait", "online");
+            AppHarness.Run(AppHarness.Restart(), "wait");
+
+            Assert.Equal((12.1, 10.9), (Value("131"), Value("132")));
+            var observations = Stored("Observations", o => o.Id("PlannedAssetMethodId") == new Guid("53000000-0000-0000-0000-000000000132")).Select(o => o.Str("Observation"));
+            Assert.Contains("Abolladura/Dent", observations);
+            Assert.Contains("Golpe/Hist", observations);
+            Assert.Empty(await Context.InspectionPlanSqlService.GetAllTmlUpdates());
+            Assert.Empty(await Context.InspectionPlanSqlService.GetObservationsFromDb());
         }
 
         [Fact]

@@ -87,7 +87,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void Job2_marks_kept_offline_start_the_resend_helper_and_go_to_the_server_once_online()
+        public void Job2_marks_and_their_release_kept_offline_go_to_the_server_once_online_or_after_a_restart()
         {
             var screen = SignIn();
             Run(screen, "pick Select a project 0", "open Register", "tap Celda de flotación", "pick PartListView 0", "tap Visual Testing", "tap Mark register",
@@ -106,6 +106,16 @@ namespace Selnerex.Mobile.Tests
             Assert.Empty(HostPlatform.Run(() => Context.SingularitySqlService.GetAllInQueue()).Result);
             Assert.False(HostPlatform.Run(() => Context.SingularityPhotoSqlService.HasInQueue()).Result);
             Assert.True(Count("Files", f => f["Entity"]?.ToString() == "Discontinuity") >= files + 3);
+
+            // Released offline with its photo: a restart online sends the release as a release.
+            var singularity = _db["Singularities"].Single(s => s.Id("AssetId") == new Guid("51000000-0000-0000-0000-000000000012") && s.Int("InspectionMethodId") == 1);
+            var marksPhoto = singularity["FileRealPhotoMarks"].ToJsonString();
+            Run(screen, "open Register", "tap Celda de flotación", "pick PartListView 0", "tap Visual Testing", "tap Release", "wait",
+                "camera " + Photo, "tap camara.svg", "offline", "tap Release", "answer Ok", "wait", "online");
+            Run(Restart(), "wait");
+            Assert.All(singularity["Discontinuities"].AsArray(), d => Assert.Equal(2, (int)d["Status"]));
+            Assert.NotNull(singularity["FileRealPhotoRelease"]);
+            Assert.Equal(marksPhoto, singularity["FileRealPhotoMarks"].ToJsonString());
             lock (_db)
             {
                 // Jobs12 marks the same part and method from an empty sketch.

@@ -72,7 +72,7 @@ namespace Selnerex.Mobile.Data
             try
             {
                 var _database = await DependencyService.Get<ISQLite>().GetConnectionAsync<TmlUpdate>();
-                var result = await _database.InsertOrReplaceAsync(tmlUpdate).ConfigureAwait(false);
+                var result = await _database.InsertAsync(tmlUpdate).ConfigureAwait(false);
                 return result != 0;
 
             }
@@ -211,7 +211,7 @@ namespace Selnerex.Mobile.Data
                 // The link to the planned asset method is written onto the caller's object before
                 // saving.
                 observationModel.PlannedAssetMethodId = plannedAssetMethodId;
-                var result = await _database.InsertOrReplaceAsync(observationModel).ConfigureAwait(false);
+                var result = await _database.InsertAsync(observationModel).ConfigureAwait(false);
 
                 return result!=0;
             }

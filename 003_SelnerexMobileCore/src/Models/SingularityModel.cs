@@ -137,10 +137,10 @@ namespace Selnerex.Mobile.Core.Models
         [JsonIgnore]
         public string FileString { get; set; }
         /// <summary>
-        /// Internal setter, so only this assembly can mark a photo as a release photo.
+        /// Marks a release photo; stored with the queued row, so the resend posts it as one.
         /// </summary>
         [JsonIgnore]
-        public bool IsRelease { get; internal set; }
+        public bool IsRelease { get; set; }
     }
 
     public class SingularityOfflineData
