@@ -19,18 +19,23 @@ namespace Selnerex.Mobile.Host
     {
         /// <summary>
         /// The keys `open` accepts: the destinations of the tiles a licence check gates (CostumerMainViewModel,
-        /// HomeViewModel), and ApplicationLicensePage, which App configures but nothing navigates to (it makes the
-        /// licence check itself, so opening it passes none).
+        /// HomeViewModel, whose security tile opens SafetyPopupPage as a modal), and ApplicationLicensePage, which
+        /// App configures but nothing navigates to (it makes the licence check itself, so opening it passes none).
         /// </summary>
         public static readonly string[] LicensedPages =
         {
             "View3dListPage", "PredictiveControlPlanPage", "PredictiveControlPlanTabletPage", "CostumerGanttControlPage",
             "CostumerGanttControlTabletPage", "CostumerConsolidatedPage", "CostumerConsolidatedTabletPage",
             "CostumerTrackingPage", "CostumerTrackingTabletPage", "CostumerWhatsHappeningTabPage",
-            "PlannedAssetTabPage", "FlashTypePage", "Register", "ApplicationLicensePage", "AreaListPage",
+            "PlannedAssetTabPage", "FlashTypePage", "Register", "ApplicationLicensePage", "AreaListPage", "SafetyPopupPage",
         };
 
         static readonly object Activity = new object();
+
+        /// <summary>
+        /// The NotificationIds of the messages that have arrived since the app started: each arrives once.
+        /// </summary>
+        static readonly HashSet<string> Arrived = new HashSet<string>();
 
         /// <summary>
         /// OnCreate after Forms.Init: the registrations (the rest of the platform classes register through
@@ -42,6 +47,7 @@ namespace Selnerex.Mobile.Host
             DependencyService.Register<OpenAppService>();
             DependencyService.Register<PushNotificationCancel>();
             DependencyService.Register<PushNotificationPermission>();
+            Arrived.Clear();
             new App();
             Context.MessengerService.Subscribe<string>(Activity, "requestLandScape", sender => SetOrientation(true));
             Context.MessengerService.Subscribe<string>(Activity, "requestQuitLandScape", sender => SetOrientation(false));
@@ -61,7 +67,8 @@ namespace Selnerex.Mobile.Host
 
         /// <summary>
         /// The notification's extras (all strings here, as MainActivity reads them) go to PushNotificationHelper
-        /// once per NotificationId, after the tray entry "id" is cancelled.
+        /// once per NotificationId, after the tray entry "id" is cancelled. A message not yet arrived first goes where
+        /// the head's Firebase messaging service hands each arriving message: PushNotificationHelper.OnPushReceived.
         /// </summary>
         static partial void PushNotificationOpened(IDictionary<string, string> extras, ref string result)
         {
@@ -72,6 +79,10 @@ namespace Selnerex.Mobile.Host
                 return;
             }
             var data = extras.ToDictionary(p => p.Key, p => p.Value);
+            if (Arrived.Add(data.ContainsKey("NotificationId") ? data["NotificationId"] : ""))
+            {
+                PushNotificationHelper.OnPushReceived(data);
+            }
             int.Parse(notificationOpened);
             var notificationid = data.ContainsKey("id") ? int.Parse(data["id"]) : 0;
             new PushNotificationCancel().CancelNotification(notificationid);
@@ -105,7 +116,7 @@ namespace Selnerex.Mobile.Host
                 result = "open takes only what a licence check gates: " + string.Join(", ", LicensedPages);
                 return;
             }
-            var navigation = Context.NavigationService.NavigateTo(page);
+            var navigation = page == AppPages.SafetyPopupPage ? Context.NavigationService.OpenModal(page) : Context.NavigationService.NavigateTo(page);
             result = navigation.IsFaulted ? "failed: " + navigation.Exception.InnerException : null;
         }
     }

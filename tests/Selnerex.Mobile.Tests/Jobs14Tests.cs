@@ -90,7 +90,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void A_tapped_activity_notification_opens_my_shift_once()
+        public void Each_tapped_activity_notification_opens_my_shift_once_and_an_SLA_push_refreshes_my_notifications()
         {
             var screen = AppHarness.SignIn();
 
@@ -100,6 +100,12 @@ namespace Selnerex.Mobile.Tests
             var again = screen.Execute("push NotificationTypeId=1 NotificationId=n-14 id=4");
             Assert.Contains("notification n-14 was opened already", again);
             Assert.Contains("[Home]*", again);
+            Assert.Contains("[My shift]*", screen.Execute("push NotificationTypeId=1 NotificationId=n-15 id=5"));
+
+            var slas = AppHarness.Run(screen, "tap Home", "tap (not_navbar.svg)",
+                "push NotificationTypeId=5 NotificationId=n-16 Slas=[{\"FlashId\":\"" + Guid.NewGuid() + "\",\"Title\":\"Fuga\"}]");
+            Assert.Contains("| Fuga", slas);
+            Assert.DoesNotContain("Filtración en sello", slas);
         }
 
         [Fact]

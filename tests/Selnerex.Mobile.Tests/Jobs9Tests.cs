@@ -109,6 +109,18 @@ namespace Selnerex.Mobile.Tests
             Assert.Contains(synchronised, p => p.Name == "Molino SAG");
         }
 
+        [Fact]
+        public void Behind_the_licence_the_security_tile_s_shortcut_opens_its_application_and_closes()
+        {
+            var screen = AppHarness.SignIn();
+
+            Assert.StartsWith("== popup: SafetyPopupPage", screen.Execute("open SafetyPopupPage"));
+            var opened = screen.Execute("tap ic_safety_signature.png");
+
+            Assert.Contains("! opened: selnerex://safetytrainings", opened);
+            Assert.DoesNotContain("popup:", opened);
+        }
+
         [Theory]
         [InlineData(AppHarness.Employee, AppHarness.EmployeePassword, "It has no applications.")]
         [InlineData("pedro@selnerex.test", "Secret#4", "This user does not have an associated company.")]
