@@ -93,12 +93,12 @@ namespace Selnerex.Mobile.Tests
         [Fact]
         public async Task Home_lists_the_projects_synchronises_the_chosen_one_and_offers_no_tile_while_the_licence_is_refused()
         {
-            var screen = AppHarness.SignIn();
+            // Home says so in a toast as it opens.
+            var screen = AppHarness.SignIn(AppHarness.Start(), AppHarness.Employee, AppHarness.EmployeePassword, "! toast: It has no applications.");
             Assert.Contains("0. Parada 2025", screen.Execute("show"));
 
             var home = AppHarness.Run(screen, "pick Select a project 0", "wait");
 
-            Assert.Contains("It has no applications.", home);
             Assert.Contains("list ApplicationList (0): empty", home);
             Assert.Equal(ProjectId, Settings.ProjectSelected);
             var synchronised = await Context.PlannedAssetSqlService.SelectAllPlannedAssetsFromDb(ProjectId, "");
