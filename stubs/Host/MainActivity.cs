@@ -79,14 +79,14 @@ namespace Selnerex.Mobile.Host
                 return;
             }
             var data = extras.ToDictionary(p => p.Key, p => p.Value);
-            if (Arrived.Add(data.ContainsKey("NotificationId") ? data["NotificationId"] : ""))
+            var messageId = data.ContainsKey("NotificationId") ? data["NotificationId"] : "";
+            if (Arrived.Add(messageId))
             {
                 PushNotificationHelper.OnPushReceived(data);
             }
             int.Parse(notificationOpened);
             var notificationid = data.ContainsKey("id") ? int.Parse(data["id"]) : 0;
             new PushNotificationCancel().CancelNotification(notificationid);
-            var messageId = data.ContainsKey("NotificationId") ? data["NotificationId"] : "";
             if (Settings.LastNotificationIdOpened.Equals(messageId))
             {
                 result = "notification " + messageId + " was opened already";

@@ -1,4 +1,3 @@
-using Selnerex.Mobile.Converters;
 using Syncfusion.SfChart.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -11,6 +10,11 @@ namespace Selnerex.Mobile.Views
         private SfChart Chart;
         private PieSeries pieSeries;
         private CollectionView collectionView;
+
+        /// <summary>
+        /// A converter InitializeComponent (.2) put in the page's resources.
+        /// </summary>
+        private IValueConverter Converter(string key) => (IValueConverter)Resources[key];
 
         /// <summary>
         /// Loader of a plan row, set by InitializeComponent (.2): its number in the list, the part, its RER count,
@@ -48,7 +52,7 @@ namespace Selnerex.Mobile.Views
                     grid.ColumnDefinitions.Add(new ColumnDefinition { Width = width });
                 }
                 var index = new Label { HorizontalTextAlignment = TextAlignment.Center, VerticalTextAlignment = TextAlignment.Center, Margin = 0 };
-                index.SetBinding(Label.TextProperty, new Binding(".", converter: new CollectionViewToIndex(), converterParameter: root.collectionView));
+                index.SetBinding(Label.TextProperty, new Binding(".", converter: root.Converter("CollectionViewToIndex"), converterParameter: root.collectionView));
                 grid.Children.Add(index, 0, 0);
 
                 var partName = new Label { HorizontalTextAlignment = TextAlignment.Start, FontSize = 12, VerticalOptions = LayoutOptions.Center, Margin = new Thickness(5, 0) };
@@ -58,13 +62,13 @@ namespace Selnerex.Mobile.Views
 
                 var rer = new Label { HorizontalTextAlignment = TextAlignment.Center, FontAttributes = FontAttributes.Bold, VerticalOptions = LayoutOptions.Center };
                 rer.SetBinding(Label.TextProperty, "AmountRer");
-                rer.SetBinding(Label.TextColorProperty, new Binding(".", converter: new CellStyleTextConverter(), converterParameter: cell));
+                rer.SetBinding(Label.TextColorProperty, new Binding(".", converter: root.Converter("CellTextColorStyle"), converterParameter: cell));
                 var frame2 = new Frame
                 {
                     CornerRadius = 0, BorderColor = Color.LightGray, VerticalOptions = LayoutOptions.FillAndExpand, Margin = new Thickness(-1, 0),
                     Padding = 0, HorizontalOptions = LayoutOptions.FillAndExpand, HasShadow = false, Content = rer
                 };
-                frame2.SetBinding(VisualElement.BackgroundColorProperty, new Binding(".", converter: new CellRerStyleConverter(), converterParameter: cell));
+                frame2.SetBinding(VisualElement.BackgroundColorProperty, new Binding(".", converter: root.Converter("CellRerStyle"), converterParameter: cell));
                 grid.Children.Add(frame2, 2, 0);
 
                 var frame3 = new Frame { Padding = 0, CornerRadius = 0, Margin = 1, HasShadow = false, Content = Methods(root.CreateInspectionMethodTemplate()) };
@@ -76,7 +80,6 @@ namespace Selnerex.Mobile.Views
                 var frame4 = new Frame { Padding = 0, CornerRadius = 0, Margin = 3, HasShadow = false, Content = advance };
                 grid.Children.Add(frame4, 5, 0);
 
-                nameScope.RegisterName("cell", cell);
                 nameScope.RegisterName("frame1", frame1);
                 nameScope.RegisterName("frame2", frame2);
                 nameScope.RegisterName("frame3", frame3);
