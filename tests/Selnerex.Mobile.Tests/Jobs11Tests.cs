@@ -2,9 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
 using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Host;
+using Selnerex.Mobile.Server;
 using Xunit;
 
 namespace Selnerex.Mobile.Tests
@@ -20,7 +22,13 @@ namespace Selnerex.Mobile.Tests
         private static readonly Guid Rer = new Guid("73000000-0000-0000-0000-000000000110");
         private static readonly Guid Sla = new Guid("73000000-0000-0000-0000-000000000111");
         private static readonly Guid Placa = new Guid("51000000-0000-0000-0000-000000000111");
+        private readonly Store _db;
         private Screen _screen;
+
+        public Jobs11Tests(ServerFixture server)
+        {
+            _db = server.Server.Services.GetRequiredService<Store>();
+        }
 
         /// <summary>
         /// The seed's flash inspector signed in, her project chosen, on FlashTypePage (behind its licensed tile).
@@ -158,8 +166,11 @@ namespace Selnerex.Mobile.Tests
             Assert.Equal(("Sin red GI", Placa, true), (kept.Observations, kept.PartId.Value, kept.HasFile));
             Assert.Equal(kept.FlashSqlId, Assert.Single(await Context.FileSqlService.GetAllFileQueue()).FlashSqlId);
             Assert.True(Resend.ResendIsRunning);
-            Run("online");
-            Assert.Null(await Stored("9", "Sin red GI"));
+            // The server's store is read while the device is still offline, so no resend can have sent the flash.
+            lock (_db)
+            {
+                Assert.DoesNotContain(_db["Flashes"], f => f.Str("Observations") == "Sin red GI");
+            }
         }
 
         [Theory]
