@@ -558,7 +558,7 @@ namespace Selnerex.Mobile.Server
                 mark["User"] = Json.Copy(author);
                 mark["RealImage"] = StoreFile(c, mark["RealImage"], "Discontinuity", mark.Id("DiscontinuityId"));
             }
-            foreach (var field in body.Where(f => f.Key != "SingularitySqlId" && !f.Key.EndsWith("Text")).ToList())
+            foreach (var field in body.Where(f => f.Key != "SingularitySqlId" && !f.Key.EndsWith("Text") && f.Value != null).ToList())
             {
                 stored[field.Key] = Json.Copy(field.Value);
             }
