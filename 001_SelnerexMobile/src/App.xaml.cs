@@ -183,6 +183,9 @@ namespace Selnerex.Mobile
                 if (HubConnection?.State != HubConnectionState.Disconnected)
                     return;
 
+                HubConnection?.Remove("measurementTmlPoint");
+                HubConnection?.Remove("newFlash");
+
                 // The payload arrives as an object and is re-read as JSON text. Deserializing and
                 // sending on the main thread means subscribers receive the TMLPoint on the UI
                 // thread.
@@ -255,15 +258,14 @@ namespace Selnerex.Mobile
 
         private void InstanceHubConnection()
         {
-            // No connection is built without a token. The token is copied into the Authorization
-            // header once, at build time. Because the connection is static and built only when
-            // null, it keeps that token for the life of the process.
+            // No connection is built without a token. The token is read from Settings each time
+            // the connection starts or reconnects, so the static connection uses the current token.
             if (string.IsNullOrWhiteSpace(Core.Helpers.Settings.AccessToken)) 
                 return;
             var builder = new HubConnectionBuilder();
             HubConnection = builder.WithUrl(ServiceUrls.GetSignalR() ?? "", options =>
             {
-                options.Headers.Add("Authorization", $"Bearer {Core.Helpers.Settings.AccessToken}");
+                options.AccessTokenProvider = () => Task.FromResult(Core.Helpers.Settings.AccessToken);
             }).WithAutomaticReconnect().Build();
         }
 
