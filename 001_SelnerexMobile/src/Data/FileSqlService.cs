@@ -15,8 +15,7 @@ using File = Selnerex.Mobile.Core.Models.File;
 namespace Selnerex.Mobile.Data
 {
     /// <summary>
-    /// Local store for queued File rows; each call resolves its connection through the base class
-    /// except where the field is used.
+    /// Local store for queued File rows; each call resolves its connection through the base class.
     /// </summary>
     public class FileSqlService : BaseDataClass<File>,IFileSqlService
     {
@@ -42,8 +41,8 @@ namespace Selnerex.Mobile.Data
         }
 
         /// <summary>
-        /// Uses the field, not a fresh connection, so a call made before the constructor's task
-        /// completes throws and is reported as 0.
+        /// Resolves its own connection, so it does not depend on the constructor's task having
+        /// completed; a failed insert is reported as 0.
         /// </summary>
         public async Task<int> SaveFile(File file)
         {
@@ -51,6 +50,7 @@ namespace Selnerex.Mobile.Data
             {
                 // InsertOrReplace keys on the primary key, so saving the same file twice
                 // overwrites the row instead of duplicating it.
+                var _database = await GetConnection();
                 var sucess = await _database.InsertOrReplaceAsync(file).ConfigureAwait(false);
                 return sucess;
             }
@@ -118,7 +118,7 @@ namespace Selnerex.Mobile.Data
 
         public async Task<List<File>> GetFileByEntityId(Guid entityId)
         {
-            // Relies on the field set by the constructor, unlike its sibling below.
+            var _database = await GetConnection();
             if (await _database.Table<File>().CountAsync().ConfigureAwait(false) < 1) return null;
             var list =new List<File>(await _database.Table<File>().Where(f=>f.EntityId==entityId).ToListAsync().ConfigureAwait(false));
             return list;
