@@ -22,9 +22,9 @@ namespace Selnerex.Mobile.Data
             {
                 var _database = await GetConnection();
                 var result = await _database.DeleteAllAsync<NominalsInput>();
-                // DeleteAll returns the number of rows removed, so this is true only when exactly
-                // one row was deleted; clearing 0 or 3 rows reports false.
-                return result == 1;
+                // DeleteAll returns the number of rows removed; any count, including 0,
+                // means the table was cleared.
+                return result >= 0;
             }
             catch ( Exception e)
             {
