@@ -11,12 +11,13 @@ namespace Selnerex.Mobile.Data
     public class PartTypeSqlService : BaseDataClass<PartTypeModel>, IPartTypeSqlService
     {
         private SQLiteAsyncConnection _database;
+        private readonly Task _initialization;
 
         public PartTypeSqlService()
         {
-            // The connection is assigned in the background without being awaited, so a method
-            // called right after construction can see a null _database.
-            Task.Run(async () => {
+            // The connection is assigned in the background; each method awaits this task
+            // before using _database.
+            _initialization = Task.Run(async () => {
                 _database = await GetConnection();
             });
         }
@@ -26,6 +27,7 @@ namespace Selnerex.Mobile.Data
             {
                // InsertAllAsync adds rows, so a key that already exists makes the call throw; with
                // the transaction flag set, the whole batch rolls back, and the error is swallowed.
+               await _initialization;
                await _database.InsertAllAsync(list, true);
             }
             catch (Exception ex)
@@ -37,6 +39,7 @@ namespace Selnerex.Mobile.Data
         {
             try
             {
+                await _initialization;
                 return await _database.InsertOrReplaceAsync(partType);
             }
             catch (Exception ex)
@@ -50,6 +53,7 @@ namespace Selnerex.Mobile.Data
             try
             {
                 // Part types are keyed by int, unlike the Guid keys used elsewhere.
+                await _initialization;
                 return await _database.GetAsync<PartTypeModel>(id);
             }
             catch (Exception e)
@@ -62,6 +66,7 @@ namespace Selnerex.Mobile.Data
         {
             try
             {
+                await _initialization;
                 return await _database.Table<PartTypeModel>().ToListAsync();
             }
             catch (Exception e)
@@ -75,6 +80,7 @@ namespace Selnerex.Mobile.Data
             try
             {
                 // Returns the number of rows removed, or 0 on failure, so 0 is ambiguous.
+                await _initialization;
                 return await _database.Table<PartTypeModel>().DeleteAsync();
             }
             catch (Exception e)
