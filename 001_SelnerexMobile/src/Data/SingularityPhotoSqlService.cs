@@ -13,12 +13,13 @@ namespace Selnerex.Mobile.Data
     public class SingularityPhotoSqlService : BaseDataClass<AddSingularityPhoto>, ISingularityPhotoSqlService
     {
         private SQLiteAsyncConnection _database;
+        private readonly Task _connecting;
 
         public SingularityPhotoSqlService()
         {
-            // The connection is set in a background task that is not awaited, so a call made
-            // before it completes can hit a null _database.
-            Task.Run(async () => _database = await GetConnection());
+            // The connection is set in a background task; each method awaits that task before
+            // using _database.
+            _connecting = Task.Run(async () => _database = await GetConnection());
         }
 
         public async Task<AddSingularityPhoto> SaveLocally(AddSingularityPhoto s)
@@ -27,6 +28,7 @@ namespace Selnerex.Mobile.Data
             {
                 // Returns the saved photo on success, or null when no row was written or an error
                 // was thrown.
+                await _connecting;
                 return await _database.InsertOrReplaceAsync(s) != 0 ? s : null;
             }
             catch (Exception)
@@ -37,12 +39,14 @@ namespace Selnerex.Mobile.Data
 
         public async Task<bool> HasInQueue()
         {
+            await _connecting;
             return await _database.Table<AddSingularityPhoto>().CountAsync() > 0;
         }
 
         public async Task<List<AddSingularityPhoto>> GetAllInQueue()
         {
             // Returns null for an empty queue, so callers must check for null before iterating.
+            await _connecting;
             if (await _database.Table<AddSingularityPhoto>().CountAsync() <= 0)
             {
                 return null;
@@ -54,6 +58,7 @@ namespace Selnerex.Mobile.Data
         {
             // Deletes by int key and returns the number of rows removed, 0 if the id was not
             // found.
+            await _connecting;
             return await _database.DeleteAsync<AddSingularityPhoto>(id);
         }
 
