@@ -17,13 +17,18 @@ namespace Selnerex.Mobile.Services
 			UserDialogs.Instance.AlertAsync(description, title, "Ok");
 		}
 
+		private IProgressDialog loadingDialog;
+
 		public void Loading(bool show)
 		{
-			// Show and hide each fetch the loading indicator again with the same text.
+			// Show keeps the loading indicator so that hide dismisses the same one.
 			if (show)
-				UserDialogs.Instance.Loading(AppResources.Loading_).Show();
+			{
+				loadingDialog = UserDialogs.Instance.Loading(AppResources.Loading_);
+				loadingDialog.Show();
+			}
 			else
-				UserDialogs.Instance.Loading(AppResources.Loading_).Hide();
+				loadingDialog?.Hide();
 		}
 
 		public async Task<bool> ShowConfirmDialog(string title, string message)
