@@ -81,10 +81,11 @@ namespace Selnerex.Mobile.Views {
             commonStates.Name = "CommonStates";
             var selectedState = new VisualState();
             selectedState.Name = "Selected";
-            // A setter with no TargetName applies to the cell frame itself. The four targeted
+            // The first setter targets the cell frame itself. The four targeted
             // setters below colour frame1 to frame4 as well, because those frames paint their own
             // backgrounds from converters and would otherwise hide the cell's green.
             var setter = new Setter();
+            setter.TargetName = "cell";
             setter.Property = Xamarin.Forms.VisualElement.BackgroundColorProperty;
             setter.Value = new Color(0, 1, 0.6000000238418579, 1);
             selectedState.Setters.Add(setter);
@@ -113,10 +114,11 @@ namespace Selnerex.Mobile.Views {
             commonStates.States.Add(selectedState);
             var normalState = new VisualState();
             normalState.Name = "Normal";
-            // Normal only returns the cell background to transparent. It has no targeted setters,
-            // so once the Selected setters are removed, frame1 to frame4 show their bound
+            // Normal only returns the cell background to transparent. It has no setters for frame1
+            // to frame4, so once the Selected setters are removed, frame1 to frame4 show their bound
             // converter colours again.
             var setter5 = new Setter();
+            setter5.TargetName = "cell";
             setter5.Property = Xamarin.Forms.VisualElement.BackgroundColorProperty;
             setter5.Value = Xamarin.Forms.Color.Transparent;
             normalState.Setters.Add(setter5);
@@ -125,7 +127,7 @@ namespace Selnerex.Mobile.Views {
             setter6.Value = Xamarin.Forms.Color.Transparent;
             normalState.Setters.Add(setter6);
             commonStates.States.Add(normalState);
-            VisualStateManager.GetVisualStateGroups(cell).Add(commonStates);
+            VisualStateManager.GetVisualStateGroups(rootGrid).Add(commonStates);
             // Column layout: 40 for the index, 100 for the tag and 60 for NTF. The remaining width
             // is split 4:2:2:2 between the name, start, end and status columns. For example, with
             // 500 units left over, the name column gets 200 and each of the others gets 100.
