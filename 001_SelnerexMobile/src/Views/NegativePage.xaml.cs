@@ -225,8 +225,8 @@ namespace Selnerex.Mobile.Views
                             bitmapCollection.Add(bitmap);
                             bitmap.Pressed = _vm.IsSelected = true;
 
-                            // Add throws if this touch id is already tracked.
-                            bitmapDictionary.Add(args.Id, bitmap);
+                            // A touch id that is already tracked is pointed at the hit bitmap.
+                            bitmapDictionary[args.Id] = bitmap;
                             bitmap.ProcessTouchEvent(args.Id, args.Type, point);
                             canvasView.InvalidateSurface();
                             _vm.IndexSelected = bitmap.Index;
@@ -315,7 +315,18 @@ namespace Selnerex.Mobile.Views
 
             // Zero means a new mark, numbered as the current entry count plus one. Each mark adds
             // two entries, so after two marks the count is 4 and the next new mark gets index 5.
-            index = (index == 0) ? (totalmark + 1) : index;
+            // If that index is already in use, it is moved on by two until it is free.
+            if (index == 0)
+            {
+                index = totalmark + 1;
+                while (bitmapCollection.Any(b => b.Index == index))
+                {
+                    index += 2;
+                }
+            }
+            // A saved scale other than 1 is relative to the original image, so it is brought
+            // back to display size.
+            scale = scale == 1 ? 1 : (float)(scale * _vm.Scale);
             // A mark saved exactly on the x=0 or y=0 line is treated as new and centred.
             if (x != 0 && y != 0)
             {
@@ -445,12 +456,12 @@ namespace Selnerex.Mobile.Views
 
         private void Button_Pressed(object sender, EventArgs e)
         {
-            // Only the first pressed entry is removed. The other entry with the same index stays.
+            // Both entries that share the pressed entry's index are removed.
             if (bitmapCollection.Any(f => f.Pressed))
             {
                 var bitmap = bitmapCollection.FirstOrDefault(d => d.Pressed);
 
-                bitmapCollection.Remove(bitmap);
+                bitmapCollection.RemoveAll(b => b.Index == bitmap.Index);
                 _vm.IsSelected = false;
                 canvasView.InvalidateSurface();
             }
@@ -536,13 +547,12 @@ namespace Selnerex.Mobile.Views
                     };
 
                     // A point of (0,0) is taken as never moved. The position saved for the same
-                    // index is reused. If no saved mark has that index, the mark is left out of
-                    // the image details but stays in the discontinuity list.
+                    // index is reused. If no saved mark has that index, the current position is
+                    // used.
                     if (mark.CurrentPoint.X == 0 && mark.CurrentPoint.Y == 0)
                     {
-                        // This throws when Singularity is null, and the catch below then drops the
-                        // whole save.
-                        var res = _vm.Singularity
+                        // With no saved data there is no saved position to reuse.
+                        var res = _vm.Singularity?
                             .FormatTextImageModel
                             .FirstOrDefault(f =>
                                 Convert.ToInt32(f.Index) == mark.Index
@@ -550,11 +560,14 @@ namespace Selnerex.Mobile.Views
 
                         if (res == null)
                         {
-                            continue;
+                            detail.X = ConvertXToImageSize(mark.CurrentX) / _vm.Scale;
+                            detail.Y = ConvertYToImageSize(mark.CurrentY) / _vm.Scale;
                         }
-
-                        detail.X = res.LocalX;
-                        detail.Y = res.LocalY;
+                        else
+                        {
+                            detail.X = res.LocalX;
+                            detail.Y = res.LocalY;
+                        }
                     }
                     else
                     {
@@ -570,6 +583,7 @@ namespace Selnerex.Mobile.Views
             }
             catch (Exception)
             {
+                Toast.ShowToast(ResourceContainerService.GetString("SomethingWentWrong_TryAgain"));
             }
         }
         #endregion Click Events
