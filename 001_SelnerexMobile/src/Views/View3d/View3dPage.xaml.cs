@@ -520,7 +520,7 @@ namespace Selnerex.Mobile.Views.View3d
             }
             else if (minValue < 25 && maxValue < 25)
             {
-                UpdatePointByColor(new List<string>() { "blue" });
+                UpdatePointByColor(new List<string>() { "red" });
             }
             else if ((minValue > 25 && minValue < 50) && (maxValue > 50 && maxValue < 75))
             {
