@@ -100,9 +100,20 @@ namespace Selnerex.Mobile.Core.Helpers
                 using (var reader = new BinaryReader(stream))
                 {
                     // Reads exactly ContentLength bytes; when the server sends no length this is
-                    // -1, and ReadBytes then throws, which yields null.
+                    // -1, and the body is then read to its end instead.
                     var lenght = (int)response.ContentLength;
-                    buf = reader.ReadBytes(lenght);
+                    if (lenght < 0)
+                    {
+                        using (var memory = new MemoryStream())
+                        {
+                            stream.CopyTo(memory);
+                            buf = memory.ToArray();
+                        }
+                    }
+                    else
+                    {
+                        buf = reader.ReadBytes(lenght);
+                    }
                     reader.Close();
                 }
                 stream.Close();
