@@ -50,9 +50,8 @@ namespace Selnerex.Mobile.Core.Helpers
                 IsRunning = true;
                 if (Connectivity.NetworkAccess == NetworkAccess.Internet)
                 {
-                    // WhenAny goes on as soon as the first sender ends; the others keep running in
-                    // the background.
-                    await Task.WhenAny(RunTaskCheckTmlPointToSend(), RunTaskCheckTmlUpdatedToSend(), RunTaskObservationsToSend(),
+                    // WhenAll goes on only after every sender has ended.
+                    await Task.WhenAll(RunTaskCheckTmlPointToSend(), RunTaskCheckTmlUpdatedToSend(), RunTaskObservationsToSend(),
                         RunTaskPlannedTmlToSend(),RunTaskSingularitiesToSend(), RunTaskSingularitiesStatusToSend(),
                         RunTaskSingularitiesPhotoToSend(),RunTaskSingularitiesImageMarksToSend());
                 }
