@@ -244,7 +244,7 @@ namespace Selnerex.Mobile.Core.Helpers
         public static bool HubError { get => AppSettings.GetValueOrDefault(nameof(HubError), SettingsDefaultBoolean); set => AppSettings.AddOrUpdateValue(nameof(HubError), value); }
 
         /// <summary>
-        /// Clears the session. Keys not listed here, such as TokenDevice, RefreshToken, PushId,
+        /// Clears the session. Keys not listed here, such as TokenDevice, PushId,
         /// IdentityId, CompanyId and the nominal values, keep their values across users.
         /// </summary>
         public static void LogOut()
@@ -259,7 +259,7 @@ namespace Selnerex.Mobile.Core.Helpers
             AppSettings.Remove(nameof(AccessToken));
             AppSettings.Remove(nameof(TokenExpiresIn));
             AppSettings.Remove(nameof(UserFullName));
-            AppSettings.Remove(nameof(AccessToken));
+            AppSettings.Remove(nameof(RefreshToken));
             AppSettings.Remove(nameof(EmployeeName));
             AppSettings.Remove(nameof(EmployeeSurname));
             AppSettings.Remove(nameof(Avatar));
