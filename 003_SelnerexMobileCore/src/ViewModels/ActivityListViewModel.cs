@@ -59,7 +59,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         /// </summary>
         private void ReloadActivityProgress(NotifyViewModel arg1, Activity arg2)
         {
-            Activity activity = ActivitiesToShow.FirstOrDefault(a => a.ActivityId == arg2.ActivityId);
+            Activity activity = ActivitiesToShow?.FirstOrDefault(a => a.ActivityId == arg2.ActivityId);
             if (activity == null)
                 return;
             int index = ActivitiesToShow.IndexOf(activity);
@@ -88,9 +88,8 @@ namespace Selnerex.Mobile.Core.ViewModels
                 // Opening from outside restarts the breadcrumb stack with this activity as its
                 // only entry.
                 ActivitiesToNavigation = new List<Activity> { Activity };
-                // If a load is already running, nothing new is started. The running load reads
-                // Activity only up to its first await, so it may show the previous activity's
-                // children.
+                // If a load is already running, nothing new is started here. When the running load
+                // ends, it starts another load if Activity has changed meanwhile.
                 if (LoadingActivities)
                     return;
 
@@ -340,6 +339,7 @@ namespace Selnerex.Mobile.Core.ViewModels
 
         private async void LoadData()
         {
+            var loadingParent = Activity;
             try
             {
                 LoadingActivities = true;
@@ -403,6 +403,8 @@ namespace Selnerex.Mobile.Core.ViewModels
             {
                 LoadingActivities = false;
                 EmptyMessageIsVisible = !ActivitiesToShow.Any();
+                if (Activity != loadingParent)
+                    LoadDataCommand.Execute(null);
             }
 
         }
