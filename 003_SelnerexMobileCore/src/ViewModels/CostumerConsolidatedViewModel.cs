@@ -24,6 +24,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         private ObservableRangeCollection<Project> _projects;
         private Project _selectedProject;
         private bool _loadingFlashes;
+        private int _flashRequestId;
         private bool _loadingPlannedEquipments;
         private bool _loadingProjects;
         private ObservableCollection<PlannedAsset> _plannedEquipmentsToShow;
@@ -291,6 +292,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         /// </summary>
         private async void LoadData()
         {
+            var requestId = _flashRequestId;
             try
             {
                 if (SelectedProject == null)
@@ -322,6 +324,10 @@ namespace Selnerex.Mobile.Core.ViewModels
                     await Context.FlashService.GetByFlashTypesEquipmentIdProjectId(SelectedProject.ProjectId,
                         SelectedEquipment.AssetId, FlashTypeIds, Page, PageSize);
 
+                if (requestId != _flashRequestId) return;
+
+                LoadingFlashes = false;
+
                 if (flashes?.Dtos == null) return;
 
                 // Pasa la información al elemento de la interfaz para que las muestre
@@ -332,12 +338,13 @@ namespace Selnerex.Mobile.Core.ViewModels
             }
             catch (UnauthorizedAccessException uex)
             {
+                if (requestId == _flashRequestId) LoadingFlashes = false;
                 Debug.WriteLine(uex.Message);
                 Context.NavigationService.GoToLoginPage();
             }
             catch (Exception ex)
             {
-                LoadingFlashes = false;
+                if (requestId == _flashRequestId) LoadingFlashes = false;
                 Debug.WriteLine(ex.Message);
             }
             finally
@@ -357,6 +364,8 @@ namespace Selnerex.Mobile.Core.ViewModels
                 // mixing with rows of the previous one.
                 Page = 1;
                 Flashes.Clear();
+                _flashRequestId++;
+                LoadingFlashes = false;
                 // LoadData returns at its first await, so the finally below clears IsRefreshing
                 // while the request is still running. The catch here only sees errors raised
                 // before that point.
@@ -374,6 +383,8 @@ namespace Selnerex.Mobile.Core.ViewModels
 
         private void OnRemainingItemsThreshold()
         {
+            if (LoadingFlashes) return;
+
             // Page is advanced before the check, so the counter moves even when no further request
             // is made.
             Page++;
@@ -434,6 +445,12 @@ namespace Selnerex.Mobile.Core.ViewModels
 
                 _selectedProject = value;
                 OnPropertyChanged(nameof(SelectedProject));
+
+                _selectedEquipment = null;
+                OnPropertyChanged(nameof(SelectedEquipment));
+                _flashRequestId++;
+                LoadingFlashes = false;
+                Flashes.Clear();
 
                 // Equipment loading runs through Task.Run, so the setter returns without waiting
                 // for it.
