@@ -24,6 +24,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         private ObservableCollection<Activity> _inmuteActivities;
         private MiniDashboardModel _dashboard;
         private bool _loadingDashboard;
+        private int _activitiesRequest;
         private ObservableRangeCollection<Project> _projects;
         private bool _loadingProjects;
         private Project _selectedProject;
@@ -297,6 +298,8 @@ namespace Selnerex.Mobile.Core.ViewModels
 
         private async Task LoadActivities()
         {
+            var request = ++_activitiesRequest;
+
             try
             {
                 // Both lists are cleared before the request is made. If the service returns null
@@ -309,7 +312,7 @@ namespace Selnerex.Mobile.Core.ViewModels
 
                 var activities = await ActivityService.GetPlannedActivitiesByProjectId(Settings.ProjectSelected);
 
-                if (activities == null)
+                if (request != _activitiesRequest || activities == null)
                     return;
 
                 Activities = new ObservableCollection<Activity>(activities.Dtos);
@@ -324,7 +327,8 @@ namespace Selnerex.Mobile.Core.ViewModels
             }
             finally
             {
-                IsBusy = false;
+                if (request == _activitiesRequest)
+                    IsBusy = false;
             }
         }
 
