@@ -193,7 +193,11 @@ namespace Selnerex.Mobile.Core.ViewModels
                 RERs = new ObservableRangeCollection<RERFlightInformationModel>();
                 LoadingFlashes = true;
 
-                FlightInformationRERModel response = await FlightInformationsService.GetRers(Settings.ProjectSelected, SelectedEquipment.AssetId);
+                PlannedAsset equipment = SelectedEquipment;
+                FlightInformationRERModel response = await FlightInformationsService.GetRers(Settings.ProjectSelected, equipment.AssetId);
+
+                if (equipment != SelectedEquipment)
+                    return;
 
                 if (response == null || response.Components == null)
                     return;
