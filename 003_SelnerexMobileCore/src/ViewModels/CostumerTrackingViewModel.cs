@@ -102,6 +102,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         }
 
         bool _loadingFlashes = false;
+        int _loadGeneration;
         public bool LoadingFlashes
         {
             get { return _loadingFlashes; }
@@ -270,6 +271,7 @@ namespace Selnerex.Mobile.Core.ViewModels
 
         async void LoadData()
         {
+            int generation = -1;
             try
             {
                 if (Settings.ProjectSelected == Guid.Empty)
@@ -298,16 +300,22 @@ namespace Selnerex.Mobile.Core.ViewModels
                     return;
                 }
 
-                // Drops a second request while one is running, so a quick scroll or refresh cannot
-                // append the same page twice.
-                if (LoadingFlashes)
+                // Drops a second page request while one is running, so a quick scroll cannot
+                // append the same page twice; a reset to page 1 replaces the running request.
+                if (LoadingFlashes && Page != 1)
                     return;
 
                 LoadingFlashes = true;
+                generation = ++_loadGeneration;
 
                 DtoPaginated<FlashItem> response = await FlashService.GetByFlashTypesEquipmentIdProjectId(Settings.ProjectSelected, SelectedEquipment.AssetId, FlashTypeIds, Page, PageSize, "");
+                // A newer request has replaced this one, so these results belong to an older filter.
+                if (generation != _loadGeneration)
+                    return;
                 if (response?.Dtos == null)
                 {
+                    if (Page > 1)
+                        Page--;
                     LoadingFlashes = false;
                     return;
                 }
@@ -327,7 +335,12 @@ namespace Selnerex.Mobile.Core.ViewModels
             }
             catch (Exception)
             {
-                LoadingFlashes = false;
+                if (generation == _loadGeneration)
+                {
+                    if (Page > 1)
+                        Page--;
+                    LoadingFlashes = false;
+                }
                 return;
             }
             finally
@@ -399,6 +412,8 @@ namespace Selnerex.Mobile.Core.ViewModels
 
         void OnRemainingItemsThreshold()
         {
+            if (LoadingFlashes)
+                return;
             // Page is advanced before the check, so the load asks for the next page.
             Page++;
             // A negative count means the server has nothing more, so it is set to 0 and no further
