@@ -433,7 +433,12 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
         private void OnRemainingItemsThreshold()
         {
             // The page number is advanced before the threshold check, so the next load asks for
-            // the page after the last one requested.
+            // the page after the last one requested. Nothing advances while a load is running.
+            if (LoadingFlashes)
+            {
+                return;
+            }
+
             Page += 1;
             if (RemainingItemsThreshold <= 0)
             {
@@ -443,22 +448,26 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             LoadData();
         }
 
+        private bool _reloadPending;
+
         private async void LoadData()
         {
+            // A call that arrives while another load is still running is queued and runs when
+            // that load ends; the running load's results are then dropped, since only a reset of
+            // the list can arrive meanwhile. The flag is cleared in finally.
+            if (LoadingFlashes)
+            {
+                _reloadPending = true;
+                return;
+            }
+
             try
             {
-                // Skips a load while another is still running, so overlapping calls cannot add the
-                // same page twice. The flag is cleared in finally, so every exit path, including
-                // the early return below, releases it.
-                if (LoadingFlashes)
-                {
-                    return;
-                }
-
                 LoadingFlashes = true;
 
                 DtoPaginated<FlashItem> flashesDto;
-                if (Resend.Current.HasInternetConnection())
+                var online = Resend.Current.HasInternetConnection();
+                if (online)
                 {
                     flashesDto = await FlashService.GetByFlashTypesEquipmentIdProjectId(Settings.ProjectSelected, EquipmentId, FlashTypeIds, Page, PageSize, SearchText);
                 }
@@ -470,7 +479,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                     flashesDto = new DtoPaginated<FlashItem>() {Dtos = flashes, QuantityItem = flashes.Count};
                 }
 
-                if (flashesDto?.Dtos == null)
+                if (_reloadPending || flashesDto?.Dtos == null)
                 {
                     return;
                 }
@@ -478,7 +487,8 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                 // This sets how many items remain beyond the pages already loaded. With
                 // QuantityItem 35, PageSize 10 and Page 2 it is 35 - 20 = 15. When the total is 10
                 // or fewer it becomes 0, and the scroll handler then stops asking for more pages.
-                RemainingItemsThreshold = flashesDto.QuantityItem > PageSize ? flashesDto.QuantityItem - (PageSize * Page) : 0;
+                // Offline results arrive whole, so it is 0 then too.
+                RemainingItemsThreshold = online && flashesDto.QuantityItem > PageSize ? flashesDto.QuantityItem - (PageSize * Page) : 0;
 
                 foreach (var flash in flashesDto.Dtos)
                 {
@@ -507,6 +517,11 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                 // This runs in finally, so the empty message reflects the list after failures and
                 // null results as well as after successful loads.
                 EmptyMessageIsVisible = Flashes.Any() == false;
+                if (_reloadPending)
+                {
+                    _reloadPending = false;
+                    LoadData();
+                }
             }
         }
 
