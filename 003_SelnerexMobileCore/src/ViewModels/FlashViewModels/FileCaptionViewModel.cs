@@ -69,10 +69,10 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                     switch (RotationImage)
                     {
                         case 90.0d:
-                            imageOrientation = ImageOrientation.Transpose;
+                            imageOrientation = ImageOrientation.Rotate90;
                             break;
                         case 180.0d:
-                            imageOrientation = ImageOrientation.FlipVertical;
+                            imageOrientation = ImageOrientation.Rotate180;
                             break;
                         case 270.0d:
                             imageOrientation = ImageOrientation.Rotate270;
