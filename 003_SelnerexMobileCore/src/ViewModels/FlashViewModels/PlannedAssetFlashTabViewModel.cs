@@ -149,6 +149,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
 
             // WhenAny completes as soon as either list finishes loading, so the other list may
             // still be loading when this method returns.
+            Page = 1;
             await Task.WhenAny(LoadData(), LoadDataFavorite());
         }
 
@@ -370,17 +371,16 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
         }
 
         /// <summary>
-        /// Page is incremented before the check, so it keeps growing while there are no more items.
-        /// It is only reset to 1 by search or refresh.
+        /// Page is incremented only when more items remain, so it stops at the last page.
+        /// It is reset to 1 by search, refresh or a change of flash type.
         /// </summary>
         private async void OnRemainingItemsThreshold()
         {
-            Page++;
-            
             // Zero or negative means the last page has already been counted as shown.
             if (RemainingItemsThreshold <= 0)
                 return;
             
+            Page++;
             await LoadData();
         }
 
@@ -410,6 +410,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                 LoadingPlannedEquipments = true;
 
                 DtoPaginated<PlannedAsset> plannedEquipmentsPaginated;
+                var replaceList = Page == 1;
 
                 if (Resend.Current.HasInternetConnection())
                 {
@@ -418,6 +419,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                 }
                 else
                 {
+                    replaceList = true;
                     var plannedEquipments = await PlannedAssetSqlService.SelectAllPlannedAssetsFromDb(Settings.ProjectSelected,
                         SearchPlannedEquipment);
 
@@ -445,8 +447,13 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                     ? plannedEquipmentsPaginated.QuantityItem - (_pageSize * Page)
                     : 0;
 
-                // The whole collection is replaced with the returned page rather than appended to.
-                PlannedEquipmentsToShow = new ObservableRangeCollection<PlannedAsset>(plannedEquipmentsPaginated.Dtos);
+                // The first page (or the full offline block) replaces the collection; later pages
+                // are appended to it.
+                if (replaceList)
+                    PlannedEquipmentsToShow = new ObservableRangeCollection<PlannedAsset>(plannedEquipmentsPaginated.Dtos);
+                else
+                    foreach (var plannedEquipment in plannedEquipmentsPaginated.Dtos)
+                        PlannedEquipmentsToShow.Add(plannedEquipment);
             }
             catch (UnauthorizedAccessException)
             {
