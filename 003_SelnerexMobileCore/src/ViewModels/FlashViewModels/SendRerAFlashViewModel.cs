@@ -176,13 +176,16 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             finally
             {
                 // This runs on every exit path, including the early returns above. It re-enables
-                // the send button and drops the attached photos and image bytes.
+                // the send button, and drops the attached photos and image bytes once a send was attempted.
+                if (SendingFlash)
+                {
+                    BytesImage = null;
+                    Files = new ObservableCollection<File>();
+                    GC.Collect();
+                }
+
                 SendingFlash = false;
                 ButtonIsEnabled = true;
-
-                BytesImage = null;
-                Files = new ObservableCollection<File>();
-                GC.Collect();
             }
         }
 
