@@ -125,12 +125,11 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                 var plannedAssetId = SelectedPlannedPart?.PlannedAssetId ?? SelectedPlannedAsset.PlannedAssetId;
 
                 Guid partId;
-                // When the asset has parts, the part id sent is the asset's own AssetId if a part
-                // is selected, and the first part's AssetId if none is. With no parts, it falls
-                // back to the selected part, then the asset.
+                // The part id sent is the selected part's AssetId if a part is selected, and the
+                // asset's own AssetId if none is, whether or not the asset has parts.
                 if (SelectedPlannedAsset != null && SelectedPlannedAsset.Parts.Any())
                 {
-                    partId = SelectedPlannedPart?.AssetId == null ? SelectedPlannedAsset.Parts.FirstOrDefault().AssetId : SelectedPlannedAsset.AssetId;
+                    partId = SelectedPlannedPart?.AssetId ?? SelectedPlannedAsset.AssetId;
                 }
                 else
                 {
