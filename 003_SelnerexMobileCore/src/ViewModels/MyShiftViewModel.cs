@@ -33,6 +33,8 @@ namespace Selnerex.Mobile.Core.ViewModels
         private string _searchText;
         private bool _emptyMessageIsVisible;
         private ObservableRangeCollection<Equipment> _favEquipmentList;
+        private readonly object _refreshLock = new object();
+        private bool _reloadPending;
         #endregion
 
         #region Constructor
@@ -193,12 +195,16 @@ namespace Selnerex.Mobile.Core.ViewModels
                     return;
                 }
                 // IsRefreshing is a shared busy flag: a load already in progress makes this call
-                // return without loading anything.
-                if (IsRefreshing)
+                // return and queues a reload that runs once that load ends.
+                lock (_refreshLock)
                 {
-                    return;
+                    if (IsRefreshing)
+                    {
+                        _reloadPending = true;
+                        return;
+                    }
+                    IsRefreshing = true;
                 }
-                IsRefreshing = true;
                 var contractList = await ContractService.GetAssignedContractsByProjectAndCompanyId(Settings.ProjectSelected);
                 // Cleared before LoadShiftInformation starts, because that method returns
                 // immediately while the flag is still set.
@@ -219,13 +225,16 @@ namespace Selnerex.Mobile.Core.ViewModels
         }
         private async Task LoadShiftInformation()
         {
-            try
+            lock (_refreshLock)
             {
                 if (IsRefreshing)
                 {
                     return;
                 }
                 IsRefreshing = true;
+            }
+            try
+            {
                 // Only the first assigned contract is used; an empty contract list makes
                 // FirstOrDefault null and the catch ends the load.
                 var equipments = await FlightInformationsService.GetMyShiftInformation(Settings.ProjectSelected, this.ContractList.FirstOrDefault().ContractId);
@@ -240,6 +249,12 @@ namespace Selnerex.Mobile.Core.ViewModels
                 // favourites from any day are shown.
                 SetData(equipments);
 
+                if (!EquipmentList.Any())
+                {
+                    ShiftName = null;
+                    StartDate = string.Empty;
+                    DateChanged();
+                }
                 if (EquipmentList.Any())
                 {
                     // Shift name and start date are taken from the first equipment only; all items
@@ -269,7 +284,17 @@ namespace Selnerex.Mobile.Core.ViewModels
             {
                 // Guarantees the busy flag is released even when the service call throws, so later
                 // refreshes are not blocked.
-                IsRefreshing = false;
+                bool reload;
+                lock (_refreshLock)
+                {
+                    IsRefreshing = false;
+                    reload = _reloadPending;
+                    _reloadPending = false;
+                }
+                if (reload)
+                {
+                    _ = Task.Run(async () => await LoadContracts());
+                }
             }
 
         }
