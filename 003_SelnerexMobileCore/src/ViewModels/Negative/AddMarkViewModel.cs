@@ -305,7 +305,15 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
 
                 if (IsRelease)
                 {
-                    var result = await SingularityService.AddRealPhotoRelease(singularityPhoto);
+                    var result = false;
+                    try
+                    {
+                        result = await SingularityService.AddRealPhotoRelease(singularityPhoto);
+                    }
+                    catch (Exception exception)
+                    {
+                        Console.WriteLine(exception);
+                    }
                     // A failed release upload is kept in the local store for later sending instead
                     // of being dropped.
                     if (!result)
