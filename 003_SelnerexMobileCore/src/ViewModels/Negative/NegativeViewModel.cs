@@ -140,8 +140,10 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
 
                     // The scale uses the original size stored with the first entry. Example: a
                     // 500x1000 view over a 1000x1000 original gives min(1.0, 0.5) = 0.5.
-                    LocalScale = MeasureSketchScale(formatTextImageResponse.FirstOrDefault().OriginalHeight,
-                        formatTextImageResponse.FirstOrDefault().OriginalWidth);
+                    var firstFormatText = formatTextImageResponse.FirstOrDefault();
+                    if (firstFormatText != null)
+                        LocalScale = MeasureSketchScale(firstFormatText.OriginalHeight,
+                            firstFormatText.OriginalWidth);
 
                     var valuesToReview = new List<FormatTextImageDetail>();
                     var dict = new Dictionary<int, FormatTextImageDetail>();
@@ -302,7 +304,15 @@ namespace Selnerex.Mobile.Core.ViewModels.Negative
                     IsRelease = false,
                 };
 
-                var resultGallery = await SingularityService.AddRealPhotoMarks(singularityPhoto);
+                var resultGallery = false;
+                try
+                {
+                    resultGallery = await SingularityService.AddRealPhotoMarks(singularityPhoto);
+                }
+                catch (Exception exception)
+                {
+                    Console.WriteLine(exception);
+                }
                 if (!resultGallery)
                 {
                     await SingularityPhotoSqlService.SaveLocally(singularityPhoto);
