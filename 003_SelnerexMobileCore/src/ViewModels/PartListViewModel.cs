@@ -100,20 +100,21 @@ namespace Selnerex.Mobile.Core.ViewModels
                 ParentName = obj.Name;
                 SelectedEquipment = obj;
 
-                // With no parts, PartList keeps whatever the previous "OpenParts" left in it
-                // rather than being cleared.
+                // With no parts, PartList is cleared so nothing from the previous "OpenParts" remains.
                 if (obj.Parts != null && obj.Parts.Any())
                     PartList = new ObservableRangeCollection<Part>(obj.Parts);
+                else
+                    PartList = new ObservableRangeCollection<Part>();
 
                 // The stack starts with a synthetic part for the equipment itself; GoBack treats
-                // it as the top level. PlannedAssetId.Value throws if the equipment has none.
+                // it as the top level. An equipment without a planned asset gives Guid.Empty.
                 PartsToNavigation = new List<Part>
                 {
                     new Part{
                         Name = SelectedEquipment.Name,
                         Code = SelectedEquipment.Tag,
                         Children = SelectedEquipment.Parts,
-                        PlannedAssetId = SelectedEquipment.PlannedAssetId.Value, 
+                        PlannedAssetId = SelectedEquipment.PlannedAssetId.GetValueOrDefault(), 
                         RootAssetId = SelectedEquipment.AssetId
                     }
                 };
