@@ -146,7 +146,10 @@ namespace Selnerex.Mobile.Core.ViewModels
                     // If the server refuses the delete, the local lists keep the activity as a
                     // favourite.
                     if (!await PlannedAssetService.DeleteFavoritePlannedAsset(markFavorite))
+                    {
+                        LoadingUnMarkFavorite = false;
                         return;
+                    }
 
                     // The lists below are searched by ActivityId rather than by reference, because
                     // the favourites tab and the main tab can hold separate Activity instances for
@@ -213,6 +216,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                     // A null response means the server did not record the favourite, and nothing
                     // local changes.
                     var response = await PlannedAssetService.MarkFavoritePlannedAssets(markFavorite);
+                    LoadingMarkFavorite = false;
 
                     if (response == null)
                         return false;
@@ -245,7 +249,10 @@ namespace Selnerex.Mobile.Core.ViewModels
                     markFavorite.FavoriteActivityId = activity.FavoriteId;
 
                     if (!await PlannedAssetService.DeleteFavoritePlannedAsset(markFavorite))
+                    {
+                        LoadingUnMarkFavorite = false;
                         return false;
+                    }
 
                     activity.FavoriteId = null;
 
