@@ -80,6 +80,11 @@ namespace Selnerex.Mobile.Core.ViewModels
                 }
 
                 _selectedProject = value;
+                _selectedEquipment = null;
+                OnPropertyChanged(nameof(SelectedEquipment));
+                Plan = null;
+                PlanList = null;
+                PieSeriesData = new ObservableCollection<ChartDataModel>();
                 if (_selectedProject != null)
                 {
                     // Persisting the ids lets GetProject restore this project on the next visit.
