@@ -112,7 +112,7 @@ namespace Selnerex.Mobile.Core.ViewModels
             // Empty or whitespace search text is ignored, so the current list stays as it is.
             if (string.IsNullOrWhiteSpace(SearchText)) 
                 return;
-            Task.Run(LoadData);
+            Device.BeginInvokeOnMainThread(async () => await LoadData());
         }
 
         /// <summary>
@@ -163,10 +163,14 @@ namespace Selnerex.Mobile.Core.ViewModels
                 EquipmentTotalQuantity = result.QuantityItem;
                 
                 if (result?.Dtos == null) 
+                {
+                    Loading = false;
                     return;
+                }
                 // Replaces the list rather than appending, since this path always starts from page
                 // 1.
                 EquipmentList = new ObservableRangeCollection<Equipment>(result.Dtos);
+                EmptyMessageIsVisible = false;
                 Loading = false;
 
             }
@@ -216,7 +220,10 @@ namespace Selnerex.Mobile.Core.ViewModels
                 EquipmentTotalQuantity = result.QuantityItem;
 
                 if (result?.Dtos == null)
+                {
+                    Loading = false;
                     return;
+                }
                 // Items are appended one at a time to the existing collection, so rows already on
                 // screen stay in place.
                 result.Dtos.ForEach(e => EquipmentList.Add(e));
