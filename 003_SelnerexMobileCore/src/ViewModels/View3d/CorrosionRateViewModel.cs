@@ -176,7 +176,7 @@ namespace Selnerex.Mobile.Core.ViewModels.View3d
             }
             catch (Exception)
             {
-                
+                Toast.ShowToast(ResourceContainerService.GetString("SomethingWentWrong_TryAgain"));
             }
             finally
             {
