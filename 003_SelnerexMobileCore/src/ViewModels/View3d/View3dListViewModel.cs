@@ -224,9 +224,9 @@ namespace Selnerex.Mobile.Core.ViewModels.View3d
                 }
                 
                 EquipmentTotalQuantity = equipments.QuantityItem;
-                // When Dtos is null this returns before Loading is cleared, and the guard at the
-                // top then blocks later loads and load-more.
-                if (equipments?.Dtos == null) return;
+                // When Dtos is null this clears Loading and returns, so later loads and load-more
+                // are not blocked by the guard at the top.
+                if (equipments?.Dtos == null) { Loading = false; return; }
                 // The collection is replaced, not appended to, so a search or refresh always shows
                 // page 1 alone.
                 EquipmentList = new ObservableRangeCollection<Equipment>(equipments.Dtos);
@@ -266,7 +266,7 @@ namespace Selnerex.Mobile.Core.ViewModels.View3d
                 var skipPage = EquipmentList.Count() / PAGE_SIZE;
                 var equipments = await PlannedAssetService.GetByProjectId(Settings.ProjectSelected, skipPage + 1, PAGE_SIZE, SearchText);
                 EquipmentTotalQuantity = equipments.QuantityItem;
-                if (equipments?.Dtos == null) return;
+                if (equipments?.Dtos == null) { Loading = false; return; }
                 // Items are added one at a time, so the bound list is notified once for each item.
                 equipments.Dtos.ForEach(e => EquipmentList.Add(e));
                 Loading = false;
