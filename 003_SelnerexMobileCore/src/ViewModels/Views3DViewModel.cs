@@ -82,7 +82,7 @@ namespace Selnerex.Mobile.Core.ViewModels
             
             // Save is a two-step exchange: OnGetView stores ViewName and sends "GetView", and the
             // current view arrives here as "newView" to be saved under that name.
-            MessengerService.Subscribe<string, View3D>(this, "newView", async (sender, args) => { await Task.Run(()=> SaveView(args)); } );
+            MessengerService.Subscribe<string, View3D>(this, "newView", (sender, args) => { Device.BeginInvokeOnMainThread(async () => await SaveView(args)); } );
         }
 
         #endregion
@@ -208,6 +208,7 @@ namespace Selnerex.Mobile.Core.ViewModels
             }
             catch (Exception e)
             {
+                IsBusy = false;
             }
         }
 
@@ -258,6 +259,8 @@ namespace Selnerex.Mobile.Core.ViewModels
             }
             catch (Exception e)
             {
+                IsBusy = false;
+                Toast.ShowToast(ResourceContainerService.GetString("SomethingWentWrong_TryAgain"));
             }
         }
 
