@@ -133,7 +133,8 @@ namespace Selnerex.Mobile.Tests
 
             Assert.Contains("Borrar", Run(screen, "tap (StreamImageSource)", "touch CanvasRootView 140,140"));
             Assert.Contains("The mark is outside the image.", Run(screen, "camera " + _photo, "tap camara.svg", "touch CanvasRootView 140,140 400,140 400,140"));
-            var home = Run(screen, offline ? "offline" : "show", "tap Send", "wait");
+            // A second mark is placed and never moved: it is saved where it was placed.
+            var home = Run(screen, offline ? "offline" : "show", "tap (StreamImageSource)", "tap Send", "wait");
 
             Assert.StartsWith("== HomePage", home);
             var stored = _db["Singularities"].FirstOrDefault(s => s["AssetId"]?.ToString() == "51000000-0000-0000-0000-000000000012" && s["InspectionMethodId"]?.ToString() == "1");
@@ -148,6 +149,7 @@ namespace Selnerex.Mobile.Tests
                 Assert.Contains(stored["Discontinuities"].AsArray(), d => d["RealImage"] != null);
                 Assert.NotNull(stored["FileCroquisAndDiscontinuity"]);
                 Assert.NotNull(stored["FileRealPhotoMarks"]);
+                Assert.Contains("\"index\":3", stored["FormatTextImage"].ToString());
                 Assert.Empty(kept);
             }
         }

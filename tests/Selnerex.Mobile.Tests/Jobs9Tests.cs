@@ -87,7 +87,7 @@ namespace Selnerex.Mobile.Tests
 
             Assert.Contains("== LoginPage", AppHarness.Run(screen, "pick Select a company 0", "pick Select a branch 0", "tap Continue", "menu", "tap Sign off"));
             Assert.False(Registered("push-sign-off"));
-            Assert.Equal((false, "", Guid.Empty), (Settings.IsLoggedIn, Settings.AccessToken, Settings.SelectedBranchId));
+            Assert.Equal((false, "", "", Guid.Empty), (Settings.IsLoggedIn, Settings.AccessToken, Settings.RefreshToken, Settings.SelectedBranchId));
         }
 
         [Fact]
