@@ -20,7 +20,7 @@ namespace Selnerex.Mobile.Views
         public CostumerGanttControlPage()
 		{
 			InitializeComponent ();
-            // The XAML's row template is empty; the rows are built by LoadDataTemplate (.3).
+            // The XAML's row template is empty; the rows are built by LoadDataTemplate (.ActivityTemplate).
             collectionView.ItemTemplate = new DataTemplate(LoadDataTemplate);
 			this.BindingContext = _vm = ViewModelLocator.Resolve<CostumerGanttControlViewModel>();
             // Data loads once, at construction, not on each appearance.

@@ -3,8 +3,8 @@ namespace Selnerex.Mobile.Views
     public partial class CostumerGanttControlTabletPage
     {
         /// <summary>
-        /// Loader of the activity row template that InitializeComponent (.2) hands to the
-        /// collection view: each row is built by the page's LoadDataTemplate (.3).
+        /// Loader of the activity row template that InitializeComponent (.Layout) hands to the
+        /// collection view: each row is built by the page's LoadDataTemplate (.ActivityTemplate).
         /// </summary>
         private sealed class ActivityItemTemplate
         {

@@ -12,13 +12,13 @@ namespace Selnerex.Mobile.Views
         private CollectionView collectionView;
 
         /// <summary>
-        /// A converter InitializeComponent (.2) put in the page's resources.
+        /// A converter InitializeComponent (.Layout) put in the page's resources.
         /// </summary>
         private IValueConverter Converter(string key) => (IValueConverter)Resources[key];
 
         /// <summary>
-        /// Loader of a plan row, set by InitializeComponent (.2): its number in the list, the part, its RER count,
-        /// its methods' badges and advances (.4) and its progress; a selected row turns its frames green.
+        /// Loader of a plan row, set by InitializeComponent (.Layout): its number in the list, the part, its RER count,
+        /// its methods' badges and advances (.MethodTemplates) and its progress; a selected row turns its frames green.
         /// </summary>
         private sealed class PlanItemTemplateLoader
         {

@@ -3,7 +3,7 @@ namespace Selnerex.Mobile.Views
     public partial class PredictiveControlPlanTabletPage
     {
         /// <summary>
-        /// Loader of a plan row (.3): InitializeComponent (.2) sets the page and the parent
+        /// Loader of a plan row (.PlanTemplate): InitializeComponent (.Layout) sets the page and the parent
         /// chain its markup extensions resolve against.
         /// </summary>
         private sealed partial class cf
@@ -13,7 +13,7 @@ namespace Selnerex.Mobile.Views
         }
 
         /// <summary>
-        /// Loader of one inspection-method badge in a row's activity column (.4).
+        /// Loader of one inspection-method badge in a row's activity column (.MethodTemplates).
         /// </summary>
         private sealed class cg
         {
@@ -27,7 +27,7 @@ namespace Selnerex.Mobile.Views
         }
 
         /// <summary>
-        /// Loader of one method's advance text in a row's amount column (.4).
+        /// Loader of one method's advance text in a row's amount column (.MethodTemplates).
         /// </summary>
         private sealed class ch
         {

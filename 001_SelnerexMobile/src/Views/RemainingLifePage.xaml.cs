@@ -469,7 +469,7 @@ namespace Selnerex.Mobile.Views
         }
 
         /// <summary>
-        /// Period columns against the minimum: the template of RemainingLifePage.2.
+        /// Period columns against the minimum: the template of RemainingLifePage.PeriodTemplate.
         /// </summary>
         private sealed class PeriodsTemplate
         {
@@ -481,7 +481,7 @@ namespace Selnerex.Mobile.Views
 
         /// <summary>
         /// Period columns against the minimum with safety factor: the template of
-        /// RemainingLifePage.3.
+        /// RemainingLifePage.PeriodFsTemplate.
         /// </summary>
         private sealed class PeriodsFsTemplate
         {

@@ -21,7 +21,7 @@ namespace Selnerex.Mobile.Views.FlashPages
         {
             InitializeComponent();
 
-            // Both lists show the card built in code (.3): the XAML's own item template binds no
+            // Both lists show the card built in code (.AssetTemplate): the XAML's own item template binds no
             // member of PlannedAsset and has none of the taps.
             PlannedAssetsListView.ItemTemplate = PlannedAssetsFavoriteListView.ItemTemplate = LoadDataTemplate();
 
@@ -40,7 +40,7 @@ namespace Selnerex.Mobile.Views.FlashPages
         {
             InitializeComponent();
 
-            // Both lists show the card built in code (.3): the XAML's own item template binds no
+            // Both lists show the card built in code (.AssetTemplate): the XAML's own item template binds no
             // member of PlannedAsset and has none of the taps.
             PlannedAssetsListView.ItemTemplate = PlannedAssetsFavoriteListView.ItemTemplate = LoadDataTemplate();
 

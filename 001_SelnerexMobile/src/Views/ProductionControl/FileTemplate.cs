@@ -6,7 +6,7 @@ namespace Selnerex.Mobile.Views.ProductionControl
     {
         /// <summary>
         /// The loader the code-built file list's ItemTemplate calls for each attachment: the cell
-        /// that LoadDataTemplate (ProductionControlPage.3) lays out, on this page.
+        /// that LoadDataTemplate (ProductionControlPage.FileTemplate) lays out, on this page.
         /// </summary>
         private sealed class FileTemplate
         {

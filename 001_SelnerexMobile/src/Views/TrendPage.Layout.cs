@@ -9,7 +9,7 @@ namespace Selnerex.Mobile.Views
         /// <summary>
         /// Builds the trend tab in code, as PointAnalysisPage lays it out: the trend chart, then
         /// the registered thickness, the months between measurements and the lost thickness of
-        /// each measurement, in the templates of TrendPage.2 and TrendPage.3.
+        /// each measurement, in the templates of TrendPage.MonthTemplates and TrendPage.LostThicknessTemplate.
         /// </summary>
         private void InitializeComponent()
         {

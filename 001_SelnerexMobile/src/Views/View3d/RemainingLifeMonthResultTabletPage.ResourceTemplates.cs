@@ -5,7 +5,7 @@ namespace Selnerex.Mobile.Views.View3d
     public partial class RemainingLifeMonthResultTabletPage : ContentPage
     {
         /// <summary>
-        /// The body of the parameterless constructor in RemainingLifeMonthResultTabletPage.3.
+        /// The body of the parameterless constructor in RemainingLifeMonthResultTabletPage.PeriodTemplates.
         /// </summary>
         private void AddResourceTemplates()
         {
