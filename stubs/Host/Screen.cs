@@ -16,7 +16,7 @@ using Xamarin.Forms.Internals;
 namespace Selnerex.Mobile.Host
 {
     /// <summary>
-    /// The text screen: Execute runs one typed command (PLAN.md "Trying a job by hand") and returns the screen
+    /// The text screen: Execute runs one typed command (README, "Trying it by hand") and returns the screen
     /// printed after it.
     /// </summary>
     public sealed partial class Screen
