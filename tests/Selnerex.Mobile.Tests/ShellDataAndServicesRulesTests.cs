@@ -28,15 +28,15 @@ namespace Selnerex.Mobile.Tests
     /// device's SQLite with it) and put Settings back.
     /// </summary>
     [Collection("Server stand-in")]
-    public class G1Tests : IDisposable
+    public class ShellDataAndServicesRulesTests : IDisposable
     {
         private readonly ISettings _previousSettings = Context.Settings;
         private readonly Fake _navigation;
         private readonly Fake _toast;
 
-        public G1Tests()
+        public ShellDataAndServicesRulesTests()
         {
-            Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-g1-tests-{Guid.NewGuid():N}.json"));
+            Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-shell-data-tests-{Guid.NewGuid():N}.json"));
             Context.MessengerService = new MessengerService();
             Context.ResourceContainerService = Fake.Of<IResourceContainerService>((m, a) => a[0]);
             Context.NavigationService = Fake.Of<INavigationService>();

@@ -8,13 +8,13 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// The 3D views and analyses (issue 15), from the program's start: the 3D list behind its licence gate
+    /// The 3D views and analyses, from the program's start: the 3D list behind its licence gate
     /// (`open View3dListPage`), the viewer of the seed's Espesador (points P1 measured three times, P2 never, P3
     /// for the hub), its tools and the analyses of a point. What the app hands the viewer's web view shows as
     /// `js:` lines; `web JSON` is what the viewer's page posts back.
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs15Tests : AppTest
+    public class View3dJobsTests : AppTest
     {
         private const string Ready = "web {\"type\":\"ready\"}";
 
@@ -45,7 +45,7 @@ namespace Selnerex.Mobile.Tests
             Run(screen, "tap settings.svg", "tap Select point", "type Type here to search " + name, "pick PointListView 0");
 
         [Fact]
-        public void Job1_the_equipment_opens_its_parts_and_a_part_without_models_says_so()
+        public void The_equipment_opens_its_parts_and_a_part_without_models_says_so()
         {
             var screen = List();
 
@@ -59,7 +59,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void Job2_the_viewer_shows_models_points_and_tools_and_a_measurement_on_the_hub_updates_its_point()
+        public void The_viewer_shows_models_points_and_tools_and_a_measurement_on_the_hub_updates_its_point()
         {
             var screen = List();
 
@@ -91,7 +91,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void Job3_a_view_is_saved_listed_opened_and_deleted()
+        public void A_view_is_saved_listed_opened_and_deleted()
         {
             var screen = Viewer();
             var name = "Vista " + Guid.NewGuid().ToString("N").Substring(0, 6);
@@ -107,7 +107,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void Job4_the_colour_model_types_come_from_the_server_and_the_chosen_colour_paints_the_changes()
+        public void The_colour_model_types_come_from_the_server_and_the_chosen_colour_paints_the_changes()
         {
             var screen = Viewer();
 
@@ -123,7 +123,7 @@ namespace Selnerex.Mobile.Tests
         [Theory]
         [InlineData(false, "== PointAnalysisPage")]
         [InlineData(true, "== PointAnalysisTabletPage")]
-        public void Job5_the_point_analysis_shows_the_points_measurements_on_phone_and_tablet(bool tablet, string page)
+        public void The_point_analysis_shows_the_points_measurements_on_phone_and_tablet(bool tablet, string page)
         {
             var screen = Viewer(tablet);
 
@@ -137,7 +137,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void Job6_the_trend_shows_the_measurements_and_the_remaining_life_their_rates_in_mm_a_month()
+        public void The_trend_shows_the_measurements_and_the_remaining_life_their_rates_in_mm_a_month()
         {
             var screen = Viewer();
             Point(screen, "p1");
@@ -155,7 +155,7 @@ namespace Selnerex.Mobile.Tests
         [Theory]
         [InlineData(false, "== RemainingLifeMonthResultPage")]
         [InlineData(true, "== RemainingLifeMonthResultTabletPage")]
-        public void Job7_the_chosen_events_give_the_rates_and_the_months_of_remaining_life_the_same_event_twice_refused(bool tablet, string page)
+        public void The_chosen_events_give_the_rates_and_the_months_of_remaining_life_the_same_event_twice_refused(bool tablet, string page)
         {
             var screen = Viewer(tablet);
             Point(screen, "p1");
@@ -170,7 +170,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void Job7_a_point_without_events_is_refused()
+        public void A_point_without_events_is_refused()
         {
             var screen = Viewer();
             Point(screen, "p2");
@@ -180,7 +180,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void Job8_the_simulation_projects_the_points_and_gives_its_report()
+        public void The_simulation_projects_the_points_and_gives_its_report()
         {
             var screen = Viewer();
 

@@ -18,7 +18,7 @@ namespace Selnerex.Mobile.Tests
     /// message's resource key.
     /// </summary>
     [Collection("Server stand-in")]
-    public class G7Tests : IDisposable
+    public class CustomerDashboardRulesTests : IDisposable
     {
         private readonly IToast _toast = Context.Toast;
         private readonly IResourceContainerService _resources = Context.ResourceContainerService;
@@ -26,7 +26,7 @@ namespace Selnerex.Mobile.Tests
         private readonly (Guid, Guid, Guid) _settings = (Settings.CompanyId, Settings.ProjectSelected, Settings.SelectedBranchId);
         private readonly Screen _screen = new Screen();
 
-        public G7Tests()
+        public CustomerDashboardRulesTests()
         {
             Context.Toast = _screen;
             Context.ResourceContainerService = _screen;

@@ -13,18 +13,18 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Issue 13 from the program's start: my shift, the equipment summary, the predictive plan, drafts, the TML
+    /// From the program's start: my shift, the equipment summary, the predictive plan, drafts, the TML
     /// draft, RER/SLA consolidated and tracking, commitments. Marta (server-seed.json) has the my-shift and draft
     /// functions and works the project "Turno 2025" (equipment HR-013); Luis has no function.
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs13Tests : AppTest
+    public class MyShiftJobsTests : AppTest
     {
         private static readonly Guid Marta = new Guid("10000000-0000-0000-0000-000000000013");
         private static readonly Guid Luis = new Guid("10000000-0000-0000-0000-000000000014");
         private readonly Store _db;
 
-        public Jobs13Tests(ServerFixture server)
+        public MyShiftJobsTests(ServerFixture server)
         {
             _db = server.Server.Services.GetRequiredService<Store>();
         }

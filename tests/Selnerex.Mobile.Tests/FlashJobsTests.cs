@@ -12,11 +12,11 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Flashes of every type (issue 11), from the program's start: the flash type, the equipment and its
+    /// Flashes of every type, from the program's start: the flash type, the equipment and its
     /// part, each form sent and what the server stored; then the refusals the forms rest on.
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs11Tests : AppTest
+    public class FlashJobsTests : AppTest
     {
         private static readonly Guid Project = new Guid("30000000-0000-0000-0000-000000000110");
         private static readonly Guid Rer = new Guid("73000000-0000-0000-0000-000000000110");
@@ -25,7 +25,7 @@ namespace Selnerex.Mobile.Tests
         private readonly Store _db;
         private Screen _screen;
 
-        public Jobs11Tests(ServerFixture server)
+        public FlashJobsTests(ServerFixture server)
         {
             _db = server.Server.Services.GetRequiredService<Store>();
         }

@@ -19,11 +19,11 @@ using File = Selnerex.Mobile.Core.Models.File;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// The rules of the flash view models (group g3): a flash the server did not take is queued on
+    /// The rules of the flash view models: a flash the server did not take is queued on
     /// the device.
     /// </summary>
     [Collection("Server stand-in")]
-    public class G3Tests : IDisposable
+    public class FlashRulesTests : IDisposable
     {
         private readonly ISettings _previousSettings = Context.Settings;
         private readonly IToast _toast = Fake.Of<IToast>();
@@ -33,9 +33,9 @@ namespace Selnerex.Mobile.Tests
         private readonly IFlashSqlService _flashQueue = Fake.Of<IFlashSqlService>();
         private readonly IFileSqlService _fileQueue = Fake.Of<IFileSqlService>();
 
-        public G3Tests()
+        public FlashRulesTests()
         {
-            Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-g3-{Guid.NewGuid():N}.json"));
+            Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-flash-tests-{Guid.NewGuid():N}.json"));
             Context.Toast = _toast;
             Context.MessengerService = _messenger;
             Context.FlashService = _flashes;

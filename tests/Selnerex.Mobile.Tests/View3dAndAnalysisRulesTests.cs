@@ -12,7 +12,7 @@ namespace Selnerex.Mobile.Tests
     /// Rules of the 3D and analysis view models: the trend projected to the minimum.
     /// </summary>
     [Collection("Server stand-in")]
-    public class G6Tests
+    public class View3dAndAnalysisRulesTests
     {
         [Fact]
         public void TrendIsProjectedFromTheLastMeasurementToTheMinimumAtEachRate()

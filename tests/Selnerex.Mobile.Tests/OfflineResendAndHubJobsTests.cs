@@ -15,17 +15,17 @@ using static Selnerex.Mobile.Tests.AppHarness;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Issue 18 from the program's start: what is made offline kept on the device and sent once online (Resend,
-    /// ResendHelper), and the live updates of the hub. The drafts and marks are Jobs12's (Celda de flotación);
-    /// the flash for the hub is posted on Inés's project (Jobs15's), so no other test's lists change.
+    /// From the program's start: what is made offline kept on the device and sent once online (Resend,
+    /// ResendHelper), and the live updates of the hub. The drafts and marks are RegisterJobsTests' (Celda de flotación);
+    /// the flash for the hub is posted on Inés's project (View3dJobsTests'), so no other test's lists change.
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs18Tests : AppTest
+    public class OfflineResendAndHubJobsTests : AppTest
     {
         private static readonly string Photo = AppHarness.Photo();
         private readonly Store _db;
 
-        public Jobs18Tests(ServerFixture server)
+        public OfflineResendAndHubJobsTests(ServerFixture server)
         {
             _db = server.Server.Services.GetRequiredService<Store>();
         }
@@ -52,7 +52,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void Job1_a_draft_kept_offline_is_sent_with_its_photo_when_the_app_resumes_online()
+        public void A_draft_kept_offline_is_sent_with_its_photo_when_the_app_resumes_online()
         {
             var evaluation = "Sin red " + Guid.NewGuid().ToString("N");
             var screen = DraftOffline(evaluation);
@@ -87,7 +87,7 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Fact]
-        public void Job2_marks_and_their_release_kept_offline_go_to_the_server_once_online_or_after_a_restart()
+        public void Marks_and_their_release_kept_offline_go_to_the_server_once_online_or_after_a_restart()
         {
             var screen = SignIn();
             Run(screen, "pick Select a project 0", "open Register", "tap Celda de flotación", "pick PartListView 0", "tap Visual Testing", "tap Mark register",
@@ -118,13 +118,13 @@ namespace Selnerex.Mobile.Tests
             Assert.Equal(marksPhoto, singularity["FileRealPhotoMarks"].ToJsonString());
             lock (_db)
             {
-                // Jobs12 marks the same part and method from an empty sketch.
+                // RegisterJobsTests marks the same part and method from an empty sketch.
                 _db["Singularities"].RemoveAll(s => s.Id("AssetId") == new Guid("51000000-0000-0000-0000-000000000012") && s.Int("InspectionMethodId") == 1);
             }
         }
 
         [Fact]
-        public void Job3_signed_in_the_hub_reloads_the_notifications_on_a_flash_and_reconnects_after_sleep()
+        public void Signed_in_the_hub_reloads_the_notifications_on_a_flash_and_reconnects_after_sleep()
         {
             var screen = Start();
             Run(screen, "type Email ines@selnerex.test", "type Password Secret#15", "tap Sign in", "pick Select a company 0", "pick Select a branch 0",

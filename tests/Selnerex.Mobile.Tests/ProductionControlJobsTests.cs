@@ -14,16 +14,16 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Issue 17 from the program's start, behind the licensed Home tile (open AreaListPage): areas, the production
+    /// From the program's start, behind the licensed Home tile (open AreaListPage): areas, the production
     /// controls of an area, recording a check (online, offline and queued), the QR label.
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs17Tests : AppTest
+    public class ProductionControlJobsTests : AppTest
     {
         private const string Recorded = "68000000-0000-0000-0000-000000000017";
         private readonly Store _db;
 
-        public Jobs17Tests(ServerFixture server)
+        public ProductionControlJobsTests(ServerFixture server)
         {
             _db = server.Server.Services.GetRequiredService<Store>();
         }

@@ -9,18 +9,18 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Activities, favourites, sub-activities, progress reports and the asset's reports (issue 10), from the
+    /// Activities, favourites, sub-activities, progress reports and the asset's reports, from the
     /// program's start. The test seed's project has one activity ("Mantención molino") with two leaves without a
     /// status: "Cambio de manto" (already reported once, with a photo) and "Montaje de manto" (never reported).
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs10Tests : AppTest
+    public class ActivitiesAndProgressReportJobsTests : AppTest
     {
         private static readonly Guid Leaf = new Guid("40000000-0000-0000-0000-000000000002");
         private static readonly Guid Activity = new Guid("40000000-0000-0000-0000-000000000001");
         private readonly Store _db;
 
-        public Jobs10Tests(ServerFixture server)
+        public ActivitiesAndProgressReportJobsTests(ServerFixture server)
         {
             _db = server.Server.Services.GetRequiredService<Store>();
         }

@@ -10,17 +10,17 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Issue 14 from the program's start: my notifications, SLA detail, close or keep an SLA, a push notification
+    /// From the program's start: my notifications, SLA detail, close or keep an SLA, a push notification
     /// opened, device registration.
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs14Tests : AppTest
+    public class MyNotificationsJobsTests : AppTest
     {
         private const string SlaA = "73000000-0000-0000-0000-000000000001";
         private const string SlaB = "73000000-0000-0000-0000-000000000002";
         private readonly Store _db;
 
-        public Jobs14Tests(ServerFixture server)
+        public MyNotificationsJobsTests(ServerFixture server)
         {
             _db = server.Server.Services.GetRequiredService<Store>();
         }

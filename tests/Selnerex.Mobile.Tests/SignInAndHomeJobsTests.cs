@@ -10,16 +10,16 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Issue 9 from the program's start: sign in, company and branch, menu, sign off, home, licence page; then the
+    /// From the program's start: sign in, company and branch, menu, sign off, home, licence page; then the
     /// rules they rest on (the e-mail rule, a 401 returns to LoginPage).
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs9Tests : AppTest
+    public class SignInAndHomeJobsTests : AppTest
     {
         private static readonly Guid ProjectId = new Guid("30000000-0000-0000-0000-000000000001");
         private readonly Store _server;
 
-        public Jobs9Tests(ServerFixture fixture)
+        public SignInAndHomeJobsTests(ServerFixture fixture)
         {
             _server = fixture.Server.Services.GetRequiredService<Store>();
         }

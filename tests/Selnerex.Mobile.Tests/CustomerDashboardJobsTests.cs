@@ -10,16 +10,16 @@ using Xunit;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// The customer's dashboards (issue 16), from the customer's sign-in on "Planta 2026" of the test seed. The licence
+    /// The customer's dashboards, from the customer's sign-in on "Planta 2026" of the test seed. The licence
     /// server refuses, so each try of a gated page begins behind its tile with `open KEY`.
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs16Tests : AppTest
+    public class CustomerDashboardJobsTests : AppTest
     {
         private const string NoLicence = "! toast: You do not have the license to access this functionality.";
         private readonly Store _server;
 
-        public Jobs16Tests(ServerFixture fixture)
+        public CustomerDashboardJobsTests(ServerFixture fixture)
         {
             _server = fixture.Server.Services.GetRequiredService<Store>();
         }

@@ -22,19 +22,19 @@ namespace Selnerex.Mobile.Tests
     /// change.
     /// </summary>
     [Collection("Server stand-in")]
-    public class G5Tests : IDisposable
+    public class TmlDraftAndTrackingRulesTests : IDisposable
     {
         private static readonly Guid ProjectId = new Guid("30000000-0000-0000-0000-000000000002");
         private readonly Dictionary<PropertyInfo, object> _saved = new Dictionary<PropertyInfo, object>();
 
-        public G5Tests()
+        public TmlDraftAndTrackingRulesTests()
         {
             foreach (var service in typeof(Context).GetProperties().Where(p => p.CanWrite && p.PropertyType.IsInterface))
             {
                 _saved[service] = service.GetValue(null);
                 service.SetValue(null, DispatchProxy.Create(service.PropertyType, typeof(Fake)));
             }
-            Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-g5-tests-{Guid.NewGuid():N}.json"));
+            Context.Settings = new FileSettings(Path.Combine(Path.GetTempPath(), $"selnerex-tml-tracking-tests-{Guid.NewGuid():N}.json"));
             Settings.ProjectSelected = ProjectId;
             Fake.Of(Context.ResourceContainerService).Answers["GetString"] = a => a[0];
         }

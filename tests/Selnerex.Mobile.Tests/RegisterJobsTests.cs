@@ -10,17 +10,17 @@ using static Selnerex.Mobile.Tests.AppHarness;
 namespace Selnerex.Mobile.Tests
 {
     /// <summary>
-    /// Register, parts and methods, drafts, the choice of action, marks on a sketch and their release (issue 12),
+    /// Register, parts and methods, drafts, the choice of action, marks on a sketch and their release,
     /// from the program's start against the server stand-in.
     /// </summary>
     [Collection("Server stand-in")]
-    public class Jobs12Tests : AppTest
+    public class RegisterJobsTests : AppTest
     {
         private const string Celda = "Celda de flotación";
         private readonly Store _db;
         private readonly string _photo = AppHarness.Photo(32, 24);
 
-        public Jobs12Tests(ServerFixture server)
+        public RegisterJobsTests(ServerFixture server)
         {
             _db = server.Server.Services.GetRequiredService<Store>();
         }

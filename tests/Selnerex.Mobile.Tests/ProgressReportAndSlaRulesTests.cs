@@ -21,14 +21,14 @@ namespace Selnerex.Mobile.Tests
     /// recording fakes; the network is switched off through Xamarin.Essentials.
     /// </summary>
     [Collection("Server stand-in")]
-    public class G2Tests : IDisposable
+    public class ProgressReportAndSlaRulesTests : IDisposable
     {
         private readonly List<(string Name, object[] Args)> _calls = new List<(string, object[])>();
         private readonly Dictionary<PropertyInfo, object> _services = typeof(Context).GetProperties()
             .Where(p => p.CanWrite).ToDictionary(p => p, p => p.GetValue(null));
         private readonly (DevicePlatform, NetworkAccess) _device = (DeviceInfo.Platform, Connectivity.NetworkAccess);
 
-        public G2Tests()
+        public ProgressReportAndSlaRulesTests()
         {
             Context.Toast = Fake<IToast>();
             Context.ResourceContainerService = Fake<IResourceContainerService>((m, a) => a[0]);
