@@ -1,4 +1,4 @@
-// Stands in for: 002_Selnerex's MainActivity (the Android head), which can't be built here: what its OnCreate,
+// Stands in for: Selnerex.Mobile.Droid's MainActivity (the Android head), which can't be built here: what its OnCreate,
 // OnBackPressed and OnPushNotificationOpened do, on the host's platform.
 using System;
 using System.Collections.Generic;
