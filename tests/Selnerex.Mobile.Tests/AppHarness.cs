@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
 using GalaSoft.MvvmLight.Ioc;
@@ -13,6 +14,7 @@ using Rg.Plugins.Popup.Services;
 using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Helpers;
 using Selnerex.Mobile.Core.Services;
+using Selnerex.Mobile.Core.Services.IServicesSql;
 using Selnerex.Mobile.Core.ViewModels.Base;
 using Selnerex.Mobile.Host;
 using Selnerex.Mobile.Server;
@@ -45,6 +47,34 @@ namespace Selnerex.Mobile.Tests
             Environment.SetEnvironmentVariable("SELNEREX_SERVER", null);
             Server.StopAsync().GetAwaiter().GetResult();
         }
+    }
+
+    /// <summary>
+    /// The resend loops (Resend, ResendHelper) outlive the test that started them and read their queues through
+    /// Context each time they wake. Before any test runs, those stores are set to empty ones, so that what a test
+    /// or AppHarness.Stop puts back is never null and a loop that wakes with no app ends instead of throwing.
+    /// </summary>
+    internal static class EmptyResendQueues
+    {
+        [ModuleInitializer]
+        internal static void Set()
+        {
+            Context.NotificationSqlService = Empty<INotificationSqlService>();
+            Context.FlashSqlService = Empty<IFlashSqlService>();
+            Context.DraftSqlService = Empty<IDraftSqlService>();
+            Context.ProductionControlSqlService = Empty<IProductionControlSqlService>();
+            Context.InspectionPlanSqlService = Empty<IInspectionPlanSqlService>();
+            Context.SingularitySqlService = Empty<ISingularitySqlService>();
+            Context.SingularityStatusSqlService = Empty<ISingularityStatusSqlService>();
+            Context.SingularityPhotoSqlService = Empty<ISingularityPhotoSqlService>();
+            Context.SingularityImageMarksService = Empty<ISingularityImageMarksService>();
+        }
+
+        private static T Empty<T>() where T : class => Fake.Of<T>((method, args) =>
+        {
+            var type = method.ReturnType.IsGenericType ? method.ReturnType.GetGenericArguments()[0] : method.ReturnType;
+            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(type) : null;
+        });
     }
 
     [CollectionDefinition("Server stand-in")]
