@@ -19,21 +19,8 @@ namespace Selnerex.Mobile.Data
     /// </summary>
     public class FileSqlService : BaseDataClass<File>,IFileSqlService
     {
-        private SQLiteAsyncConnection _database;
-
-        public FileSqlService()
-        {
-            // Fire-and-forget: the field stays null until this task finishes, and any failure here
-            // is lost.
-            Task.Run(async () => { _database = await GetConnection(); });
-        }
-
-       
-
         public async Task<bool> HasFileQueue()
         {
-            // This local shadows the field, so this method does not depend on the constructor's
-            // task having finished.
             var _database = await GetConnection();
             // An empty table reports false; any row at all counts as a queue.
             if (await _database.Table<File>().CountAsync().ConfigureAwait(false) < 1) return false;
@@ -41,8 +28,7 @@ namespace Selnerex.Mobile.Data
         }
 
         /// <summary>
-        /// Resolves its own connection, so it does not depend on the constructor's task having
-        /// completed; a failed insert is reported as 0.
+        /// A failed insert is reported as 0.
         /// </summary>
         public async Task<int> SaveFile(File file)
         {
