@@ -11,13 +11,13 @@ namespace Selnerex.Mobile.Data
     public class PartTypeSqlService : BaseDataClass<PartTypeModel>, IPartTypeSqlService
     {
         private SQLiteAsyncConnection _database;
-        private readonly Task _initialization;
+        private readonly Task _connecting;
 
         public PartTypeSqlService()
         {
             // The connection is assigned in the background; each method awaits this task
             // before using _database.
-            _initialization = Task.Run(async () => {
+            _connecting = Task.Run(async () => {
                 _database = await GetConnection();
             });
         }
@@ -27,7 +27,7 @@ namespace Selnerex.Mobile.Data
             {
                // InsertAllAsync adds rows, so a key that already exists makes the call throw; with
                // the transaction flag set, the whole batch rolls back, and the error is swallowed.
-               await _initialization;
+               await _connecting;
                await _database.InsertAllAsync(list, true);
             }
             catch (Exception ex)
@@ -39,7 +39,7 @@ namespace Selnerex.Mobile.Data
         {
             try
             {
-                await _initialization;
+                await _connecting;
                 return await _database.InsertOrReplaceAsync(partType);
             }
             catch (Exception ex)
@@ -53,7 +53,7 @@ namespace Selnerex.Mobile.Data
             try
             {
                 // Part types are keyed by int, unlike the Guid keys used elsewhere.
-                await _initialization;
+                await _connecting;
                 return await _database.GetAsync<PartTypeModel>(id);
             }
             catch (Exception e)
@@ -66,7 +66,7 @@ namespace Selnerex.Mobile.Data
         {
             try
             {
-                await _initialization;
+                await _connecting;
                 return await _database.Table<PartTypeModel>().ToListAsync();
             }
             catch (Exception e)
@@ -80,7 +80,7 @@ namespace Selnerex.Mobile.Data
             try
             {
                 // Returns the number of rows removed, or 0 on failure, so 0 is ambiguous.
-                await _initialization;
+                await _connecting;
                 return await _database.Table<PartTypeModel>().DeleteAsync();
             }
             catch (Exception e)

@@ -12,13 +12,13 @@ namespace Selnerex.Mobile.Data
     public class SingularityImageMarksService : BaseDataClass<AddImageMarks>, ISingularityImageMarksService
     {
         private SQLiteAsyncConnection _database;
-        private readonly Task _ready;
+        private readonly Task _connecting;
 
         public SingularityImageMarksService()
         {
-            // The connection is set asynchronously; each method awaits _ready before using
+            // The connection is set asynchronously; each method awaits _connecting before using
             // _database.
-            _ready = Task.Run(async () => _database = await GetConnection());
+            _connecting = Task.Run(async () => _database = await GetConnection());
         }
 
         public async Task<AddImageMarks> SaveLocally(AddImageMarks s)
@@ -27,7 +27,7 @@ namespace Selnerex.Mobile.Data
             {
                 // Success returns the saved item itself; zero rows written or an exception gives
                 // null.
-                await _ready;
+                await _connecting;
                 return await _database.InsertOrReplaceAsync(s) != 0 ? s : null;
             }
             catch (Exception)
@@ -38,13 +38,13 @@ namespace Selnerex.Mobile.Data
 
         public async Task<bool> HasInQueue()
         {
-            await _ready;
+            await _connecting;
             return await _database.Table<AddImageMarks>().CountAsync() > 0;
         }
 
         public async Task<List<AddImageMarks>> GetAllInQueue()
         {
-            await _ready;
+            await _connecting;
             // An empty queue yields null rather than an empty list.
             if (await _database.Table<AddImageMarks>().CountAsync() <= 0)
             {
@@ -55,7 +55,7 @@ namespace Selnerex.Mobile.Data
 
         public async Task<int> DeleteById(Guid id)
         {
-            await _ready;
+            await _connecting;
             // The key is a Guid here, unlike photos, which use int ids.
             return await _database.DeleteAsync<AddImageMarks>(id);
         }
