@@ -320,7 +320,7 @@ namespace Selnerex.Mobile.Core.ViewModels
 
                 // The SLA is stored locally, together with its file, before posting, so a copy
                 // exists even if the post fails or throws.
-                SaveFlashLocally(flash, true);
+                await SaveFlashLocally(flash, true);
 
                 var sla = await FlashService.PostSla(flash);
 
@@ -346,7 +346,7 @@ namespace Selnerex.Mobile.Core.ViewModels
                 // exception from PostGi therefore skips the local copy.
                 var gi = await FlashService.PostGi(flash);
 
-                SaveFlashLocally(flash, true);
+                await SaveFlashLocally(flash, true);
 
                 if (gi != null)
                     await PostFile(gi.FlashId);
@@ -357,7 +357,7 @@ namespace Selnerex.Mobile.Core.ViewModels
         /// Gives the flash a new local id and stores it. When fileError is true, the current File
         /// is also stored, linked to that id.
         /// </summary>
-        private void SaveFlashLocally(Flash flash, bool fileError)
+        private async Task SaveFlashLocally(Flash flash, bool fileError)
         {
             flash.FlashSqlId = Guid.NewGuid();
             flash.HasFile = File != null;
@@ -365,11 +365,11 @@ namespace Selnerex.Mobile.Core.ViewModels
 
             if (fileError)
             {
-                SaveFileLocally(flash.FlashSqlId);
+                await SaveFileLocally(flash.FlashSqlId);
             }
         }
 
-        private void SaveFileLocally(Guid flashSqlId)
+        private async Task SaveFileLocally(Guid flashSqlId)
         {
             if (File == null) return;
 
@@ -377,7 +377,7 @@ namespace Selnerex.Mobile.Core.ViewModels
             // carries these ids with it.
             File.FileSqlId = Guid.NewGuid();
             File.FlashSqlId = flashSqlId;
-            FileSqlService.SaveFile(File);
+            await FileSqlService.SaveFile(File);
         }
 
         private void SaveNotificationLocally(Notification notification)
