@@ -249,12 +249,6 @@ namespace Selnerex.Mobile.Core.ViewModels
                 // favourites from any day are shown.
                 SetData(equipments);
 
-                if (!EquipmentList.Any())
-                {
-                    ShiftName = null;
-                    StartDate = string.Empty;
-                    DateChanged();
-                }
                 if (EquipmentList.Any())
                 {
                     // Shift name and start date are taken from the first equipment only; all items
@@ -273,6 +267,12 @@ namespace Selnerex.Mobile.Core.ViewModels
                         .Where(e => e.InitDate.HasValue && e.InitDate.Value.DayOfYear == this.SelectedDate.DayOfYear).OrderBy(d => d.InitDate.Value));
                     
                  }
+                else
+                {
+                    ShiftName = null;
+                    StartDate = string.Empty;
+                    DateChanged();
+                }
                  
                 return;
             }
