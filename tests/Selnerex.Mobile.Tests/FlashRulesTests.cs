@@ -13,6 +13,7 @@ using Selnerex.Mobile.Core.Models;
 using Selnerex.Mobile.Core.Services;
 using Selnerex.Mobile.Core.Services.IServicesSql;
 using Selnerex.Mobile.Core.ViewModels.FlashViewModels;
+using Xamarin.Essentials;
 using Xunit;
 using File = Selnerex.Mobile.Core.Models.File;
 
@@ -20,7 +21,7 @@ namespace Selnerex.Mobile.Tests
 {
     /// <summary>
     /// The rules of the flash view models: a flash the server did not take is queued on
-    /// the device.
+    /// the device, and the FC and RERA lists show the rows of their last filter or search.
     /// </summary>
     [Collection("Server stand-in")]
     public class FlashRulesTests : IDisposable
@@ -51,6 +52,7 @@ namespace Selnerex.Mobile.Tests
 
         public void Dispose()
         {
+            Connectivity.NetworkAccess = NetworkAccess.Internet;
             Context.Settings = _previousSettings;
             Resend.ResendIsRunning = false;
         }
@@ -96,6 +98,88 @@ namespace Selnerex.Mobile.Tests
             Assert.Same(flash, Fake.Of(_flashQueue).Args("SaveFlash")[0]);
             Assert.True(flash.HasFile);
             Assert.Equal(flash.FlashSqlId, ((File)Fake.Of(_fileQueue).Args("SaveFile")[0]).FlashSqlId);
+        }
+
+        /// <summary>
+        /// The FC list's pages: a filter tapped while a load runs shows its own rows only, a scroll
+        /// to the end while a page loads skips no page, and offline, where the whole match arrives
+        /// at once, a scroll to its end loads nothing again.
+        /// </summary>
+        [Fact]
+        public async Task The_FC_list_shows_each_page_once_and_only_the_rows_of_the_last_filter()
+        {
+            Context.FormsHelper = Fake.Of<IFormsHelper>();
+            var loads = new List<(string Types, int Page, TaskCompletionSource<DtoPaginated<FlashItem>> Answer)>();
+            Fake.Of(_flashes).Answers["GetByFlashTypesEquipmentIdProjectId"] = a =>
+            {
+                var answer = new TaskCompletionSource<DtoPaginated<FlashItem>>();
+                lock (loads)
+                    loads.Add(((string)a[2], (int)a[3], answer));
+                return answer.Task;
+            };
+            void Answer(int load, int rows) => loads[load].Answer.SetResult(new DtoPaginated<FlashItem>
+            {
+                Dtos = Enumerable.Range(0, rows).Select(_ => new FlashItem { FlashType = int.Parse(loads[load].Types) }).ToList(),
+                QuantityItem = 120
+            });
+            var list = new FcFlashViewModel();
+
+            list.TapRerCommand.Execute(null);
+            list.TapTrCommand.Execute(null);
+            Answer(0, 50);
+            await Until(() => loads.Count == 2);
+            Answer(1, 50);
+            await Until(() => !list.LoadingFlashes);
+            list.RemainingItemsThresholdCommand.Execute(null);
+            list.RemainingItemsThresholdCommand.Execute(null);
+            Answer(2, 50);
+            await Until(() => !list.LoadingFlashes);
+            list.RemainingItemsThresholdCommand.Execute(null);
+            Answer(3, 20);
+            await Until(() => !list.LoadingFlashes);
+
+            Assert.Equal(new[] { ("1", 1), ("3", 1), ("3", 2), ("3", 3) }, loads.Select(l => (l.Types, l.Page)));
+            Assert.Equal(120, list.Flashes.Count(f => f.FlashType == (int)FlashTypeEnum.Tr));
+            Assert.Equal(120, list.Flashes.Count);
+
+            Connectivity.NetworkAccess = NetworkAccess.None;
+            Context.FlashItemSqlService = Fake.Of<IFlashItemSqlService>();
+            Fake.Of(Context.FlashItemSqlService).Answers["GetFlashItems"] = a => Enumerable.Range(0, 60).Select(_ => new FlashItem()).ToList();
+            list.TapRerCommand.Execute(null);
+            await Until(() => !list.LoadingFlashes);
+            list.RemainingItemsThresholdCommand.Execute(null);
+
+            Assert.False(list.LoadingFlashes);
+            Assert.Equal(60, list.Flashes.Count);
+        }
+
+        [Fact]
+        public async Task The_RERA_list_shows_only_the_rows_of_the_last_search()
+        {
+            var searches = new List<TaskCompletionSource<DtoPaginated<FlashItem>>>();
+            Fake.Of(_flashes).Answers["GetByFlashTypesEquipmentIdProjectId"] = a =>
+            {
+                searches.Add(new TaskCompletionSource<DtoPaginated<FlashItem>>());
+                return searches.Last().Task;
+            };
+            var list = new RerAFlashViewModel { SearchText = "grieta" };
+
+            list.SearchFlashCommand.Execute(null);
+            list.SearchText = "fisura";
+            list.SearchFlashCommand.Execute(null);
+            searches[0].SetResult(new DtoPaginated<FlashItem> { Dtos = new List<FlashItem> { new FlashItem { Title = "grieta" } } });
+            await Until(() => !list.LoadingFlashes);
+            searches[1].SetResult(new DtoPaginated<FlashItem> { Dtos = new List<FlashItem> { new FlashItem { Title = "fisura" } } });
+            await Until(() => list.Flashes.Any());
+
+            Assert.Equal("fisura", Assert.Single(list.Flashes).Title);
+        }
+
+        private static async Task Until(Func<bool> done)
+        {
+            for (var i = 0; i < 200 && !done(); i++)
+                await Task.Delay(25);
+            Assert.True(done());
         }
     }
 }

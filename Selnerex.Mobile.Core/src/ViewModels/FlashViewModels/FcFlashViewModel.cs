@@ -438,32 +438,41 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
 
         private void OnRemainingItemsThreshold()
         {
-            // Page is advanced before the threshold check, so once the count goes negative every
-            // further scroll still bumps Page without loading anything. Page is reset to 1 only by
-            // a filter tap, a search or a refresh.
+            // Page is advanced before the threshold check, so once nothing remains every further
+            // scroll still bumps Page without loading anything. Page is reset to 1 only by a
+            // filter tap, a search or a refresh. Nothing advances while a load is running.
+            if (LoadingFlashes)
+                return;
+
             Page = Page + 1;
 
-            if (RemainingItemsThreshold < 0)
+            if (RemainingItemsThreshold <= 0)
                 return;
 
             LoadData();
         }
 
+        private bool _reloadPending;
+
         private async void LoadData()
         {
+            // A call that arrives while another load is still running is queued and runs when
+            // that load ends; the running load's results are then dropped, since only a reset of
+            // the list can arrive meanwhile.
+            if (LoadingFlashes)
+            {
+                _reloadPending = true;
+                return;
+            }
+
             try
             {
-                // This guard stops overlapping loads, so a request made while one is in flight is
-                // dropped rather than queued. After Page has been incremented and Flashes cleared,
-                // that skipped load is simply lost.
-                if (LoadingFlashes)
-                    return;
-
                 LoadingFlashes = true;
 
                 DtoPaginated<FlashItem> dtoPaginated;
 
-                if (Resend.Current.HasInternetConnection())
+                var online = Resend.Current.HasInternetConnection();
+                if (online)
                 {
                     dtoPaginated = await FlashService.GetByFlashTypesEquipmentIdProjectId(Settings.ProjectSelected, EquipmentId,
                         FlashTypeIds, Page, PageSize, SearchText);
@@ -482,13 +491,14 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                     };
                 }
 
-                if (dtoPaginated?.Dtos == null)
+                if (_reloadPending || dtoPaginated?.Dtos == null)
                     return;
 
                 // RemainingItemsThreshold is the total count minus the rows already requested, or
-                // 0 when everything fits in one page. With 120 items and PageSize 50 it is 70
-                // after page 1, 20 after page 2 and -30 after page 3, which then stops paging.
-                RemainingItemsThreshold = dtoPaginated.QuantityItem > PageSize ? dtoPaginated.QuantityItem - (PageSize * Page) : 0;
+                // 0 when everything fits in one page or came offline in one go. With 120 items and
+                // PageSize 50 it is 70 after page 1, 20 after page 2 and -30 after page 3, which
+                // then stops paging.
+                RemainingItemsThreshold = online && dtoPaginated.QuantityItem > PageSize ? dtoPaginated.QuantityItem - (PageSize * Page) : 0;
 
                 foreach (var flash in dtoPaginated.Dtos)
                 {
@@ -519,6 +529,11 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                 // This runs in finally, so it also runs after an early return or a failure, and
                 // the empty message reflects whatever rows are already in Flashes.
                 EmptyMessageIsVisible = !Flashes.Any();
+                if (_reloadPending)
+                {
+                    _reloadPending = false;
+                    LoadData();
+                }
             }
         }
 

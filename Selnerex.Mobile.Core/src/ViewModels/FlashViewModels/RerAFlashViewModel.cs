@@ -101,6 +101,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
         private void SearchFlash()
         {
             Page = 1;
+            _listCleared++;
             Flashes.Clear();
             LoadData();
         }
@@ -111,6 +112,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             {
                 IsRefreshing = true;
                 Page = 1;
+                _listCleared++;
                 Flashes.Clear();
                 LoadData();
             }
@@ -134,13 +136,20 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             LoadData();
         }
 
+        /// <summary>
+        /// Counts the searches and refreshes that cleared the list, so that a load started before
+        /// one of them drops its rows.
+        /// </summary>
+        private int _listCleared;
+
         private async void LoadData()
         {
             try
             {
                 LoadingFlashes = true;
+                var cleared = _listCleared;
                 var response = await FlashService.GetByFlashTypesEquipmentIdProjectId(Settings.ProjectSelected, EquipmentId, "1", Page, PageSize, SearchText);
-                if (response?.Dtos == null) return;
+                if (cleared != _listCleared || response?.Dtos == null) return;
                 // Counts the items still on the server after this page. Example: 25 items, page 2
                 // gives 25 - 20 = 5, so one more page is fetched; page 3 gives -5, which stops
                 // paging. A total of 10 or fewer sets 0 right away.
