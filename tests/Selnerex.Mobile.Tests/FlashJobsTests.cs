@@ -109,12 +109,14 @@ namespace Selnerex.Mobile.Tests
             Assert.Contains("0. Alta", form);
             Assert.Contains("0. Visual Testing (VT)", form);
 
-            var sent = Run("pick Inspection methods 0", "pick Activities 0", "type Title Grieta RER", "type evaluation Grieta de 5 cm",
-                "type slider 55", "tap Send", "answer Ok");
+            // Sent first without its method: the refusal keeps the evaluation for the send that follows.
+            var sent = Run("pick Activities 0", "type Title Grieta RER", "type evaluation Grieta de 5 cm",
+                "type slider 55", "tap Send", "answer Ok", "pick Inspection methods 0", "tap Send", "answer Ok");
 
             Assert.Contains("! toast: Flash sent.", sent);
             var rer = await Context.FlashService.GetFlashByIdAndType((await Stored("1", "Grieta RER")).FlashId, 1);
             Assert.Equal((Placa, 55, 1, 1), (rer.PartId.Value, rer.InspectionProgress, rer.PriorityId.Value, rer.InspectionMethodId));
+            Assert.Contains("Grieta de 5 cm", rer.Evaluation);
         }
 
         [Fact]
@@ -182,10 +184,57 @@ namespace Selnerex.Mobile.Tests
             FlashTypes();
             ToPlaca(type);
 
-            var shown = Run(choice, "type Title Sin enviar", "tap Send");
+            var shown = Run(choice, "type Title Sin enviar", $"camera {AppHarness.Photo()}", "tap attach.svg", "tap camara.svg", "tap Accept", "tap Send");
 
             Assert.Contains(message, shown);
             Assert.DoesNotContain("Flash sent.", shown);
+            // The refused form keeps its photo.
+            Assert.Contains(" (1):\n    0. [(StreamImageSource)]", Run("answer Ok"));
+        }
+
+        /// <summary>
+        /// RER, FC, RERA and GI: the server takes the flash but not its photo, so both are kept on the device and the
+        /// next resend pass brings the photo to the flash.
+        /// </summary>
+        [Theory]
+        [InlineData(0, "pick Inspection methods 0", "pick Activities 0", "answer Ok")]
+        [InlineData(1, "tap RER", "pick FlashListView 0", "wait")]
+        [InlineData(3, "type Tag Fisura", "pick FlashListView 0", "wait")]
+        [InlineData(4, "wait", "wait", "answer Ok")]
+        public async Task A_flash_whose_photo_the_server_did_not_take_keeps_it_for_the_resend(int type, string choice, string item, string confirm)
+        {
+            FlashTypes();
+            ToPlaca(type);
+            var title = $"Foto rechazada {type}";
+            Run(choice, item, $"type Title {title}", $"type observations {title}", $"type evaluation {title}",
+                $"camera {AppHarness.Photo()}", "tap attach.svg", "tap camara.svg", "tap Accept");
+            var files = Context.FileService;
+            Context.FileService = Fake.Of<IFileService>((method, args) => method.Name == "PostCollection" ? null : method.Invoke(files, args));
+            // The pass is run below, not by the form.
+            Resend.ResendIsRunning = true;
+
+            Assert.Contains("! toast: Flash sent.", Run("tap Send", confirm));
+
+            // The form stores the flash and its photo without waiting (a pass that another test left running may
+            // have sent them already).
+            for (var i = 0; i < 100 && !(await Context.FileSqlService.GetAllFileQueue()).Any(); i++)
+            {
+                await Task.Delay(50);
+            }
+            Resend.Current.TryToResendItemsInQueue();
+            bool PhotoStored()
+            {
+                lock (_db)
+                {
+                    var flash = _db["Flashes"].Single(f => f.Str("Title") == title).Id("FlashId");
+                    return _db["Files"].Any(f => f.Id("EntityId") == flash);
+                }
+            }
+            for (var i = 0; i < 100 && !PhotoStored(); i++)
+            {
+                await Task.Delay(50);
+            }
+            Assert.True(PhotoStored());
         }
     }
 }

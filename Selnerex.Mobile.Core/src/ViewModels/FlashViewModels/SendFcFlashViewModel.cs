@@ -243,10 +243,11 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
 
                 var message = ResourceContainerService.GetString("FlashSent");
                 
-                // A null result from PostFc or PostCl means the server did not accept the flash.
-                // It is then saved on the device and the resend queue is started, and the user
-                // still leaves the page.
-                if (newFlash == null)
+                // A null result from PostFc or PostCl means the server did not accept the flash,
+                // and a file error that it did not accept the photos. The flash is then saved on
+                // the device with them and the resend queue is started, and the user still leaves
+                // the page.
+                if (newFlash == null || fileError)
                 {
                     SaveFlashLocally(flash, fileError);
                     TaskToResendQueue();
@@ -268,12 +269,16 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             finally
             {
                 // This always runs, including after a successful send or an early return. It
-                // re-enables the button and drops the attachments and image bytes.
+                // re-enables the button, and drops the attachments and image bytes once a send
+                // was attempted.
+                if (SendingFlash)
+                {
+                    BytesImage = null;
+                    Files = new ObservableCollection<File>();
+                }
+
                 SendingFlash = false;
                 ButtonIsEnabled = true;
-
-                BytesImage = null;
-                Files = new ObservableCollection<File>();
 
                 GC.Collect();
             }

@@ -142,10 +142,10 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
 
                 var message = Context.ResourceContainerService.GetString("FlashSent");
 
-                // A null response means the report was not accepted. It is stored in SQLite and
-                // the resend queue is started, so the user still leaves the screen as if it had
-                // been sent.
-                if (response == null)
+                // A null response means the report was not accepted, and a file error that its
+                // files were not. It is stored in SQLite with them and the resend queue is started,
+                // so the user still leaves the screen as if it had been sent.
+                if (response == null || fileError)
                 {
                     // This must run before the finally block, because that block replaces Files.
                     // SaveFlashLocally reads Files to set HasFile and to store the attachments.

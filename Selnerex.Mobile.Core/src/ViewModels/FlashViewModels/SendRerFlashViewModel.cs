@@ -629,9 +629,10 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
 
                 var message = ResourceContainerService.GetString("FlashSent");
 
-                // A null result from PostRer is treated as a failed send. The report is kept
-                // locally and resending is queued, and the user still gets the same toast.
-                if (flashTask.Result == null)
+                // A null result from PostRer is treated as a failed send, and so is a failed file
+                // upload. The report is kept locally with its files and resending is queued, and
+                // the user still gets the same toast.
+                if (flashTask.Result == null || fileError)
                 {
                     // Saving must come before TaskToResendQueue so that the queued resend finds
                     // the stored flash.
@@ -675,14 +676,13 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
             }
             finally
             {
-                // This runs on every exit, including the early validation returns and a cancelled
-                // confirm. The text sections are wiped in that case too, while the chosen method,
-                // priority and progress stay.
+                // The section texts are stored in Settings, not in fields, so they outlive this
+                // view model until they are cleared here, once a send was attempted; after the
+                // early validation returns and a cancelled confirm they stay for the next try.
+                if (SendingFlash)
+                    ClearRERInputs();
                 SendingFlash = false;
                 ButtonIsEnabled = true;
-                // The section texts are stored in Settings, not in fields, so they outlive this
-                // view model until they are cleared here.
-                ClearRERInputs();
             }
         }
 

@@ -196,14 +196,16 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                     case FlashTypeEnum.Sla:
                         postFlashTask = FlashService.PostSla(flashObj);
                         break;
+                    case FlashTypeEnum.RerA:
+                        postFlashTask = FlashService.PostRerA(flashObj);
+                        break;
                     default:
                         break;
                 }
 
                 // Both uploads run at once and neither is awaited before the other starts. If
-                // FlashType has no case in the switch (RerA, for example), postFlashTask stays
-                // null and Task.WhenAll throws ArgumentException, which the general catch below
-                // only logs.
+                // FlashType has no case in the switch, postFlashTask stays null and Task.WhenAll
+                // throws ArgumentException, which the general catch below only logs.
                 await Task.WhenAll(taskPostFiles, postFlashTask);
 
                 // PostFiles returns true when it failed, so true here means the photos did not
@@ -226,9 +228,9 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
                 var strRes = ResourceContainerService.GetString("FlashSent");
 
                 // A null flash result means the post did not reach the server. The flash is kept
-                // in SQLite and resending is triggered. The photos are stored locally only when
-                // their own upload also failed.
-                if (resultFlash == null)
+                // in SQLite and resending is triggered, as it is when only the photos' upload
+                // failed. The photos are stored locally only when their own upload failed.
+                if (resultFlash == null || resultFile)
                 {
                     SaveFlashLocally(flashObj, resultFile);
                     TaskToResendQueue();
@@ -643,8 +645,7 @@ namespace Selnerex.Mobile.Core.ViewModels.FlashViewModels
 
             if (FlashType == FlashTypeEnum.RerA)
             {
-                // RerA uses a hyphenated name instead of the enum's ToString form. It has no case
-                // in SendFlash's switch.
+                // RerA uses a hyphenated name instead of the enum's ToString form.
                 FlashName = "RER-A";
                 FlashColor = Settings.ReraColor;
                 FlashId = 8;
