@@ -57,9 +57,10 @@ namespace Selnerex.Mobile.Tests
         }
 
         [Theory]
-        [InlineData(false, 47, 45)]
-        [InlineData(true, 47, 100)]
-        public async Task NotifyOfflineKeepsTheReportForTheResendQueueInsteadOfSending(bool doneOrNot, int progress, int stored)
+        [InlineData(false, 47, 45, false)]
+        [InlineData(true, 47, 100, false)]
+        [InlineData(false, 47, 45, true)]
+        public async Task NotifyOfflineKeepsTheReportForTheResendQueueInsteadOfSending(bool doneOrNot, int progress, int stored, bool slaPostThrows)
         {
             Settings.ApplicationFunctionSendNotification = true;
             Resend.ResendIsRunning = false;
@@ -68,6 +69,11 @@ namespace Selnerex.Mobile.Tests
             notify.Progress = progress;
             notify.CheckProgressIsVisible = doneOrNot;
             notify.CheckProgress = true;
+            if (slaPostThrows)
+            {
+                Context.FlashService = Fake<IFlashService>((m, a) => m == "PostSla" ? Task.FromException<Flash>(new TimeoutException()) : null);
+                (notify.Activity.PlannedAssetId, notify.IsSLATypeVisible, notify.SelectedSLA) = (Guid.NewGuid(), true, new ServiceLevelAgreementType());
+            }
 
             notify.SendCommand.Execute(null);
             await Until("NavigationService.PopAsync");

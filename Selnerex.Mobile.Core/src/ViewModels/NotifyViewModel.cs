@@ -242,8 +242,15 @@ namespace Selnerex.Mobile.Core.ViewModels
                 #region Notification Attachment/Activity Progress/
 
                 // The SLA or GI alert is always attempted, whether or not the notification itself
-                // was accepted.
-                await Task.Run(SendFlash);
+                // was accepted, and its failure does not stop the notification's handling below.
+                try
+                {
+                    await Task.Run(SendFlash);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex);
+                }
 
                 #endregion
 
