@@ -7,8 +7,8 @@ using Xamarin.Forms;
 namespace Selnerex.Mobile.Core.Helpers
 {
     /// <summary>
-    /// Each check asks the user only when the status is Denied; any other status, Unknown included,
-    /// returns true without a request.
+    /// Each check asks the user whenever the status is not Granted, Unknown included, and returns
+    /// whether the request granted it.
     /// </summary>
     public class PermissionsHelper
     {
@@ -28,7 +28,7 @@ namespace Selnerex.Mobile.Core.Helpers
                 return await MediaPermissionAndroid12OrAbove();
             }
             var isGranted = await Permissions.CheckStatusAsync<Permissions.StorageWrite>();
-            if (isGranted == PermissionStatus.Denied)
+            if (isGranted != PermissionStatus.Granted)
             {
                 isGranted = await Permissions.RequestAsync<Permissions.StorageWrite>();
 
@@ -40,7 +40,7 @@ namespace Selnerex.Mobile.Core.Helpers
         private static async Task<bool> MediaPermissionAndroid12OrAbove()
         {
             var isGranted = await Permissions.CheckStatusAsync<Permissions.Media>();
-            if (isGranted == PermissionStatus.Denied)
+            if (isGranted != PermissionStatus.Granted)
             {
                 isGranted = await Permissions.RequestAsync<Permissions.Media>();
 
@@ -52,7 +52,7 @@ namespace Selnerex.Mobile.Core.Helpers
         public static async Task<bool> GetGalleryPhotosPermissions()
         {
             var isGranted = await Permissions.CheckStatusAsync<Permissions.Photos>();
-            if (isGranted == PermissionStatus.Denied)
+            if (isGranted != PermissionStatus.Granted)
             {
                 isGranted = await Permissions.RequestAsync<Permissions.Photos>();
 
@@ -64,7 +64,7 @@ namespace Selnerex.Mobile.Core.Helpers
         public static async Task<bool> GetCameraPermissions()
         {
             var isGranted = await Permissions.CheckStatusAsync<Permissions.Camera>();
-            if (isGranted == PermissionStatus.Denied)
+            if (isGranted != PermissionStatus.Granted)
             {
                 isGranted = await Permissions.RequestAsync<Permissions.Camera>();
 
@@ -83,7 +83,7 @@ namespace Selnerex.Mobile.Core.Helpers
             }
                 
             var isGranted = await Permissions.CheckStatusAsync<Permissions.StorageRead>();
-            if (isGranted == PermissionStatus.Denied)
+            if (isGranted != PermissionStatus.Granted)
             {
                 isGranted = await Permissions.RequestAsync<Permissions.StorageRead>();
 
@@ -94,7 +94,7 @@ namespace Selnerex.Mobile.Core.Helpers
         public static async Task<bool> GetLocationPermissions()
         {
             var isGranted = await Permissions.CheckStatusAsync<Permissions.LocationWhenInUse>();
-            if (isGranted == PermissionStatus.Denied)
+            if (isGranted != PermissionStatus.Granted)
             {
                 isGranted = await Permissions.RequestAsync<Permissions.LocationWhenInUse>();
 
@@ -111,8 +111,7 @@ namespace Selnerex.Mobile.Core.Helpers
                 if (Device.RuntimePlatform == "Android" && DeviceInfo.Version.Major > 12)
                 {
                     var isGranted = await PushNotificationPermission.CheckStatusAsync();
-                    // Asks whenever the status is not Granted, not only when it is Denied as the
-                    // other checks do.
+                    // Asks whenever the status is not Granted, as the other checks do.
                     if (isGranted != PermissionStatus.Granted)
                     {
                         isGranted = await PushNotificationPermission.RequestAsync();
