@@ -552,10 +552,11 @@ namespace Selnerex.Mobile.Views.FlashPages
                 FontSize = 18,
                 ItemDisplayBinding = new Binding(displayPath)
             };
-            // SelectedItem is bound before ItemsSource. The selection must be one of the bound
-            // items for the picker to show it.
-            picker.SetBinding(Picker.SelectedItemProperty, selectedPath);
+            // ItemsSource is bound before SelectedItem, as on the other pages' pickers, so a
+            // selection the view model already holds is not reset when the items are bound. The
+            // selection must be one of the bound items for the picker to show it.
             picker.SetBinding(Picker.ItemsSourceProperty, itemsPath);
+            picker.SetBinding(Picker.SelectedItemProperty, selectedPath);
             grid.Children.Add(picker);
 
             frame.Content = grid;
