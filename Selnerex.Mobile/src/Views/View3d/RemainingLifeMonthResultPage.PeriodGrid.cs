@@ -31,11 +31,7 @@ namespace Selnerex.Mobile.Views.View3d
                 // row style.
                 if (recordIndex == 0)
                 {
-                    // TclValue is turned into text and every "." becomes "," before parsing, so
-                    // the parse only succeeds under a culture whose decimal separator is a comma;
-                    // under other cultures it throws or misreads the value, and the catch below
-                    // swallows it.
-                    var val = Convert.ToDouble(((Sc)e.RowData).TclValue.ToString().Replace(".", ","));
+                    var val = ((Sc)e.RowData).TclValue;
                     // Boundaries: below 0 is red, above 1 is dark blue, and 0 through 1 inclusive
                     // is orange.
                     if (val < 0)
