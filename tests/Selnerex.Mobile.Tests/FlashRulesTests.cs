@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Plugin.Settings;
-using Plugin.Settings.Abstractions;
 using Selnerex.Mobile.Core.Data;
 using Selnerex.Mobile.Core.Enums;
 using Selnerex.Mobile.Core.Helpers;
@@ -26,7 +25,8 @@ namespace Selnerex.Mobile.Tests
     [Collection("Server stand-in")]
     public class FlashRulesTests : IDisposable
     {
-        private readonly ISettings _previousSettings = Context.Settings;
+        private readonly Dictionary<PropertyInfo, object> _services = typeof(Context).GetProperties()
+            .Where(p => p.CanWrite).ToDictionary(p => p, p => p.GetValue(null));
         private readonly IToast _toast = Fake.Of<IToast>();
         private readonly IMessengerService _messenger = Fake.Of<IMessengerService>();
         private readonly IFlashService _flashes = Fake.Of<IFlashService>();
@@ -53,7 +53,10 @@ namespace Selnerex.Mobile.Tests
         public void Dispose()
         {
             Connectivity.NetworkAccess = NetworkAccess.Internet;
-            Context.Settings = _previousSettings;
+            // Context is process-wide: a list's load left waiting on these fakes must not reach the
+            // next test's view models.
+            foreach (var service in _services)
+                service.Key.SetValue(null, service.Value);
             Resend.ResendIsRunning = false;
         }
 
